@@ -1,0 +1,9 @@
+namespace Native
+{
+    /// <summary>
+    /// No members are shown for this type.
+    /// </summary>
+    public class DecoderSettingsHelper
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Native
+{
+    public class RTMPTranscoder
+    {
+        private unsafe IGraphBuilder* pGB;
+    }
+}

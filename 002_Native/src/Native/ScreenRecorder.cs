@@ -1,0 +1,7 @@
+namespace Native
+{
+    public class ScreenRecorder
+    {
+        protected unsafe IGraphBuilder* pGB;
+    }
+}

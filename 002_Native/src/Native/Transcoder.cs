@@ -1,0 +1,7 @@
+namespace Native
+{
+    public class Transcoder
+    {
+        private unsafe IGraphBuilder* pGB;
+    }
+}

@@ -1,0 +1,6 @@
+namespace Unmanaged
+{
+    public class Class1
+    {
+    }
+}

@@ -1,0 +1,300 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Text;
+using NUtility;
+using SkiaSharp;
+
+namespace LandaRia.Subtitles
+{
+    public class SRTSubtitleRenderer : SubtitleRenderer
+    {
+        public class Subtitle
+        {
+            public double startTime;
+            public double endTime;
+            public string line1 = "";
+            public string line2 = "";
+            public string line3 = "";
+            public string hash;
+        }
+
+        UiElement uiElement;
+
+        List<Subtitle> subtitles = new List<Subtitle>();
+        string srtSubtitleFile = "";
+        char[] charBuffer;
+        int charLen = 0;
+        int charPos = 0;
+        string lastSubtitleHash = "";
+        int lastSubtitleIndex = 0;
+        double currentPosition = 0;
+
+        public SRTSubtitleRenderer(string srtSubtitleFile)
+        {
+            this.srtSubtitleFile = srtSubtitleFile;
+            uiElement = new UiElement("SRT", new RectangleF(0, 0, 100, 100), new SKBitmap(720, 576));
+            LoadSubtitles();
+        }
+
+        /// <summary>
+        /// Reads the next line from charBuffer, accepting "\r\n", "\r" or "\n" as the terminator;
+        /// returns null only once charPos has reached charLen.
+        /// </summary>
+        string ReadSRTLine()
+        {
+            if (charPos == charLen)
+            {
+                return null;
+            }
+            StringBuilder sb = null;
+            int i;
+            for (i = charPos; i < charLen; i++)
+            {
+                var ch = charBuffer[i];
+                if (ch == '\r' || ch == '\n')
+                {
+                    string result;
+                    if (sb != null)
+                    {
+                        sb.Append(charBuffer, charPos, i - charPos);
+                        result = sb.ToString();
+                    }
+                    else
+                    {
+                        result = new string(charBuffer, charPos, i - charPos);
+                    }
+                    charPos = i + 1;
+                    // A "\r" followed by "\n" counts as one line break, so "\r\n" never yields an
+                    // extra empty line.
+                    if (ch == '\r' && charPos < charLen && charBuffer[charPos] == '\n')
+                    {
+                        charPos++;
+                    }
+                    return result;
+                }
+            }
+            // No terminator was found, so the rest of the buffer is returned and charPos stays
+            // put; the next call returns the same text again rather than null.
+            i = charLen - charPos;
+            if (sb == null)
+            {
+                sb = new StringBuilder(i + 80);
+            }
+            sb.Append(charBuffer, charPos, i);
+            return sb.ToString();
+        }
+
+        void LoadSubtitles()
+        {
+            string s = srtSubtitleFile;
+            if (File.Exists(s))
+            {
+                try
+                {
+                    Logger.Debug("Loading SRT subtitles from: " + s);
+                    string content = null;
+                    FileStream srtFileStream = new FileStream(s, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                    StreamReader srtStreamReader = new StreamReader(srtFileStream, Encoding.Default);
+                    // Collapsing "\r\r\n" to "\r\n" keeps ReadSRTLine from seeing an extra empty
+                    // line, which would end a cue's text early.
+                    string fileContents = srtStreamReader.ReadToEnd().Replace("\r\r\n", "\r\n");
+                    // A trailing line break makes the last cue's final text line end like every
+                    // other, so it is read in full.
+                    fileContents += "\r\n";
+                    string[] strArray = new string[4]
+                    {
+                        "<i>",
+                        "</i>",
+                        "<b>",
+                        "</b>"
+                    };
+                    bool firstLineIsID;
+                    foreach (string str4 in strArray)
+                    {
+                        // Only all-lowercase and all-uppercase tags are removed; mixed case such
+                        // as "<I>" with "</i>" in the other case stays in the text.
+                        fileContents = fileContents.Replace(str4.ToLower(), "");
+                        fileContents = fileContents.Replace(str4.ToUpper(), "");
+                    }
+                    srtStreamReader.Close();
+                    srtFileStream.Close();
+                    srtFileStream = null;
+                    charPos = 0;
+                    charBuffer = fileContents.ToCharArray();
+                    charLen = fileContents.Length;
+                    long startTime = 0;
+                    firstLineIsID = true;
+                    int lastId = 0;
+                    string strLine1 = "";
+                    do
+                    {
+                        Subtitle subtitle = new Subtitle();
+                        string nLine;
+                        // startTime is never changed from 0, so this resync branch, which skips
+                        // ahead to the line equal to lastId + 1, is not entered.
+                        if (firstLineIsID && startTime > 0)
+                        {
+                            firstLineIsID = false;
+                            bool flag = false;
+                            while (!flag)
+                            {
+                                strLine1 = ReadSRTLine();
+                                if (strLine1 == null)
+                                {
+                                    break;
+                                }
+                                if (strLine1.TrimEnd(new char[0]) == (lastId + 1).ToString())
+                                {
+                                    flag = true;
+                                }
+                            }
+                        }
+                        else
+                        {
+                            strLine1 = ReadSRTLine();
+                            if (strLine1 == null)
+                            {
+                                break;
+                            }
+                            else if (strLine1 == "")
+                            {
+                                strLine1 = ReadSRTLine();
+                                if (strLine1 == null)
+                                {
+                                    break;
+                                }
+                            }
+                        }
+                        lastId = int.Parse(strLine1);
+                        // Trim is applied before the null test, so a missing line throws here and
+                        // is caught below instead of reaching the break.
+                        nLine = ReadSRTLine().Trim();
+                        if (nLine == null)
+                        {
+                            break;
+                        }
+                        else if (nLine == "")
+                        {
+                            nLine = ReadSRTLine().Trim();
+                            if (nLine == null)
+                            {
+                                break;
+                            }
+                        }
+                        if (nLine == "")
+                        {
+                            nLine = ReadSRTLine().Trim();
+                            if (nLine == null)
+                            {
+                                break;
+                            }
+                        }
+                        // The first 12 characters are "hh:mm:ss,mmm"; for example "00:01:02,500"
+                        // gives 0*3600 + 1*60 + 2 + 0.5 = 62.5 seconds.
+                        string[] strArray2 = nLine.Substring(0, 12).Split(',', ':');
+                        subtitle.startTime = (int.Parse(strArray2[0]) * 60 * 60) + (int.Parse(strArray2[1]) * 60) + int.Parse(strArray2[2]) + (0.001 * int.Parse(strArray2[3]));
+                        // Skips "hh:mm:ss,mmm --> " (12 + 5 characters) up to the end time;
+                        // anything after the last space is taken as the end stamp.
+                        nLine = nLine.Substring(15);
+                        nLine = nLine.Substring(nLine.LastIndexOf(" ") + 1);
+                        strArray2 = nLine.Substring(0, 12).Split(',', ':');
+                        subtitle.endTime = (int.Parse(strArray2[0]) * 60 * 60) + (int.Parse(strArray2[1]) * 60) + int.Parse(strArray2[2]) + (0.001 * int.Parse(strArray2[3]));
+                        content = ReadSRTLine();
+                        if (content != null && content.Trim() != "")
+                        {
+                            subtitle.line1 = content;
+                            // A line that opens a font tag without closing it is joined with the
+                            // next line, so one logical line spans two.
+                            if (subtitle.line1.StartsWith("<font") && !subtitle.line1.EndsWith("</font>"))
+                            {
+                                subtitle.line1 = subtitle.line1 + " " + ReadSRTLine();
+                            }
+                            content = ReadSRTLine();
+                            if (content != null && content.Trim() != "")
+                            {
+                                subtitle.line2 = content;
+                                if (subtitle.line2.StartsWith("<font") && !subtitle.line2.EndsWith("</font>"))
+                                {
+                                    subtitle.line2 = subtitle.line2 + " " + ReadSRTLine();
+                                }
+                                content = ReadSRTLine();
+                                if (content != null && content.Trim() != "")
+                                {
+                                    subtitle.line3 = content;
+                                    if (subtitle.line3.StartsWith("<font") && !subtitle.line3.EndsWith("</font>"))
+                                    {
+                                        subtitle.line3 = subtitle.line3 + " " + ReadSRTLine();
+                                    }
+                                    content = ReadSRTLine();
+                                }
+                            }
+                        }
+                        // The hash is the three lines joined, so cues with the same text share a
+                        // hash whatever their times.
+                        subtitle.hash = subtitle.line1 + subtitle.line2 + subtitle.line3;
+                        subtitles.Add(subtitle);
+                    }
+                    while (content != null);
+                    Logger.Debug("Loaded " + subtitles.Count + " SRT subtitles");
+                }
+                catch (Exception ex)
+                {
+                    Logger.Error("Error reading SRT subtitles: " + ex.ToString());
+                }
+            }
+        }
+
+        public override string SetStreamPosition(double position)
+        {
+            currentPosition = position;
+            return "";
+        }
+
+        public override void Dispose()
+        {
+            uiElement.Dispose();
+        }
+
+        public override void Clear()
+        {
+        }
+
+        Subtitle GetSubtitleForTime(double position)
+        {
+            if (subtitles == null || subtitles.Count == 0)
+            {
+                return null;
+            }
+            // The check is strictly greater than, so an index equal to Count still gets through
+            // and the indexing below throws.
+            if (lastSubtitleIndex > subtitles.Count)
+            {
+                lastSubtitleIndex = 0;
+            }
+            // Seeking backwards restarts the forward scan at the first cue; otherwise the scan
+            // resumes from the last match.
+            if (position < subtitles[lastSubtitleIndex].startTime)
+            {
+                lastSubtitleIndex = 0;
+            }
+            for (int i = lastSubtitleIndex; i < subtitles.Count; i++)
+            {
+                var subtitle = subtitles[i];
+                // Both ends are inclusive, so at a shared boundary the earlier cue wins.
+                if (subtitle.startTime <= position && subtitle.endTime >= position)
+                {
+                    lastSubtitleIndex = i;
+                    return subtitle;
+                }
+            }
+            return null;
+        }
+
+        public override List<UiElement> GetRenderList()
+        {
+            return new List<UiElement>();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace NUtility {
+    /// <summary>
+    /// Kind of image held by a GDI+ handle.
+    /// </summary>
+    internal enum GdipImageTypeEnum { Unknown, Bitmap, Metafile };
+}
