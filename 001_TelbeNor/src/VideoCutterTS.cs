@@ -231,7 +231,7 @@ namespace TelbeNor
             newRecording.CachedEventDetails = "";
             newRecording.Filename = fileA;
             newRecording.Name = recording.Name;
-            newRecording.Status = RecordingStatus.Saved;
+            newRecording.Status = RecordingStatus.STATUS_COMPLETED;
             newRecording.StartTime = recording.StartTime.AddSeconds(cutSeconds);
             newRecording.EndTime = newRecording.StartTime.AddSeconds(reportedDuration - cutSeconds);
             newRecording.ChannelName = "HauppaugeCapture";
@@ -397,7 +397,7 @@ namespace TelbeNor
             newRecording.CachedEventDetails = "";
             newRecording.Filename = fileA;
             newRecording.Name = recording.Name;
-            newRecording.Status = RecordingStatus.Saved;
+            newRecording.Status = RecordingStatus.STATUS_COMPLETED;
             newRecording.StartTime = recording.StartTime;
             newRecording.EndTime = newRecording.StartTime.AddSeconds(cutSeconds);
             newRecording.ChannelName = "HauppaugeCapture";
@@ -478,7 +478,7 @@ namespace TelbeNor
             rec1.CachedEventDetails = "";
             rec1.Filename = fileA;
             rec1.Name = recording.Name;
-            rec1.Status = RecordingStatus.Saved;
+            rec1.Status = RecordingStatus.STATUS_COMPLETED;
             rec1.StartTime = recording.StartTime;
             rec1.EndTime = rec1.StartTime.AddSeconds(cutSeconds);
             rec1.ChannelName = "HauppaugeCapture";
@@ -488,7 +488,7 @@ namespace TelbeNor
             rec2.CachedEventDetails = "";
             rec2.Filename = fileB;
             rec2.Name = recording.Name;
-            rec2.Status = RecordingStatus.Saved;
+            rec2.Status = RecordingStatus.STATUS_COMPLETED;
             rec2.StartTime = recording.StartTime.AddSeconds(cutSeconds);
             rec2.EndTime = rec2.StartTime.AddSeconds(reportedDuration - cutSeconds);
             rec2.ChannelName = "HauppaugeCapture";

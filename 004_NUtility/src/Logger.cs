@@ -9,8 +9,14 @@ namespace NUtility
         private static bool initialised = false;
         private static bool doConsoleOutput = false;
         //At the moment this really is for debugging and therefore not translated
-        private static string logFileName = @"logs\NPVR.log";
+        private static string logFileName = Path.Combine("logs", "NPVR.log");
         private static bool disableLogging = false;
+        private static bool verboseLogging = false;
+        /// <summary>
+        /// Set while the first write reads its settings, so a settings load that logs does not
+        /// start another one.
+        /// </summary>
+        private static bool initialising = false;
         /// <summary>
         /// Rollover threshold in characters counted by logLength, not bytes on disk.
         /// </summary>
@@ -72,6 +78,28 @@ namespace NUtility
             disableLogging = true;
         }
 
+        /// <summary> Undoes DisableLogging </summary>
+        public static void EnableLogging()
+        {
+            disableLogging = false;
+        }
+
+        /// <summary> Lets Verbose messages through </summary>
+        public static void EnableVerboseLogging()
+        {
+            verboseLogging = true;
+        }
+
+        /// <summary> Writes out what is buffered; each later line is flushed as it is written </summary>
+        public static void AutoFlush()
+        {
+            lock (locker)
+            {
+                if (writer != null)
+                    writer.Flush();
+            }
+        }
+
         /// <summary>
         /// Use this method to write a debug or a trace log message
         /// </summary>
@@ -91,7 +119,13 @@ namespace NUtility
                 {
                     lock (locker)
                     {
-                        String sLevel = SettingsHelper.GetInstance().GetSetting("/Settings/General/LogLevel", "DEBUG");
+                        if (initialising)
+                            return;
+                        initialising = true;
+                        String sLevel = "DEBUG";
+                        try { sLevel = SettingsHelper.GetInstance().GetSetting("/Settings/General/LogLevel", "DEBUG"); }
+                        catch (Exception) { /* no settings: keep DEBUG */ }
+                        finally { initialising = false; }
                         // An unrecognised level string keeps the previous loggingLevel.
                         switch (sLevel)
                         {
@@ -121,6 +155,7 @@ namespace NUtility
                             }
 
                             String fqpn = SettingsHelper.GetInstance().GetDataDirectory() + logFileName;
+                            Directory.CreateDirectory(Path.GetDirectoryName(fqpn));
                             // Rotation keeps three old files: .2 becomes .3, .1 becomes .2, and
                             // the current log becomes .1. Each step is independent, so a missing
                             // file is skipped.
@@ -178,6 +213,12 @@ namespace NUtility
 
             }
             catch (Exception) { /* ignore exception */ }
+        }
+
+        public static void Verbose(String message)
+        {
+            if (verboseLogging)
+                WriteMessage(0, "VERBOSE", message);
         }
 
         public static void Debug(String message)

@@ -1037,7 +1037,7 @@ namespace NUtility
                     // Only still-scheduled episodes of this rule with cached event details are
                     // considered. Their RECENTLY_DELETED entries are removed by the event's unique
                     // identifier.
-                    if (recording.Status == ScheduledRecording.SideStatus.Scheduled &&
+                    if (recording.Status == RecordingStatus.STATUS_PENDING &&
                         recording.RecurrenceOID == this.oid &&
                         recording.CachedEventDetails != null &&
                         recording.CachedEventDetails != "")

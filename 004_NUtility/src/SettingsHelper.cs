@@ -29,8 +29,12 @@ namespace NUtility {
         private static bool disableRegistryLookup = false;
 
         private static string dbFileName = "npvr.db3";
-        private static string dataDirectory = "C:\\Users\\Public\\NPVR\\";
-        private static string installDirectory = "C:\\Program Files\\NPVR\\";
+        private static readonly string separator = Path.DirectorySeparatorChar.ToString();
+        // Off Windows the drive-letter defaults cannot exist: the user's local data folder is used.
+        private static string dataDirectory = RuntimePlatform.IsWindows() ? "C:\\Users\\Public\\NPVR\\" :
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "NPVR") + separator;
+        private static string installDirectory = RuntimePlatform.IsWindows() ? "C:\\Program Files\\NPVR\\" :
+            AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + separator;
 
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
         public static extern int GetLocaleInfo(int Locale, int LCType, [In()][MarshalAs(UnmanagedType.LPWStr)] string lpLCData, int cchData);
@@ -46,7 +50,7 @@ namespace NUtility {
 
         private Hashtable settingsCache = new Hashtable();
 
-        String skinDirectory = "C:\\Users\\Public\\NPVR\\Skin\\Default\\";
+        String skinDirectory = RuntimePlatform.IsWindows() ? "C:\\Users\\Public\\NPVR\\Skin\\Default\\" : dataDirectory + "Skin" + separator + "Default" + separator;
         DateTime lastFileCheckTime = DateTime.Now;
         DateTime lastFileWriteTime = DateTime.Now;
 
@@ -89,14 +93,14 @@ namespace NUtility {
                     dataDirectory = (String)root.GetValue("DataDirectory", dataDirectory);
                     // Every folder kept here ends in a backslash so callers can append file names
                     // directly.
-                    if (!dataDirectory.EndsWith("\\")) {
-                        dataDirectory += "\\";
+                    if (!dataDirectory.EndsWith(separator)) {
+                        dataDirectory += separator;
                     }
                     installDirectory = (String)root.GetValue("InstallDirectory", installDirectory);
-                    if (!installDirectory.EndsWith("\\")) {
-                        installDirectory += "\\";
+                    if (!installDirectory.EndsWith(separator)) {
+                        installDirectory += separator;
                     }
-                    skinDirectory = dataDirectory + "skin\\Default\\";
+                    skinDirectory = dataDirectory + "skin" + separator + "Default" + separator;
                     root.Close();
                 }
                 try {
@@ -120,11 +124,14 @@ namespace NUtility {
                     return;
                 }
             }
+            if (!RuntimePlatform.IsWindows()) {
+                Directory.CreateDirectory(dataDirectory);
+            }
             Reload();
             try {
                 // The skin folder comes from the config, e.g. Skin "Blue" gives dataDirectory +
                 // "skin\Blue\". Errors keep the registry-based default.
-                skinDirectory = dataDirectory + "skin\\" + GetSetting("/Settings/Skin", "Default") + "\\";
+                skinDirectory = dataDirectory + "skin" + separator + GetSetting("/Settings/Skin", "Default") + separator;
             }
             catch (Exception) { }
         }
@@ -230,9 +237,8 @@ namespace NUtility {
                 lastFileWriteTime = fi.LastWriteTimeUtc;
                 lastFileCheckTime = DateTime.Now;
                 if (repaired) {
-                    // Goes through the singleton, not this instance. During construction the
-                    // singleton is not yet assigned, so this call builds a second instance.
-                    SettingsHelper.GetInstance().SetSetting("/Settings/Error", "Config.xml was zero bytes long. A new file has been created.");
+                    // This instance, since during construction the singleton is not yet assigned.
+                    SetSetting("/Settings/Error", "Config.xml was zero bytes long. A new file has been created.");
                 }
             }
             catch (Exception ex) {
@@ -252,12 +258,28 @@ namespace NUtility {
         }
 
         /// <summary>
+        /// The per-user folder a host hands in through LANDARIA_DATADIR_USERDATA, else the data
+        /// folder; it ends with a separator and exists.
+        /// </summary>
+        public string GetUserDataDirectory() {
+            string directory = Environment.GetEnvironmentVariable("LANDARIA_DATADIR_USERDATA");
+            if (string.IsNullOrEmpty(directory)) {
+                return dataDirectory;
+            }
+            if (!directory.EndsWith(separator)) {
+                directory += separator;
+            }
+            Directory.CreateDirectory(directory);
+            return directory;
+        }
+
+        /// <summary>
         /// This and the other static setters only affect paths read afterwards; call them before
         /// GetInstance.
         /// </summary>
         public static void SetDataDirectory(string directory) {
-            if (!directory.EndsWith("\\")) {
-                directory += "\\";
+            if (!directory.EndsWith(separator)) {
+                directory += separator;
             }
             dataDirectory = directory;
         }
@@ -267,8 +289,8 @@ namespace NUtility {
         }
 
         public static void SetInstallDirectory(string directory) {
-            if (!directory.EndsWith("\\")) {
-                directory += "\\";
+            if (!directory.EndsWith(separator)) {
+                directory += separator;
             }
             installDirectory = directory;
         }
@@ -406,7 +428,7 @@ namespace NUtility {
         public void SetOverride(String xpath, String settingValue) {
             settingsCache[xpath] = settingValue;
             if (xpath.ToLower() == "/settings/skin") {
-                skinDirectory = dataDirectory + "skin\\" + settingValue + "\\";
+                skinDirectory = dataDirectory + "skin" + separator + settingValue + separator;
             }
         }
 

@@ -1,0 +1,84 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace NUtility.Controls
+{
+  /// <summary>
+  /// One skin element drawn with its arguments. The image is rendered again only when the
+  /// argument hash changes; location and alpha may change between renders.
+  /// </summary>
+  public class UiStatic : UiControl
+  {
+    private string elementName;
+    private Bitmap image;
+    private string renderedHash;
+    private bool changed = true;
+
+    public UiStatic(string skinElementName, Hashtable args, SkinHelper skin)
+      : base(skinElementName, args, skin)
+    {
+      location = skin.GetRelativeElementRectangle(skinElementName);
+      alpha = skin.GetElementAlpha(skinElementName);
+    }
+
+    /// <summary>
+    /// Name given to the emitted element; the element name of the skin is used when unset.
+    /// </summary>
+    public string ElementName
+    {
+      get { return elementName; }
+      set { elementName = value; }
+    }
+
+    public override bool NeedsRendering()
+    {
+      return changed || GetArgHash(c) != renderedHash;
+    }
+
+    public override List<UiElement> GetRenderList()
+    {
+      List<UiElement> renderList = new List<UiElement>();
+      if (!visible)
+      {
+        return renderList;
+      }
+
+      string hash = GetArgHash(c);
+      if (image == null || hash != renderedHash)
+      {
+        if (image != null)
+        {
+          image.Dispose();
+        }
+        image = skinHelper.RenderElement(null, name, c);
+        renderedHash = hash;
+      }
+      changed = false;
+      renderList.Add(new UiElement(elementName ?? name, location, image, alpha));
+      return renderList;
+    }
+
+    public override Hashtable Args
+    {
+      get { return c; }
+      set { c = value; changed = true; }
+    }
+
+    public override bool Visible
+    {
+      get { return visible; }
+      set { changed |= visible != value; visible = value; }
+    }
+
+    public override void Dispose()
+    {
+      if (image != null)
+      {
+        image.Dispose();
+        image = null;
+      }
+    }
+  }
+}
