@@ -185,11 +185,11 @@ namespace NUtility
             else
             {
                 if (System.IO.File.Exists(dataDirectory +
-                                    "Thumbs\\" + hashcode + ".jpg"))
+                                    "Thumbs" + Path.DirectorySeparatorChar + hashcode + ".jpg"))
                 {
                     Logger.Debug("CheckCache() indicates:" + sizeContext + 
                         " is cached (" + dataDirectory + 
-                        "Thumbs\\" + hashcode + ".jpg)");
+                        "Thumbs" + Path.DirectorySeparatorChar + hashcode + ".jpg)");
                     return true;
 
 
@@ -229,17 +229,17 @@ namespace NUtility
                 bool fixedAspectRatio, bool requiresAutoRotation, 
 				string cacheAsName)
         {
-            // Returns false both when nothing was loaded and when no load was needed.
-            if (this.thumbnailCache.ContainsKey(sourceFile.ToLower()))
-                return false;
-
             string sizeContext = sourceFile + ":" +
              width + "," + height + ":" + fixedAspectRatio;
             string hashcode = GenerateHash(sizeContext);
 
+            // Returns false both when nothing was loaded and when no load was needed.
+            if (this.thumbnailCache.ContainsKey(hashcode))
+                return false;
+
             // Check the cache first
             if (!System.IO.File.Exists(dataDirectory +
-                                    "Thumbs\\" + hashcode + ".jpg"))
+                                    "Thumbs" + Path.DirectorySeparatorChar + hashcode + ".jpg"))
             {
                 if (System.IO.File.Exists(sourceFile))
                 {
@@ -322,28 +322,28 @@ namespace NUtility
 
 				// Check the DataDir thumbnail cache
 				if (System.IO.File.Exists(dataDirectory +
-						"Thumbs\\" + hashcode + ".jpg"))
+						"Thumbs" + Path.DirectorySeparatorChar + hashcode + ".jpg"))
 				{
 					DateTime thumbDate = System.IO.File.GetLastWriteTime(
-							dataDirectory + "Thumbs\\" + hashcode + ".jpg");
+							dataDirectory + "Thumbs" + Path.DirectorySeparatorChar + hashcode + ".jpg");
 
 					if (doGdi)
 					{
 						Logger.Debug("Loading cached file: " + sizeContext + 
 							" (" + dataDirectory + 
-							"Thumbs\\" + hashcode + ".jpg)");
+							"Thumbs" + Path.DirectorySeparatorChar + hashcode + ".jpg)");
 
 						Image img = null;
                         // A zero token means the startup call did not yield a token. In that case
                         // Image.FromFile is used, which keeps the file open.
                         if (gdipToken == IntPtr.Zero)
                         {
-                            img = Image.FromFile(dataDirectory + "Thumbs\\" +
+                            img = Image.FromFile(dataDirectory + "Thumbs" + Path.DirectorySeparatorChar +
                                                  hashcode + ".jpg");
                         }
                         else
                         {
-                            img = LoadImageNonLocking(dataDirectory + "Thumbs\\" +
+                            img = LoadImageNonLocking(dataDirectory + "Thumbs" + Path.DirectorySeparatorChar +
                                                  hashcode + ".jpg");
                         }
 
@@ -464,14 +464,15 @@ namespace NUtility
 				
 				Logger.Debug("Loading disk file: " + sizeContext + 
 					" (and cached to " + dataDirectory + 
-					"Thumbs\\" + hashcode + ".jpg)");
+					"Thumbs" + Path.DirectorySeparatorChar + hashcode + ".jpg)");
 
 				if (cacheToDisk)
 				{
 					try
 					{
 						// A failed save is only logged; the in-memory thumbnail is still returned.
-						thumbnail.Save(dataDirectory + "Thumbs\\" +
+						Directory.CreateDirectory(dataDirectory + "Thumbs");
+						thumbnail.Save(dataDirectory + "Thumbs" + Path.DirectorySeparatorChar +
 								hashcode + ".jpg");
 					}
 					catch (Exception ex)

@@ -31,7 +31,7 @@ namespace NUtility
             SettingsHelper settings = SettingsHelper.GetInstance();
 
             this.translationFile = settings.GetDataDirectory() +
-                "languages\\" + settings.GetSetting("/Settings/General/Language",
+                "languages" + Path.DirectorySeparatorChar + settings.GetSetting("/Settings/General/Language",
                                         "default") + ".xml";
 
 
@@ -70,7 +70,7 @@ namespace NUtility
                 {
                     // CreateText truncates, so each new instance restarts the log file.
                     this.writer = File.CreateText(settings.GetDataDirectory() +
-                        "Languages\\translations.txt");
+                        Path.Combine("languages", "translations.txt"));
                 }
                 catch (Exception)
                 {

@@ -83,15 +83,15 @@ namespace NUtility
                     {
                         // The common folder holds shared dependencies for the resolve handler and
                         // is never scanned for plugins.
-                        if (subDir.ToLower().EndsWith("\\common"))
+                        if (subDir.ToLower().EndsWith(Path.DirectorySeparatorChar + "common"))
                         {
                             continue;
                         }
 
-                        // This matches "\_" anywhere in the lowercased full path, not only in the
-                        // last folder name. A root path that contains an underscore-prefixed
+                        // This matches a separator and "_" anywhere in the lowercased full path, not
+                        // only in the last folder name. A root path that contains an underscore-prefixed
                         // folder therefore skips every subfolder under it.
-                        if (subDir.ToLower().Contains("\\_"))
+                        if (subDir.ToLower().Contains(Path.DirectorySeparatorChar + "_"))
                         {
                             Logger.Debug("Skipping directory due to name starting with underscore: " + subDir);
                             continue;
@@ -286,7 +286,12 @@ namespace NUtility
 
                                                                         IEventNotification evObj = (IEventNotification)myInstance;
 
+                                                                        // A reload replaces the listener loaded before from this DLL.
+                                                                        IEventNotification previous;
+                                                                        if (eventOnlyPlugins.TryGetValue(file.ToLower(), out previous))
+                                                                            EventBus.GetInstance().RemoveListener(previous);
                                                                         eventOnlyPlugins[file.ToLower()] = evObj;
+                                                                        EventBus.GetInstance().AddListener(evObj);
 
                                                                         foundScreenPlugin = true;
                                                                     }
@@ -345,8 +350,8 @@ namespace NUtility
                 {
                     // The data directory is scanned before the install directory. A same-named
                     // plugin from the install tree therefore overwrites the data-tree entry.
-                    LoadPluginsFromRoot(SettingsHelper.GetInstance().GetDataDirectory() + "Plugins\\");
-                    LoadPluginsFromRoot(SettingsHelper.GetInstance().GetInstallDirectory() + "Plugins\\");
+                    LoadPluginsFromRoot(SettingsHelper.GetInstance().GetDataDirectory() + "Plugins");
+                    LoadPluginsFromRoot(SettingsHelper.GetInstance().GetInstallDirectory() + "Plugins");
                 }
                 catch (Exception e)
                 {
@@ -374,8 +379,8 @@ namespace NUtility
             {
                 try
                 {
-                    LoadPluginsFromRoot(SettingsHelper.GetInstance().GetDataDirectory() + "Plugins\\");
-                    LoadPluginsFromRoot(SettingsHelper.GetInstance().GetInstallDirectory() + "Plugins\\");
+                    LoadPluginsFromRoot(SettingsHelper.GetInstance().GetDataDirectory() + "Plugins");
+                    LoadPluginsFromRoot(SettingsHelper.GetInstance().GetInstallDirectory() + "Plugins");
                 }
                 catch (Exception e)
                 {
@@ -474,9 +479,9 @@ namespace NUtility
 
             if (foundPluginDir != null)
             {
-                if (!foundPluginDir.EndsWith("\\"))
+                if (!foundPluginDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 {
-                    foundPluginDir += "\\";
+                    foundPluginDir += Path.DirectorySeparatorChar;
                 }
 
                 filename = foundPluginDir + args.Name.Substring(0, args.Name.IndexOf(",")) + ".dll";
@@ -499,7 +504,7 @@ namespace NUtility
             {
 
                 //for dependant DLLs from common, see if they exist in the main Nova tree
-                String basePath = SettingsHelper.GetInstance().GetDataDirectory() + "Plugins\\common\\";
+                String basePath = SettingsHelper.GetInstance().GetDataDirectory() + Path.Combine("Plugins", "common") + Path.DirectorySeparatorChar;
                 filename = basePath + args.Name.Substring(0, args.Name.IndexOf(",")) + ".dll";
 
                 Logger.Debug("Looking for assembly in (2) " + filename);
@@ -511,7 +516,7 @@ namespace NUtility
                 }
                 else
                 {
-                    basePath = SettingsHelper.GetInstance().GetInstallDirectory() + "Plugins\\common\\";
+                    basePath = SettingsHelper.GetInstance().GetInstallDirectory() + Path.Combine("Plugins", "common") + Path.DirectorySeparatorChar;
                     filename = basePath + args.Name.Substring(0, args.Name.IndexOf(",")) + ".dll";
 
                     Logger.Debug("Looking for assembly in (3) " + filename);

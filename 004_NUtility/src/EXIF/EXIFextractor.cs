@@ -35,8 +35,8 @@ namespace  NUtility.EXIF
 			this.separator = separator;
 			this.format = format;
 			EXIFTranslation translation = new EXIFTranslation();
-			using (FileStream stream = File.OpenRead(file))
-			using (Image image = Image.FromStream(stream, false, false)) {
+			// From the file, not a stream: libgdiplus leaves out the property items of a JPEG read from a stream.
+			using (Image image = Image.FromFile(file)) {
 				foreach (PropertyItem item in image.PropertyItems) {
 					object name = translation.ContainsKey(item.Id) ? translation[item.Id] : "0x" + item.Id.ToString("x4");
 					properties[name] = ReadValue(item);
