@@ -122,8 +122,8 @@ namespace NUtility
             {
                 try
                 {
-                    // Keeps the trailing backslash, so image names can be appended directly.
-                    resourceDirectory = fullPath2.Substring(0, fullPath2.LastIndexOf("\\") + 1);
+                    // Keeps the trailing separator, so image names can be appended directly.
+                    resourceDirectory = fullPath2.Substring(0, fullPath2.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
                     skinDocument = new XmlDocument();
                     skinDocument.Load(fullPath2);
@@ -806,12 +806,6 @@ namespace NUtility
                     if (parameters.ContainsKey(src) && parameters[src] is Image)
                     {
                         img = (Image)parameters[src];
-
-                        if (parameters.Contains("@name2") && (string)parameters["@name2"] == "300")
-                        {
-                            img.Save(@"d:\temp\tt\300-" + count300 + ".jpg");
-                            ++count300;
-                        }
                     }
                     else 
                     {
@@ -1723,7 +1717,5 @@ namespace NUtility
         {
             return skinDocument;
         }
-
-        private static int count300 = 0;
     }
 }

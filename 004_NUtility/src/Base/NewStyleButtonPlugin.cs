@@ -18,7 +18,7 @@ namespace NUtility.Base
     protected IScreenPlugin returnPlugin;
     protected virtual void PopulateList() { }
     protected virtual SkinHelper GetSkinHelper() { 
-      return new SkinHelper("Demo2\\skin.xml"); 
+      return new SkinHelper(System.IO.Path.Combine("Demo2", "skin.xml")); 
     }
     protected virtual string[] GetButtonList() { 
       return new string[]{"Back"}; 

@@ -17,7 +17,7 @@ namespace NUtility.Base
         protected List<Object> availableOptions;
 
         public SimpleListPopup(List<string> availableOptions)
-            : this("Popups\\SelectList.xml", availableOptions)
+            : this(System.IO.Path.Combine("Popups", "SelectList.xml"), availableOptions)
         {
         }
         
@@ -72,7 +72,7 @@ namespace NUtility.Base
         }
 
         public SimpleListPopup(List<Object> availableOptions)
-            : this("Popups\\SelectList.xml", availableOptions)
+            : this(System.IO.Path.Combine("Popups", "SelectList.xml"), availableOptions)
         {
         }
 

@@ -22,7 +22,7 @@ namespace NUtility.Base
         private DateTime autoCloseTime = DateTime.MinValue;
 
         public SimpleMessageBox(Hashtable args, IPluginCallback callback)
-            : base(new SkinHelper("Popups\\MessageBox.xml"), "MessageBox", args, callback)
+            : base(new SkinHelper(System.IO.Path.Combine("Popups", "MessageBox.xml")), "MessageBox", args, callback)
         {
         }
 
@@ -33,7 +33,7 @@ namespace NUtility.Base
         /// <param name="button1"></param>
         /// <param name="callback"></param>
         public SimpleMessageBox(Hashtable args, string button1, IPluginCallback callback)
-            : base(new SkinHelper("Popups\\MessageBox.xml"), "MessageBox", args, callback)
+            : base(new SkinHelper(System.IO.Path.Combine("Popups", "MessageBox.xml")), "MessageBox", args, callback)
         {
             uiButton1 = new Controls.UiButton("PopupCenterButtonNormal", "PopupCenterButtonSelected", button1, new Hashtable(), skinHelper);
             uiButton1.Selected = true;
@@ -64,7 +64,7 @@ namespace NUtility.Base
         /// <param name="button2"></param>
         /// <param name="callback"></param>
         public SimpleMessageBox(Hashtable args, string button1, string button2, IPluginCallback callback)
-            : base(new SkinHelper("Popups\\MessageBox.xml"), "MessageBox", args, callback)
+            : base(new SkinHelper(System.IO.Path.Combine("Popups", "MessageBox.xml")), "MessageBox", args, callback)
         {
             uiButton1 = new Controls.UiButton("PopupCenterButtonNormal", "PopupCenterButtonSelected", button1, new Hashtable(), skinHelper);
             uiButton2 = new Controls.UiButton("PopupCenterButtonNormal", "PopupCenterButtonSelected", button2, new Hashtable(), skinHelper);

@@ -13,6 +13,7 @@ namespace NUtility.Controls
   {
     private UiStatic normal;
     private UiStatic selectedStatic;
+    private bool? shownSelected;
 
     public UiButton(string normalElement, string selectedElement, string buttonName, Hashtable args, SkinHelper skin)
       : base(buttonName, args, skin)
@@ -26,11 +27,12 @@ namespace NUtility.Controls
 
     public override bool NeedsRendering()
     {
-      return (selected ? selectedStatic : normal).NeedsRendering();
+      return selected != shownSelected || (selected ? selectedStatic : normal).NeedsRendering();
     }
 
     public override List<UiElement> GetRenderList()
     {
+      shownSelected = selected;
       if (!visible)
       {
         return new List<UiElement>();

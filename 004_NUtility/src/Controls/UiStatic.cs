@@ -34,36 +34,30 @@ namespace NUtility.Controls
 
     public override bool NeedsRendering()
     {
-      return changed || GetArgHash(c) != renderedHash;
+      return changed || (visible && GetArgHash(c) != renderedHash);
     }
 
     public override List<UiElement> GetRenderList()
     {
       List<UiElement> renderList = new List<UiElement>();
+      changed = false;
       if (!visible)
       {
         return renderList;
       }
 
-      string hash = GetArgHash(c);
-      if (image == null || hash != renderedHash)
+      if (image == null || GetArgHash(c) != renderedHash)
       {
         if (image != null)
         {
           image.Dispose();
         }
         image = skinHelper.RenderElement(null, name, c);
-        renderedHash = hash;
+        // Taken after rendering, as a render callback may change the arguments.
+        renderedHash = GetArgHash(c);
       }
-      changed = false;
       renderList.Add(new UiElement(elementName ?? name, location, image, alpha));
       return renderList;
-    }
-
-    public override Hashtable Args
-    {
-      get { return c; }
-      set { c = value; changed = true; }
     }
 
     public override bool Visible

@@ -23,6 +23,7 @@ namespace NUtility.Controls.ListRenderers
     private int VISIBLE_CACHE_MAXITEMS = 14;
 
     private Dictionary<RectangleF, int> clickableItems = new Dictionary<RectangleF, int>();
+    private bool changed = true;
 
     public UiListList(string namePrefix, UiList.IUiListCallback callback, string backgroundName, string itemName, SkinHelper skinHelper, Hashtable args)
       : base(callback, skinHelper)
@@ -60,6 +61,12 @@ namespace NUtility.Controls.ListRenderers
       ScrollToSelection();
     }
 
+    public override bool NeedsRendering()
+    {
+      // The base call runs first: it loads lazy metadata once the selection settles.
+      return base.NeedsRendering() | changed | backgroundElement.NeedsRendering() | metadataElement.NeedsRendering();
+    }
+
     public override int GetVisibleIndex()
     {
       return visibleStartIndex;
@@ -68,6 +75,7 @@ namespace NUtility.Controls.ListRenderers
     public override void SetVisibleIndex(int index)
     {
       visibleStartIndex = Math.Max(0, index);
+      changed = true;
     }
 
     protected override void UpdateSelectedMetadata(UiList.ListObject selectedObject)
@@ -86,6 +94,7 @@ namespace NUtility.Controls.ListRenderers
     /// </summary>
     private void ScrollToSelection()
     {
+      changed = true;
       if (selectedItemIndex < visibleStartIndex)
       {
         visibleStartIndex = selectedItemIndex;
@@ -182,6 +191,7 @@ namespace NUtility.Controls.ListRenderers
 
     public override List<UiElement> GetRenderList()
     {
+      changed = false;
       List<UiElement> renderList = new List<UiElement>();
       renderList.AddRange(backgroundElement.GetRenderList());
 

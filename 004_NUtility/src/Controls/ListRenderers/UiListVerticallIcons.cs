@@ -81,7 +81,7 @@ namespace NUtility.Controls.ListRenderers
       this.originalX = this.skinHelper.GetElementLocation("IconItem").X;
 
       // Get the number of items to display (only allow speciifc ratios
-      XmlNode background = skinHelper.GetElementNode("backgroundElementName");
+      XmlNode background = skinHelper.GetElementNode(backgroundElementName);
 
       if (background != null && background.Attributes.GetNamedItem("visibleItems") != null)
       {

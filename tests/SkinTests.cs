@@ -1,0 +1,243 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Windows.Forms;
+using NUtility;
+using NUtility.Base;
+using NUtility.Controls;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The plugin bases and skinned controls, drawn with the shipped skin (004_NUtility/skin/Default).
+    /// ChannelMenu below is the smallest hosted plugin.
+    /// </summary>
+    public class SkinTests
+    {
+        private readonly string data = TestData.Directory;
+        private readonly TestHost host = TestHost.Install();
+
+        /// <summary>A screen with the buttons "Main Menu" and "Refresh" beside a list of three channels.</summary>
+        private class ChannelMenu : SimpleButtonListPlugin
+        {
+            public readonly List<string> Activated = new List<string>();
+
+            protected override SkinHelper GetSkinHelper() { return new SkinHelper(Path.Combine("Demo2", "skin.xml")); }
+            protected override string[] GetButtonList() { return new[] { "Main Menu", "Refresh" }; }
+            protected override void PopulateList() { uiList.SetListObjects(Items("One", "Two", "Three"), 0); }
+            public override void ActivateItem(UiList.ListObject item) { Activated.Add((string)item["@name"]); }
+        }
+
+        [Fact]
+        public void ButtonListPluginMovesItsListSelectionAndActivatesOnEnter()
+        {
+            ChannelMenu menu = new ChannelMenu();
+            menu.Activate();
+            List<UiElement> elements = menu.GetRenderList();
+            Assert.Equal(new[] { "ListView", "ListPosition" }, Names(elements).Take(2));
+            Assert.Equal(3, Names(elements).Count(n => n.StartsWith("ui-list-item:")));
+            Assert.Equal(new[] { "ListSelectionMetaData", "ScreenButtonSelected", "ScreenButtonNormal" }, Names(elements).Skip(5));
+            Assert.Equal("One", Selected(elements));
+
+            // Right gives the list focus; the third Down is at the end of the list.
+            Press(menu.OnKeyDown, Keys.Right, Keys.Down, Keys.Down, Keys.Down, Keys.Up, Keys.Enter);
+            Assert.Equal("Two", Selected(menu.GetRenderList()));
+            Assert.Equal(new[] { "Two" }, menu.Activated);
+
+            // Left hands focus back to the buttons, so Up no longer moves the list.
+            Press(menu.OnKeyDown, Keys.Left, Keys.Up);
+            elements = menu.GetRenderList();
+            Assert.Equal("Two", Selected(elements));
+
+            using (Bitmap screen = Compose(elements))
+            {
+                screen.Save(Path.Combine(data, "ChannelMenu.png"), ImageFormat.Png);
+                // Left edge of the second list row, lit with the skin's Highlight colour.
+                Assert.Equal(Color.FromArgb(0x2F, 0x7F, 0xD0).ToArgb(), screen.GetPixel(600, 336).ToArgb());
+            }
+
+            Press(menu.OnKeyDown, Keys.Escape);
+            Assert.Equal("ActivateScreen(null)", host.Calls.Last());
+        }
+
+        [Fact]
+        public void MessageBoxReportsThePressedButtonAndCloses()
+        {
+            Recorder log = new Recorder();
+            Hashtable args = new Hashtable { { "@title", "Delete" }, { "@message", "Delete the recording?" } };
+            SimpleMessageBox box = new SimpleMessageBox(args, "Yes", "No", log);
+            box.Activate();
+            Assert.Equal(new[] { "MessageBox", "PopupCenterButtonSelected", "PopupCenterButtonNormal" }, Names(box.GetRenderList()));
+
+            Press(box.OnKeyDown, Keys.Right);
+            Assert.Equal(new[] { "MessageBox", "PopupCenterButtonNormal", "PopupCenterButtonSelected" }, Names(box.GetRenderList()));
+            Press(box.OnKeyDown, Keys.Return);
+            Assert.Equal(new[] { "No", "Closing" }, log.Log);
+            Assert.Equal("ActivatePopup(null)", host.Calls.Last());
+        }
+
+        [Fact]
+        public void ListPopupReturnsTheChosenOption()
+        {
+            Recorder log = new Recorder();
+            SimpleListPopup popup = new SimpleListPopup(new List<string> { "Red", "Green", "Blue" });
+            popup.SetPluginCallback(log);
+            popup.Activate();
+            List<string> names = Names(popup.GetRenderList());
+            Assert.Equal(new[] { "SelectListPopup", "ListView" }, names.Take(2));
+            Assert.Equal(3, names.Count(n => n.StartsWith("ui-list-item:")));
+
+            Press(popup.OnKeyDown, Keys.Down, Keys.Down, Keys.Up, Keys.Enter);
+            Assert.Equal(new[] { "SelectListItem=Green" }, log.Log);
+        }
+
+        [Fact]
+        public void EachListViewModeRendersItsItems()
+        {
+            SkinHelper skin = new SkinHelper(Path.Combine("Demo2", "skin.xml"));
+            string[] backgrounds = { "ListView", "CoversView", "IconView", "IconView" };
+            foreach (UiList.ViewMode mode in Enum.GetValues(typeof(UiList.ViewMode)))
+            {
+                UiList list = new UiList(new Recorder(), "View", "Item", new Hashtable(), skin, mode);
+                list.SetListObjects(Items("A", "B", "C", "D"), 2);
+                List<UiElement> elements = list.GetRenderList();
+                Assert.Equal(mode, list.GetViewMode());
+                Assert.Equal(backgrounds[(int)mode], elements[0].name);
+                Assert.Equal(4, elements.Count(e => e.name.StartsWith("ui-list-item:")));
+                Assert.Equal("C", Selected(elements));
+            }
+        }
+
+        [Fact]
+        public void ListViewPagesScrollsAndExitsAtItsEnds()
+        {
+            Recorder log = new Recorder();
+            UiList list = new UiList(log, "View", "Item", new Hashtable(), new SkinHelper(Path.Combine("Demo2", "skin.xml")), UiList.ViewMode.LIST);
+            list.SetListObjects(Items(Enumerable.Range(0, 12).Select(i => i.ToString()).ToArray()), 0);
+            // visibleItems="8" on ListView
+            Assert.Equal(8, Names(list.GetRenderList()).Count(n => n.StartsWith("ui-list-item:")));
+            Assert.False(list.NeedsRendering());
+
+            Press(list.OnKeyDown, Keys.PageDown);
+            Assert.True(list.NeedsRendering());
+            Assert.Equal("8", Selected(list.GetRenderList()));
+            Assert.Equal(1, list.GetVisibleIndex());
+
+            Press(list.OnKeyDown, Keys.PageDown, Keys.Down, Keys.PageUp, Keys.Up, Keys.Up, Keys.Up, Keys.Up, Keys.Left, Keys.Right, Keys.Enter);
+            Assert.Equal(new[] { "ExitDown", "ExitUp", "ExitLeft", "ExitRight", "Activate=0" }, log.Log);
+            Assert.Equal("0", Selected(list.GetRenderList()));
+            Assert.Equal(0, list.GetVisibleIndex());
+        }
+
+        [Fact]
+        public void ButtonStripShowsAndHides()
+        {
+            NewStyleButtonPlugin screen = new NewStyleButtonPlugin();
+            screen.Activate();
+            List<UiElement> elements = screen.GetRenderList();
+            Assert.Equal(new[] { "ButtonListHidden" }, Names(elements));
+            Assert.Equal(64u, elements[0].alpha);
+
+            Press(screen.OnKeyDown, Keys.Home);
+            Assert.Equal(new[] { "ButtonList" }, Names(screen.GetRenderList()));
+
+            // Escape first closes the open strip, then leaves the screen.
+            Press(screen.OnKeyDown, Keys.Escape);
+            Assert.Equal(new[] { "ButtonListHidden" }, Names(screen.GetRenderList()));
+            Press(screen.OnKeyDown, Keys.Escape);
+            Assert.Equal("ActivateScreen(null)", host.Calls.Last());
+        }
+
+        private static List<UiList.ListObject> Items(params string[] names)
+        {
+            return names.Select(n => (UiList.ListObject)new UiList.ListItem { properties = { { "@name", n } } }).ToList();
+        }
+
+        private static void Press(Func<KeyEventArgs, bool> onKeyDown, params Keys[] keys)
+        {
+            foreach (Keys key in keys)
+            {
+                onKeyDown(new KeyEventArgs(key));
+            }
+        }
+
+        private static List<string> Names(List<UiElement> elements)
+        {
+            return elements.Select(e => e.name).ToList();
+        }
+
+        /// <summary>The @name of the one list item drawn as selected: its name holds the item's arguments, then "True".</summary>
+        private static string Selected(List<UiElement> elements)
+        {
+            string name = elements.Single(e => e.name.StartsWith("ui-list-item:") && e.name.EndsWith("True")).name;
+            int start = name.IndexOf("@name_") + "@name_".Length;
+            return name.Substring(start, name.IndexOf('|', start) - start);
+        }
+
+        /// <summary>Draws a render list onto one screen-sized bitmap, each element at its place and alpha.</summary>
+        private static Bitmap Compose(List<UiElement> elements)
+        {
+            Size size = Size.Round(SkinHelper.GetScreenSize());
+            Bitmap screen = new Bitmap(size.Width, size.Height);
+            using (Graphics graphics = Graphics.FromImage(screen))
+            {
+                graphics.Clear(Color.Black);
+                foreach (UiElement element in elements)
+                {
+                    ImageAttributes attributes = new ImageAttributes();
+                    attributes.SetColorMatrix(new ColorMatrix { Matrix33 = element.alpha / 255f });
+                    graphics.DrawImage(element.image, SkinHelper.GetDisplayRect(element.relativeRect), 0, 0, element.image.Width, element.image.Height, GraphicsUnit.Pixel, attributes);
+                }
+            }
+            return screen;
+        }
+
+        private class Recorder : IPluginCallback, UiList.IUiListCallback
+        {
+            public readonly List<string> Log = new List<string>();
+
+            public void PluginCallback(object source, string command, object args) { Log.Add(args is string ? command + "=" + args : command); }
+            public void ActivateItem(UiList.ListObject item) { Log.Add("Activate=" + item["@name"]); }
+            public void SelectedItem(UiList.ListObject item) { }
+            public void ExitLeft() { Log.Add("ExitLeft"); }
+            public void ExitRight() { Log.Add("ExitRight"); }
+            public void ExitUp() { Log.Add("ExitUp"); }
+            public void ExitDown() { Log.Add("ExitDown"); }
+        }
+
+        /// <summary>
+        /// The host plugins reach through PluginHelperFactory: a proxy for IPluginHelper that
+        /// records each call as "Name(args)" and returns default values.
+        /// </summary>
+        private class TestHost : RealProxy
+        {
+            public readonly List<string> Calls = new List<string>();
+
+            private TestHost() : base(typeof(IPluginHelper)) { }
+
+            public static TestHost Install()
+            {
+                TestHost host = new TestHost();
+                PluginHelperFactory.SetPluginHelper((IPluginHelper)host.GetTransparentProxy());
+                return host;
+            }
+
+            public override IMessage Invoke(IMessage message)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)message;
+                Calls.Add(call.MethodName + "(" + string.Join(",", call.Args.Select(a => a ?? "null")) + ")");
+                Type type = ((MethodInfo)call.MethodBase).ReturnType;
+                object result = type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+    }
+}
