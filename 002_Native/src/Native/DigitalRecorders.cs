@@ -59,6 +59,45 @@ namespace Native
             return true;
         }
 
+        /// <summary>
+        /// Builds the graph over the tuner of that name.
+        /// </summary>
+        public unsafe bool BuildGraph(string tunerFilterName, out string message)
+        {
+            this.tunerFilterName = tunerFilterName;
+            pGB = CaptureGraph.Build(null, tunerFilterName, 0, out message);
+            if (pGB == null)
+            {
+                return false;
+            }
+            PreNetworkProviderConnect();
+            return true;
+        }
+
+        /// <summary>
+        /// Streams the tuned service into target (a file, or "LIVE&amp;" and a file); returns the
+        /// stream's handle, or 0 with the reason.
+        /// </summary>
+        public unsafe int StartStream(string target, out string reason)
+        {
+            if (!CaptureGraph.Record(pGB, nextStreamHandle, target, out reason))
+            {
+                return 0;
+            }
+            return nextStreamHandle++;
+        }
+
+        public unsafe bool StopStream(int streamHandle)
+        {
+            return CaptureGraph.StopRecord(pGB, streamHandle);
+        }
+
+        public unsafe void Stop()
+        {
+            CaptureGraph.Release(pGB);
+            pGB = null;
+        }
+
         public unsafe List<EPGEvent> GetEPGEvents(Dictionary<string, int> mappings)
         {
             // Returns null, not an empty list, when no EPG handler exists, so callers must check

@@ -146,8 +146,11 @@ namespace Native
             return null;
         }
 
-        private void AddVideoRenderer()
+        private unsafe void AddVideoRenderer()
         {
+            // The renderer named in the settings draws into the window the graph was given.
+            videoRenderer = VideoRenderer.CreateVideoRendererHelper(pGB);
+            videoRenderer.AddRendererToGraph(hwnd, 1);
         }
 
         private bool PlayVideoFileTS(IntPtr hwndIntPtr, string filename, out string message)

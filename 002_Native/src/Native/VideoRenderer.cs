@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Globalization;
 using NUtility;
 
@@ -131,10 +132,20 @@ namespace Native
 
         public virtual unsafe void ShowOSD(HBITMAP__* hbitmap)
         {
+            if (Surface != null)
+            {
+                // A copy of the image is kept, as the caller deletes the bitmap handle.
+                uint clear = GetClearColor();
+                Surface.SetOSD(Image.FromHbitmap((IntPtr)hbitmap), Color.FromArgb(255, (int)(clear >> 16) & 0xFF, (int)(clear >> 8) & 0xFF, (int)clear & 0xFF), alpha);
+            }
         }
 
         public virtual void HideOSD()
         {
+            if (Surface != null)
+            {
+                Surface.SetOSD(null, Color.Empty, alpha);
+            }
         }
 
         public virtual uint GetClearColor()
@@ -149,6 +160,8 @@ namespace Native
 
         public virtual void SetAspectRatio(string aspectRatioName)
         {
+            aspectRatioMode = aspectRatioName;
+            UpdateVideoWindowPosition();
         }
 
         public virtual string GetAspectRatioName()
@@ -166,8 +179,25 @@ namespace Native
             paused = false;
         }
 
+        /// <summary>
+        /// In "Auto" mode the video takes the largest rectangle of the source ratio centred in the
+        /// window; e.g. 16:9 in a 400x400 window gives 400x225 at y = 87.
+        /// </summary>
         public virtual void CorrectVideoAspectRatio(int sourceRatioX, int sourceRatioY)
         {
+            if (Surface == null || aspectRatioMode != "Auto" || sourceRatioX <= 0 || sourceRatioY <= 0)
+            {
+                return;
+            }
+            Rectangle window = Surface.ClientArea;
+            int width = window.Width;
+            int height = window.Width * sourceRatioY / sourceRatioX;
+            if (height > window.Height)
+            {
+                height = window.Height;
+                width = window.Height * sourceRatioX / sourceRatioY;
+            }
+            Surface.SetVideoArea(new Rectangle(window.X + (window.Width - width) / 2, window.Y + (window.Height - height) / 2, width, height));
         }
 
         public virtual unsafe void CaptureFrame(char* pszFilename)

@@ -1,0 +1,221 @@
+// Stand-in for the capture devices and the DirectShow capture graphs the recorders of 002_Native
+// build over them (tuner, crossbar, encoder, multiplexer and file writer). The devices are listed
+// in CaptureDevices.txt beside Native.dll. While a graph runs it writes a transport stream
+// (TransportStreamWriter) in real time to each file it records to, and beside each file the
+// "file:timing.info" lines "ms,byteOffset" (one a second) that VideoCutterTS reads; off Windows
+// that name is an ordinary file.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using NUtility;
+
+namespace Native
+{
+    /// <summary>
+    /// A capture device the stand-in offers: its kind (Analog, HDPVR, HDHomeRun or a digital
+    /// standard such as DVB-T), the filter name the recorders are built with, and its picture size.
+    /// </summary>
+    public class CaptureDevice
+    {
+        public string Kind;
+        public string Name;
+        public int Width;
+        public int Height;
+
+        /// <summary>
+        /// The lines "kind|name|WIDTHxHEIGHT" of CaptureDevices.txt in the program's folder.
+        /// </summary>
+        public static List<CaptureDevice> GetDevices()
+        {
+            List<CaptureDevice> devices = new List<CaptureDevice>();
+            string list = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CaptureDevices.txt");
+            if (!File.Exists(list))
+                return devices;
+            foreach (string line in File.ReadAllLines(list))
+            {
+                string[] fields = line.Split('|');
+                if (line.StartsWith("#") || fields.Length != 3)
+                    continue;
+                string[] size = fields[2].Split('x');
+                devices.Add(new CaptureDevice { Kind = fields[0].Trim(), Name = fields[1].Trim(), Width = int.Parse(size[0]), Height = int.Parse(size[1]) });
+            }
+            return devices;
+        }
+    }
+
+    internal class CaptureGraph
+    {
+        private readonly CaptureDevice device;
+        private readonly Dictionary<object, Output> outputs = new Dictionary<object, Output>();
+        private int bitrate = 2000000;
+        private int fps = 25;
+        private Thread thread;
+
+        private CaptureGraph(CaptureDevice device)
+        {
+            this.device = device;
+        }
+        /// <summary>
+        /// The graph over the instance-th device of that name (and kind, unless kind is null), as
+        /// the pointer the recorders keep; null, with the reason, when there is no such device.
+        /// </summary>
+        public static unsafe IGraphBuilder* Build(string kind, string name, int instance, out string message)
+        {
+            message = null;
+            List<CaptureDevice> devices = CaptureDevice.GetDevices().FindAll(d => d.Name == name && (kind == null || d.Kind == kind));
+            if (instance < 0 || instance >= devices.Count)
+            {
+                message = "No " + (kind ?? "capture") + " device named " + name + " (instance " + instance + ")";
+                return null;
+            }
+            return (IGraphBuilder*)Module1.Pin(new CaptureGraph(devices[instance]));
+        }
+
+        public static unsafe void Configure(IGraphBuilder* pGB, int bitrate, int fps)
+        {
+            CaptureGraph graph = (CaptureGraph)Module1.Target(pGB);
+            graph.bitrate = bitrate;
+            graph.fps = fps;
+        }
+
+        /// <summary>
+        /// Starts writing to target (a "LIVE&amp;" prefix is dropped), in place of what the graph
+        /// wrote under the same key; false, with the reason, when there is no graph or no file.
+        /// </summary>
+        public static unsafe bool Record(IGraphBuilder* pGB, object key, string target, out string reason)
+        {
+            reason = "No capture graph";
+            CaptureGraph graph = (CaptureGraph)Module1.Target(pGB);
+            if (graph == null)
+                return false;
+            Output output;
+            try
+            {
+                output = new Output(target.Replace("LIVE&", ""), new TransportStreamWriter(graph.device.Width, graph.device.Height));
+            }
+            catch (Exception e)
+            {
+                reason = e.Message;
+                Logger.Debug("Unable to record to " + target + ": " + reason);
+                return false;
+            }
+            reason = null;
+            lock (graph.outputs)
+            {
+                StopRecord(pGB, key);
+                graph.outputs[key] = output;
+                if (graph.thread == null)
+                {
+                    graph.thread = new Thread(graph.Run) { IsBackground = true, Name = "capture " + graph.device.Name };
+                    graph.thread.Start();
+                }
+            }
+            return true;
+        }
+
+        public static unsafe bool StopRecord(IGraphBuilder* pGB, object key)
+        {
+            CaptureGraph graph = (CaptureGraph)Module1.Target(pGB);
+            if (graph == null)
+                return false;
+            lock (graph.outputs)
+            {
+                Output output;
+                if (!graph.outputs.TryGetValue(key, out output))
+                    return false;
+                graph.outputs.Remove(key);
+                output.Close();
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Stops every output and frees the pointer.
+        /// </summary>
+        public static unsafe void Release(IGraphBuilder* pGB)
+        {
+            CaptureGraph graph = (CaptureGraph)Module1.Target(pGB);
+            if (graph == null)
+                return;
+            lock (graph.outputs)
+            {
+                foreach (Output output in graph.outputs.Values)
+                    output.Close();
+                graph.outputs.Clear();
+                graph.thread = null;
+            }
+            Module1.Free(pGB);
+        }
+
+        private void Run()
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            long frame = 0;
+            while (true)
+            {
+                lock (outputs)
+                {
+                    if (thread != Thread.CurrentThread)
+                        return;
+                    for (long due = clock.ElapsedMilliseconds * fps / 1000; frame <= due; frame++)
+                    {
+                        foreach (Output output in outputs.Values)
+                            output.Write(frame, fps, bitrate / 8 / fps);
+                    }
+                    foreach (Output output in outputs.Values)
+                        output.Flush();
+                }
+                Thread.Sleep(20);
+            }
+        }
+
+        private class Output
+        {
+            private readonly FileStream stream;
+            private readonly StreamWriter timing;
+            private readonly TransportStreamWriter writer;
+            private long firstFrame = -1;
+            private long nextTimingMs;
+
+            public Output(string file, TransportStreamWriter writer)
+            {
+                this.writer = writer;
+                stream = new FileStream(file, FileMode.Create, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete);
+                timing = new StreamWriter(new FileStream(file + ":timing.info", FileMode.Create, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete));
+            }
+
+            /// <summary>
+            /// Writes a frame (with PAT and PMT at the start and once a second), timestamped by the
+            /// graph's frame count, and a timing line for each second of this file.
+            /// </summary>
+            public void Write(long frame, int fps, int frameSize)
+            {
+                if (firstFrame < 0)
+                    firstFrame = frame;
+                long ms = (frame - firstFrame) * 1000 / fps;
+                if (ms >= nextTimingMs)
+                {
+                    timing.Write(ms + "," + stream.Position + "\r\n");
+                    nextTimingMs += 1000;
+                }
+                long pcr = frame * 90000 / fps;
+                byte[] data = writer.Frame(pcr, pcr + 9000, frameSize, (frame - firstFrame) % fps == 0);
+                stream.Write(data, 0, data.Length);
+            }
+
+            public void Flush()
+            {
+                stream.Flush();
+                timing.Flush();
+            }
+
+            public void Close()
+            {
+                stream.Dispose();
+                timing.Dispose();
+            }
+        }
+    }
+}
