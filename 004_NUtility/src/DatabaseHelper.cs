@@ -39,10 +39,12 @@ namespace NUtility
 
         public DbConnection GetConnection()
         {
-            SqliteConnection connection = new SqliteConnection("Data Source=" + GetDatabasePath() + ";Version=3;");
+            // Readers and writers on separate connections of one thread must not lock each other out:
+            // WAL, named in the connection string because Open otherwise sets the journal mode back
+            // to DELETE, which waits for every other connection to the file.
+            SqliteConnection connection = new SqliteConnection("Data Source=" + GetDatabasePath() + ";Version=3;Journal Mode=WAL;");
             connection.Open();
-            // Readers and writers on separate connections of one thread must not lock each other out.
-            using (DbCommand command = CreateCommand(connection, "PRAGMA journal_mode=WAL; PRAGMA busy_timeout=5000;"))
+            using (DbCommand command = CreateCommand(connection, "PRAGMA busy_timeout=5000;"))
             {
                 command.ExecuteNonQuery();
             }
