@@ -386,6 +386,26 @@ namespace NUtility
                         mappingInsertCommand.Parameters[4].DbType = DbType.Int32;
                         mappingInsertCommand.ExecuteNonQuery();
                     }
+
+                    // handle group memberships, when the channel's groups were read or set; an
+                    // unknown group name is created
+                    if (channel.groups != null)
+                    {
+                        groupMembershipDeleteCommand.Parameters[0].Value = channel.oid;
+                        groupMembershipDeleteCommand.ExecuteNonQuery();
+                        foreach (string group in channel.groups)
+                        {
+                            if (!groups.ContainsKey(group))
+                            {
+                                groupInsertCommand.Parameters[0].Value = group;
+                                groupInsertCommand.ExecuteNonQuery();
+                                groups[group] = Convert.ToInt32(dbHelper.GetNewIdentity(connection));
+                            }
+                            groupMembershipInsertCommand.Parameters[0].Value = channel.oid;
+                            groupMembershipInsertCommand.Parameters[1].Value = groups[group];
+                            groupMembershipInsertCommand.ExecuteNonQuery();
+                        }
+                    }
                 }
 
                 // Reached only if every statement succeeded. Any exception skips the commit, logs

@@ -125,9 +125,8 @@ namespace NUtility
 
                 cmd.Parameters[0].Value = uniqueID;
                 cmd.Parameters[0].DbType = DbType.String;
-                // The stored date is always the current time, and the createDate argument is
-                // ignored. PurgeOldDeletes therefore ages rows from the moment they were inserted.
-                cmd.Parameters[1].Value = DateTime.Now;
+                // PurgeOldDeletes ages rows from the createDate given here.
+                cmd.Parameters[1].Value = createDate;
                 cmd.Parameters[1].DbType = DbType.DateTime;
                 cmd.Parameters[2].Value = recurringOID;
                 cmd.Parameters[2].DbType = DbType.Int32;

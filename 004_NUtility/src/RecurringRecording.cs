@@ -1065,7 +1065,7 @@ namespace NUtility
             // scheduled recordings that are in the future because we don't want to destroy historical value
             try
             {
-                DbCommand cmd = helper.CreateCommand(conn, "DELETE from SCHEDULED_RECORDING where (recurrence_oid = " + oid + " or (recurrence_oid = 0 & quality = " + oid + ")) and start_time > ?");
+                DbCommand cmd = helper.CreateCommand(conn, "DELETE from SCHEDULED_RECORDING where (recurrence_oid = " + oid + " or (recurrence_oid = 0 and quality = " + oid + ")) and start_time > ?");
                 cmd.Parameters.Add(helper.GetDatabaseParameter("@start_time", DbType.DateTime));
                 // Only recordings starting after the current UTC time are deleted, so past entries
                 // stay.

@@ -34,8 +34,8 @@ namespace NUtility
     private int channelOID;
     private int captureSourceOID;
     private int recurrenceOID;
-    private string cachedEventDetails;
-    private string channelName;
+    private string cachedEventDetails="";
+    private string channelName="";
 
     private bool red;
     private bool green;
@@ -588,9 +588,9 @@ namespace NUtility
           System.Data.Common.DbCommand command = databaseHelper.CreateCommand(connection,
                             "insert into SCHEDULED_RECORDING (status, name, start_time, end_time, " +
                             "recurrence_oid, capture_source_oid, channel_oid, channel_name, " +
-                            "event_details, failure_reason, pre_padding, post_padding, quality, filename) values (" +
+                            "event_details, failure_reason, pre_padding, post_padding, quality, filename, red, green, yellow, blue) values (" +
                              (int)(status) + ", ?, ?, ?, " + recurrenceOID + ", " + captureSourceOID + ", " + channelOID +
-                             ", ?, ?, ?, " + prePadding + ", " + postPadding + ", " + (int)quality + ", ?)");
+                             ", ?, ?, ?, " + prePadding + ", " + postPadding + ", " + (int)quality + ", ?, ?, ?, ?, ?)");
           // The "?" placeholders are filled in the order the parameters are added, not by their
           // names. This order must match the order of the "?" marks in the SQL text.
           command.Parameters.Add(databaseHelper.GetDatabaseParameter("@name", System.Data.DbType.String));
@@ -615,6 +615,7 @@ namespace NUtility
           command.Parameters[5].DbType = System.Data.DbType.String;
           command.Parameters[6].Value = filename;
           command.Parameters[6].DbType = System.Data.DbType.String;
+          AddColourParameters(command);
 
           command.ExecuteNonQuery();
           oid = Convert.ToInt32(databaseHelper.GetNewIdentity(connection));
@@ -629,7 +630,7 @@ namespace NUtility
                             "channel_oid=" + channelOID + ", channel_name=?, " +
                             "event_details=?, failure_reason=?, " +
                             "pre_padding=" + prePadding + ", post_padding=" + postPadding + ", " +
-                            "quality=" + (int)quality + ", filename=? where oid=" + oid);
+                            "quality=" + (int)quality + ", filename=?, red=?, green=?, yellow=?, blue=? where oid=" + oid);
           command.Parameters.Add(databaseHelper.GetDatabaseParameter("@name", System.Data.DbType.String));
           command.Parameters.Add(databaseHelper.GetDatabaseParameter("@start_time", System.Data.DbType.DateTime));
           command.Parameters.Add(databaseHelper.GetDatabaseParameter("@end_time", System.Data.DbType.DateTime));
@@ -652,6 +653,7 @@ namespace NUtility
           command.Parameters[5].DbType = System.Data.DbType.String;
           command.Parameters[6].Value = filename;
           command.Parameters[6].DbType = System.Data.DbType.String;
+          AddColourParameters(command);
 
           command.ExecuteNonQuery();
         }
@@ -661,6 +663,22 @@ namespace NUtility
       {
         Logger.Error("Unexpected error saving scheduled recording: " + e.ToString());
         connection.Close();
+      }
+    }
+
+    /// <summary>
+    /// Adds the red, green, yellow and blue flags, stored as 'Y' or 'N', as the last four
+    /// parameters of the insert or update.
+    /// </summary>
+    private void AddColourParameters(System.Data.Common.DbCommand command)
+    {
+      bool[] flags = { red, green, yellow, blue };
+      string[] names = { "@red", "@green", "@yellow", "@blue" };
+      for (int i = 0; i < flags.Length; i++)
+      {
+        System.Data.Common.DbParameter parameter = DatabaseHelper.GetInstance().GetDatabaseParameter(names[i], System.Data.DbType.String);
+        parameter.Value = flags[i] ? "Y" : "N";
+        command.Parameters.Add(parameter);
       }
     }
     #endregion
