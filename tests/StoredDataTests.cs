@@ -1,0 +1,309 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.IO;
+using System.Linq;
+using NShared;
+using NUtility;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The stored-data jobs of NUtility on the shared test database, with its schema made by
+    /// UpdateManager.DoDatabaseUpdates.
+    /// </summary>
+    public class StoredDataTests
+    {
+        private readonly string data = TestData.Directory;
+        private static readonly DateTime Soon = DateTime.UtcNow.Date.AddDays(2).AddHours(20);
+
+        public StoredDataTests()
+        {
+            UpdateManager.DoDatabaseUpdates();
+        }
+
+        private static object Scalar(string sql)
+        {
+            DatabaseHelper helper = DatabaseHelper.GetInstance();
+            DbConnection connection = helper.GetConnection();
+            try
+            {
+                return helper.CreateCommand(connection, sql).ExecuteScalar();
+            }
+            finally
+            {
+                helper.FreeConnection(connection);
+            }
+        }
+
+        private static Channel SavedChannel(string name, params int[] captureSources)
+        {
+            Channel channel = new Channel { Name = name, Number = 7, Minor = 2 };
+            foreach (int source in captureSources)
+                channel.SetChannelMapping(source, new ChannelMapping(source, 40 + source, "<tuning><type>DVB-T</type><service_id>" + source + "</service_id></tuning>", 1));
+            channel.Save();
+            return channel;
+        }
+
+        /// <summary>
+        /// Nothing in the code stores EPG events (the guide sources do), so the rows are written
+        /// here; the columns left out take the schema's defaults.
+        /// </summary>
+        private static int SavedEvent(int channelOID, string title, DateTime start, string uniqueID)
+        {
+            DatabaseHelper helper = DatabaseHelper.GetInstance();
+            DbConnection connection = helper.GetConnection();
+            try
+            {
+                DbCommand insert = helper.CreateCommand(connection, "insert into EPG_EVENT (channel_oid, title, start_time, end_time, unique_id, genres) values (?, ?, ?, ?, ?, 'Drama;News')");
+                object[] values = { channelOID, title, start, start.AddHours(1), uniqueID };
+                DbType[] types = { DbType.Int32, DbType.String, DbType.DateTime, DbType.DateTime, DbType.String };
+                for (int i = 0; i < values.Length; i++)
+                {
+                    insert.Parameters.Add(helper.GetDatabaseParameter("@p" + i, types[i]));
+                    insert.Parameters[i].Value = values[i];
+                }
+                insert.ExecuteNonQuery();
+                return Convert.ToInt32(helper.GetNewIdentity(connection));
+            }
+            finally
+            {
+                helper.FreeConnection(connection);
+            }
+        }
+
+        private static ScheduledRecording SavedRecording(string name, RecordingStatus status, int recurrenceOID, string eventDetails)
+        {
+            string file = Path.Combine(TestData.Directory, name + ".ts");
+            File.WriteAllText(file, "");
+            ScheduledRecording recording = new ScheduledRecording
+            {
+                Name = name, Filename = file, Status = status, CaptureSourceOID = 900, ChannelOID = 3, ChannelName = "Three",
+                StartTime = Soon, EndTime = Soon.AddHours(1), RecurrenceOID = recurrenceOID, CachedEventDetails = eventDetails
+            };
+            recording.Save();
+            return recording;
+        }
+
+        [Fact]
+        public void StartSequenceMakesEveryTableAndUpdatesAreRepeatable()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "telbenor-newdb-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                SettingsHelper.SetDataDirectory(folder);
+                SettingsHelper.SetDatabaseFilename("capture.db3");
+                UpdateManager.DoDatabaseUpdates();
+
+                string[] tables = { "CHANNEL", "CHANNEL_MAPPING", "CHANNEL_GROUP", "CHANNEL_GROUP_NAME", "EPG_EVENT",
+                    "SCHEDULED_RECORDING", "RECURRING_RECORDING", "RECENTLY_DELETED", "VOD", "PLAYBACK_POSITION", "EPG_GENRE",
+                    "CAPTURE_SOURCE", "ANALOG_RECORDER", "HDPVR_RECORDER", "DIGITAL_RECORDER", "DIGITAL_RECORDER_LNB" };
+                foreach (string table in tables)
+                    Assert.Equal(1L, Scalar("select count(*) from sqlite_master where type='table' and name='" + table + "'"));
+                long version = (long)Scalar("PRAGMA user_version");
+                Assert.True(version >= 1);
+
+                // An older database: the updates run again over tables that hold data, twice.
+                VOD.SaveAll("old", new List<VOD> { new VOD { Name = "Kept" } });
+                Scalar("PRAGMA user_version = 0");
+                UpdateManager.DoDatabaseUpdates();
+                UpdateManager.DoDatabaseUpdates();
+                Assert.Equal(version, (long)Scalar("PRAGMA user_version"));
+                Assert.Equal("Kept", VOD.LoadAll().Single().Name);
+            }
+            finally
+            {
+                SettingsHelper.SetDataDirectory(data);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void ChannelsWithMappingsAndGroupsAreSavedLoadedAndDeleted()
+        {
+            Channel channel = SavedChannel("Channel Job", 11, 12);
+            Channel loaded = Channel.LoadByOID(channel.OID);
+            Assert.Equal("Channel Job", loaded.Name);
+            Assert.Equal("7.2", loaded.FormattedNumber);
+            Assert.Equal(2, loaded.Mappings.Count);
+            Assert.Equal(12, loaded.GetChannelMapping(12).SID);
+            Assert.Single(Channel.LoadForCaptureSource(11), c => c.OID == channel.OID);
+            Assert.Equal(channel.OID, Channel.LoadForFromTuning(loaded.GetChannelMapping(11).Tuning).OID);
+
+            loaded.Name = "Channel Job renamed";
+            loaded.Save();
+            Assert.Equal("Channel Job renamed", Channel.LoadByOID(channel.OID).Name);
+
+            Channel.SaveGroupMemberships("Job group", new List<Channel> { channel });
+            Assert.Contains("Job group", Channel.GetChannelGroups());
+            Assert.Equal(channel.OID, Channel.LoadForGroup("Job group").Single().OID);
+
+            loaded.DeleteMapping(11);
+            Assert.Null(Channel.LoadByOID(channel.OID).GetChannelMapping(11));
+            loaded.Delete();
+            Assert.Null(Channel.LoadByOID(channel.OID));
+            Assert.Empty(Channel.LoadForGroup("Job group"));
+        }
+
+        [Fact]
+        public void GuideQueriesFindEventsByChannelAndTime()
+        {
+            Channel channel = SavedChannel("Guide Channel", 21);
+            int first = SavedEvent(channel.OID, "Guide Show", Soon, "guide-1");
+            SavedEvent(channel.OID, "Guide Later", Soon.AddHours(1), "guide-2");
+
+            List<EPGEvent> window = EPGEvent.GetListingsForTimePeriodForChannel(channel, Soon.AddMinutes(30), Soon.AddMinutes(90));
+            Assert.Equal(new[] { "Guide Show", "Guide Later" }, window.Select(e => e.Title));
+            Assert.Equal(new[] { "Drama", "News" }, window[0].Genres);
+
+            Dictionary<Channel, List<EPGEvent>> guide = EPGEvent.GetListingsForTimePeriod(Soon.AddMinutes(70), Soon.AddMinutes(80));
+            Assert.Equal("Guide Later", guide.Single(g => g.Key.OID == channel.OID).Value.Single().Title);
+
+            Assert.Equal(first, EPGEvent.LoadByUniqueID("guide-1").OID);
+            Assert.Equal(Soon, EPGEvent.LoadByOID(first).StartTime);
+            Assert.Equal("guide-2", EPGEvent.LoadByName("Guide Later").Single().UniqueID);
+            Assert.Equal(first, EPGEvent.LoadByNameAndTime(channel.OID, "Guide Show", Soon.AddMinutes(-1), Soon.AddMinutes(1)).OID);
+            Assert.Equal(2, EPGEvent.LoadByNameLike("Guide").Count);
+        }
+
+        [Fact]
+        public void ScheduledRecordingsArePendingCompletedOrByStatus()
+        {
+            ScheduledRecording pending = SavedRecording("Pending job", RecordingStatus.STATUS_PENDING, 0, "");
+            ScheduledRecording completed = SavedRecording("Completed job", RecordingStatus.STATUS_COMPLETED, 0, "");
+            ScheduledRecording failed = SavedRecording("Failed job", RecordingStatus.STATUS_COMPLETED_WITH_ERROR, 0, "");
+
+            Assert.Contains(ScheduledRecording.LoadAll(true), r => r.OID == pending.OID);
+            Assert.DoesNotContain(ScheduledRecording.LoadAll(true), r => r.OID == completed.OID);
+            Assert.Equal(new[] { completed.OID, failed.OID },
+                ScheduledRecording.LoadCompleted().Select(r => r.OID).Where(o => o == completed.OID || o == failed.OID).OrderBy(o => o));
+            Assert.Contains(ScheduledRecording.LoadPendingForCaptureSource(900), r => r.OID == pending.OID);
+
+            pending.Status = RecordingStatus.STATUS_IN_PROGRESS;
+            pending.Save();
+            ScheduledRecording loaded = ScheduledRecording.LoadByOID(pending.OID);
+            Assert.Equal(RecordingStatus.STATUS_IN_PROGRESS, loaded.Status);
+            Assert.Equal(Soon, loaded.StartTime);
+            Assert.Equal("Three", loaded.ChannelName);
+
+            loaded.Delete();
+            Assert.Null(ScheduledRecording.LoadByOID(pending.OID));
+
+            // A completed recording whose file was renamed is saved under the new name while
+            // loading; one whose file is gone is dropped.
+            string renamed = Path.ChangeExtension(completed.Filename, ".mkv");
+            File.Move(completed.Filename, renamed);
+            Assert.Equal(renamed, ScheduledRecording.LoadByOID(completed.OID).Filename);
+            File.Delete(renamed);
+            Assert.Null(ScheduledRecording.LoadByOID(completed.OID));
+        }
+
+        [Fact]
+        public void RecurringRuleIsMadeFromAnEPGEventAndDeleted()
+        {
+            Channel channel = SavedChannel("Rule Channel", 31);
+            EPGEvent evt = EPGEvent.LoadByOID(SavedEvent(channel.OID, "Rule Show", Soon, "rule-1"));
+            RecurringRecording rule = new RecurringRecording
+            {
+                Name = evt.Title,
+                MatchRules = "<Rules><EPGTitle>" + evt.Title + "</EPGTitle><ChannelOID>" + evt.ChannelOID + "</ChannelOID><ChannelName>" + channel.Name +
+                    "</ChannelName><StartTime>" + evt.StartTime.ToString("o") + "</StartTime><EndTime>" + evt.EndTime.ToString("o") +
+                    "</EndTime><PrePadding>1</PrePadding><PostPadding>2</PostPadding><Quality>0</Quality><Keep>0</Keep></Rules>"
+            };
+            rule.Save();
+            ScheduledRecording episode = SavedRecording("Rule Show", RecordingStatus.STATUS_PENDING, rule.OID, evt.ToString());
+            RecentlyDeleted.AddRecentlyDeleted("rule-1", rule.OID, 0, DateTime.Now);
+
+            RecurringRecording loaded = RecurringRecording.LoadByOID(rule.OID);
+            Assert.Equal("Rule Show", loaded.EPGTitle);
+            Assert.Equal(channel.OID, loaded.Channel.OID);
+            Assert.Equal(evt.StartTime, loaded.StartTime);
+            Assert.Equal(rule.OID, loaded.Priority);
+            Assert.True(loaded.IsValid(ScheduledRecording.LoadByOID(episode.OID)));
+
+            loaded.Delete();
+            Assert.Null(RecurringRecording.LoadByOID(rule.OID));
+            Assert.Null(ScheduledRecording.LoadByOID(episode.OID));
+            Assert.DoesNotContain("rule-1", RecentlyDeleted.GetRecentlyDeleted());
+        }
+
+        [Fact]
+        public void DeletedRecordingIsRememberedUntilPurged()
+        {
+            ScheduledRecording recording = SavedRecording("Deleted job", RecordingStatus.STATUS_COMPLETED, 0, new EPGEvent(3, "Deleted job", "", "", Soon, Soon.AddHours(1), "deleted-1").ToString());
+            recording.Delete();
+            Assert.Contains("deleted-1", RecentlyDeleted.GetRecentlyDeleted());
+
+            RecentlyDeleted.PurgeOldDeletes();
+            Assert.Contains("deleted-1", RecentlyDeleted.GetRecentlyDeleted());
+        }
+
+        [Fact]
+        public void VODEntriesAreReplacedPerSourceAndLoaded()
+        {
+            VOD.SaveAll("vod-a", new List<VOD> { new VOD { Name = " Film A ", GroupName = "vod-films", URL = "a.ts" }, new VOD { Name = "Show A", GroupName = "vod-shows" } });
+            VOD.SaveAll("vod-b", new List<VOD> { new VOD { Name = "Film B", GroupName = "vod-films", Description = null } });
+
+            List<VOD> films = VOD.LoadAll("vod-films");
+            Assert.Equal(new[] { "Film A", "Film B" }, films.Select(v => v.Name));
+            Assert.Equal("a.ts", VOD.Load(films[0].OID).URL);
+
+            VOD.SaveAll("vod-a", new List<VOD>());
+            Assert.Equal(new[] { "Film B" }, VOD.LoadAll().Where(v => v.Source.StartsWith("vod-")).Select(v => v.Name));
+        }
+
+        [Fact]
+        public void RecordingWithoutChannelNameOrEventDetailsLoads()
+        {
+            ScheduledRecording recording = new ScheduledRecording { Name = "No details", StartTime = Soon, EndTime = Soon };
+            recording.Save();
+            Assert.NotNull(ScheduledRecording.LoadByOID(recording.OID));
+        }
+
+        [Fact]
+        public void ColourFlagsAreSaved()
+        {
+            ScheduledRecording recording = new ScheduledRecording { Name = "Colours", StartTime = Soon, EndTime = Soon, Red = true, Blue = true };
+            recording.Save();
+            ScheduledRecording loaded = ScheduledRecording.LoadByOID(recording.OID);
+            Assert.Equal(new[] { true, false, false, true }, new[] { loaded.Red, loaded.Green, loaded.Yellow, loaded.Blue });
+
+            loaded.Red = false;
+            loaded.Yellow = true;
+            loaded.Save();
+            loaded = ScheduledRecording.LoadByOID(recording.OID);
+            Assert.Equal(new[] { false, false, true, true }, new[] { loaded.Red, loaded.Green, loaded.Yellow, loaded.Blue });
+        }
+
+        [Fact]
+        public void ChannelGroupsAreSavedWithTheChannel()
+        {
+            Channel channel = SavedChannel("Grouped", 41);
+            channel.Groups = new List<string> { "Saved group" };
+            channel.Save();
+            Assert.Equal(new[] { "Saved group" }, Channel.LoadByOID(channel.OID).Groups);
+            Assert.Equal(channel.OID, Channel.LoadForGroup("Saved group").Single().OID);
+        }
+
+        [Fact]
+        public void DeletingARecurringRuleKeepsOneOffRecordings()
+        {
+            RecurringRecording rule = new RecurringRecording { Name = "Rule", MatchRules = "<Rules><ChannelOID>0</ChannelOID></Rules>" };
+            rule.Save();
+            ScheduledRecording oneOff = SavedRecording("One-off", RecordingStatus.STATUS_PENDING, 0, "");
+            rule.Delete();
+            Assert.NotNull(ScheduledRecording.LoadByOID(oneOff.OID));
+        }
+
+        [Fact]
+        public void RecentlyDeletedKeepsTheGivenCreateDate()
+        {
+            RecentlyDeleted.AddRecentlyDeleted("old-delete", 0, 2, DateTime.Now.AddDays(-200));
+            RecentlyDeleted.PurgeOldDeletes();
+            Assert.DoesNotContain("old-delete", RecentlyDeleted.GetRecentlyDeleted());
+        }
+    }
+}
