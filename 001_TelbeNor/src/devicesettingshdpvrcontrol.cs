@@ -8,7 +8,7 @@ namespace TelbeNor
 {
 	public partial class DeviceSettingsHDPVRControl : DeviceSettingsControl
 	{
-		private TelbeNor.Native.PlaybackNative playbackNative = null;
+		private Native.PlaybackNative playbackNative = null;
 		private int retune = 0;
 		private NShared.Visible.CaptureSource source = null;
 		private int streamHandle = 0;

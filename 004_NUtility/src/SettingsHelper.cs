@@ -540,6 +540,10 @@ namespace NUtility {
         }
 
         public string GetCountryName() {
+            // Off Windows there is no GeoID to ask for: the current region names the country.
+            if (!RuntimePlatform.IsWindows()) {
+                return RegionInfo.CurrentRegion.EnglishName;
+            }
             // GetUserGeoID with 16 (GEOCLASS_NATION) returns the user's nation GeoID; despite the
             // variable name it is not a text length.
             int copiedTextLength = GetUserGeoID(16);

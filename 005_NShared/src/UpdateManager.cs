@@ -2,6 +2,7 @@ using System;
 using System.Data.Common;
 
 using NUtility;
+using NShared.Visible;
 
 namespace NShared
 {
@@ -10,6 +11,7 @@ namespace NShared
     /// PRAGMA user_version holds the number of steps already applied; each missing step runs in
     /// order in its own transaction, so running the updates again changes nothing. A later change
     /// to the schema is a new step appended to Steps (e.g. "alter table ... add column ...").
+    /// Then a capture source is added for each capture device that has none yet.
     /// </summary>
     public class UpdateManager
     {
@@ -114,12 +116,47 @@ namespace NShared
             create table if not exists ANALOG_RECORDER (oid integer primary key autoincrement);
             create table if not exists HDPVR_RECORDER (oid integer primary key autoincrement);
             create table if not exists DIGITAL_RECORDER (oid integer primary key autoincrement);
-            create table if not exists DIGITAL_RECORDER_LNB (oid integer primary key autoincrement);"
+            create table if not exists DIGITAL_RECORDER_LNB (oid integer primary key autoincrement);",
+            // Step 2: what the capture sources and their recorders store (NShared.Visible.CaptureSource
+            // and the recorders' LoadConfiguration/SaveConfiguration). Step 1 made these tables with no
+            // columns to store anything in, so they are made anew, which also lets the step run again.
+            // A source's name is its device's name; recorder is the full name of the recorder's type.
+            @"drop table if exists CAPTURE_SOURCE;
+            create table CAPTURE_SOURCE (
+                oid integer primary key autoincrement,
+                name text not null default '',
+                source_type text not null default '',
+                recorder text not null default '');
+            drop table if exists ANALOG_RECORDER;
+            create table ANALOG_RECORDER (
+                oid integer primary key autoincrement,
+                capture_source_oid integer not null default 0,
+                device_instance integer not null default 0);
+            drop table if exists HDPVR_RECORDER;
+            create table HDPVR_RECORDER (
+                oid integer primary key autoincrement,
+                capture_source_oid integer not null default 0,
+                device_instance integer not null default 0);
+            drop table if exists DIGITAL_RECORDER;
+            create table DIGITAL_RECORDER (
+                oid integer primary key autoincrement,
+                capture_source_oid integer not null default 0,
+                common_interface text not null default '',
+                common_interface_instances integer not null default 0,
+                ini_file text not null default '',
+                diseqc text not null default '');
+            drop table if exists DIGITAL_RECORDER_LNB;
+            create table DIGITAL_RECORDER_LNB (
+                oid integer primary key autoincrement,
+                capture_source_oid integer not null default 0,
+                lnb_index integer not null default 0,
+                lnb text not null default '');"
         };
 
         /// <summary>
-        /// Brings the database up to the latest step. Called at start, after the data folder and
-        /// database file name are set and before anything reads the database.
+        /// Brings the database up to the latest step and adds the capture sources of new devices.
+        /// Called at start, after the data folder and database file name are set and before anything
+        /// reads the database.
         /// </summary>
         public static void DoDatabaseUpdates()
         {
@@ -137,6 +174,7 @@ namespace NShared
                     command.ExecuteNonQuery();
                     transaction.Commit();
                 }
+                CaptureSource.AddNewDevices();
             }
             catch (Exception ex)
             {

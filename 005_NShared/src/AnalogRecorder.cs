@@ -1,0 +1,37 @@
+using NUtility;
+
+namespace NShared
+{
+    /// <summary>
+    /// The recorder of an analog capture card (Native.AnalogRecorder). TelbeNor records beside its
+    /// live stream with the Native recorder's Record2.
+    /// </summary>
+    public class AnalogRecorder : SingleStreamRecorder
+    {
+        private Native.AnalogRecorder magic = new Native.AnalogRecorder();
+
+        public AnalogRecorder() : base("ANALOG_RECORDER")
+        {
+        }
+
+        public object GetMagic()
+        {
+            return magic;
+        }
+
+        protected override bool BuildGraph(ChannelMapping channelMapping, out string reason)
+        {
+            return magic.BuildGraph(deviceName, deviceInstance, out reason);
+        }
+
+        protected override bool Record(ChannelMapping channelMapping, string target)
+        {
+            return magic.Tune(channelMapping.tuning) && magic.Record(target);
+        }
+
+        protected override void StopGraph()
+        {
+            magic.Stop();
+        }
+    }
+}
