@@ -17,7 +17,9 @@ namespace NShared
     {
         /// <summary>
         /// Step 1 holds the tables the NUtility classes read and write and the tables TelbeNor's
-        /// -emptydb empties. Columns read without a null check are NOT NULL with a default.
+        /// -emptydb empties, with the columns the capture sources and their recorders store (a
+        /// source's name is its device's name; recorder is the full name of the recorder's type).
+        /// Columns read without a null check are NOT NULL with a default.
         /// CHANNEL_MAPPING has no oid, name or number, because it is read with "select *" joined
         /// to CHANNEL.
         /// </summary>
@@ -112,41 +114,25 @@ namespace NShared
             create table if not exists EPG_GENRE (oid integer primary key autoincrement);
             create table if not exists CAPTURE_SOURCE (
                 oid integer primary key autoincrement,
-                name text not null default '');
-            create table if not exists ANALOG_RECORDER (oid integer primary key autoincrement);
-            create table if not exists HDPVR_RECORDER (oid integer primary key autoincrement);
-            create table if not exists DIGITAL_RECORDER (oid integer primary key autoincrement);
-            create table if not exists DIGITAL_RECORDER_LNB (oid integer primary key autoincrement);",
-            // Step 2: what the capture sources and their recorders store (NShared.Visible.CaptureSource
-            // and the recorders' LoadConfiguration/SaveConfiguration). Step 1 made these tables with no
-            // columns to store anything in, so they are made anew, which also lets the step run again.
-            // A source's name is its device's name; recorder is the full name of the recorder's type.
-            @"drop table if exists CAPTURE_SOURCE;
-            create table CAPTURE_SOURCE (
-                oid integer primary key autoincrement,
                 name text not null default '',
                 source_type text not null default '',
                 recorder text not null default '');
-            drop table if exists ANALOG_RECORDER;
-            create table ANALOG_RECORDER (
+            create table if not exists ANALOG_RECORDER (
                 oid integer primary key autoincrement,
                 capture_source_oid integer not null default 0,
                 device_instance integer not null default 0);
-            drop table if exists HDPVR_RECORDER;
-            create table HDPVR_RECORDER (
+            create table if not exists HDPVR_RECORDER (
                 oid integer primary key autoincrement,
                 capture_source_oid integer not null default 0,
                 device_instance integer not null default 0);
-            drop table if exists DIGITAL_RECORDER;
-            create table DIGITAL_RECORDER (
+            create table if not exists DIGITAL_RECORDER (
                 oid integer primary key autoincrement,
                 capture_source_oid integer not null default 0,
                 common_interface text not null default '',
                 common_interface_instances integer not null default 0,
                 ini_file text not null default '',
                 diseqc text not null default '');
-            drop table if exists DIGITAL_RECORDER_LNB;
-            create table DIGITAL_RECORDER_LNB (
+            create table if not exists DIGITAL_RECORDER_LNB (
                 oid integer primary key autoincrement,
                 capture_source_oid integer not null default 0,
                 lnb_index integer not null default 0,
