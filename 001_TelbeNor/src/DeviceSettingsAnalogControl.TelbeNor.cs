@@ -6,6 +6,7 @@ namespace TelbeNor
     using Native;
     using System;
     using System.Collections.Generic;
+    using System.IO;
     using System.Drawing;
     using System.Windows.Forms;
     using System.ComponentModel;
@@ -339,7 +340,7 @@ namespace TelbeNor
 
 
             string directory = SettingsHelper.GetInstance().GetSetting("/Settings/Recording/RecordingDirectory", "c:\\temp");
-            if (!directory.EndsWith("\\")) directory += "\\";
+            if (!directory.EndsWith(Path.DirectorySeparatorChar.ToString())) directory += Path.DirectorySeparatorChar;
 
             // The file name uses streamCount + 1, so after each retune increments streamCount a
             // new live file is written. For example, the first start writes live-analog-1.ts.
@@ -466,7 +467,7 @@ namespace TelbeNor
                 ChannelMapping mapping = channel.GetChannelMapping(source.OID);
 
                 string directory = SettingsHelper.GetInstance().GetSetting("/Settings/Recording/RecordingDirectory", "c:\\temp");
-                if (!directory.EndsWith("\\")) directory += "\\";
+                if (!directory.EndsWith(Path.DirectorySeparatorChar.ToString())) directory += Path.DirectorySeparatorChar;
 
                 directory += "live-analog-" + (streamCount + 1) + ".ts";
                 string output = "LIVE&" + directory;

@@ -198,7 +198,7 @@ namespace TelbeNor
             ChannelMapping mapping = this.currentChannel.GetChannelMapping(source.OID);
 
             string temp = SettingsHelper.GetInstance().GetSetting("/Settings/Recording/RecordingDirectory", @"c:\temp");
-            if (!temp.EndsWith(@"\")) temp += @"\";
+            if (!temp.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString())) temp += System.IO.Path.DirectorySeparatorChar;
             // Each preview gets its own file, numbered from streamCount + 1, so a new stream never
             // writes into a file the player may still hold; streamCount only grows after playback
             // has started.
@@ -260,6 +260,10 @@ namespace TelbeNor
             {
                 ChannelMapping mapping = this.currentChannel.GetChannelMapping(source.OID);
                 recordingStreamHandle = source.Recorder.StartStream(mapping, filename, out reason);
+                if (recordingStreamHandle == 0)
+                {
+                    return false;
+                }
 
                 // The channel list is locked while recording so the preview cannot be switched
                 // away from the channel being recorded.
@@ -323,7 +327,7 @@ namespace TelbeNor
                 ChannelMapping mapping = channel.GetChannelMapping(source.OID);
 
                 string temp = SettingsHelper.GetInstance().GetSetting("/Settings/Recording/RecordingDirectory", @"c:\temp");
-                if (!temp.EndsWith(@"\")) temp += @"\";
+                if (!temp.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString())) temp += System.IO.Path.DirectorySeparatorChar;
                 temp += "live-digital-" + (this.streamCount + 1) + ".ts";
                 this.targetFile = temp;
 

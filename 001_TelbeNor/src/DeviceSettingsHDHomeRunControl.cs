@@ -117,7 +117,7 @@ namespace TelbeNor
       currentChannel = selectedChannel;
       ChannelMapping map = currentChannel.GetChannelMapping( source.OID );
       string recordingStorageDir = SettingsHelper.GetInstance().GetSetting( "/Settings/Recording/RecordingDirectory", "c:\\temp" );
-      if (!recordingStorageDir.EndsWith( "\\" )) recordingStorageDir += "\\";
+      if (!recordingStorageDir.EndsWith( Path.DirectorySeparatorChar.ToString() )) recordingStorageDir += Path.DirectorySeparatorChar;
       // With streamCount 0 this gives "live-hdhr-1.ts". The count grows only after playback
       // starts, so a failed start reuses the name.
       string recordingFilename = recordingStorageDir + @"live-hdhr-" + (streamCount + 1) + ".ts";
@@ -172,6 +172,10 @@ namespace TelbeNor
       {
         ChannelMapping map = currentChannel.GetChannelMapping( source.OID );
         recordingStreamHandle = source.Recorder.StartStream( map, filename, out reason );
+        if (recordingStreamHandle == 0)
+        {
+          return false;
+        }
         listViewChannels.Enabled = false;
         return true;
       }
@@ -229,7 +233,7 @@ namespace TelbeNor
         ChannelMapping toMap = selectedChannel.GetChannelMapping( source.OID );
         string targetURI;
         string recordingStorageDir = SettingsHelper.GetInstance().GetSetting( "/Settings/Recording/RecordingDirectory", "c:\\temp" );
-        if (!recordingStorageDir.EndsWith( "\\" )) recordingStorageDir += "\\";
+        if (!recordingStorageDir.EndsWith( Path.DirectorySeparatorChar.ToString() )) recordingStorageDir += Path.DirectorySeparatorChar;
         string recordingFilename = recordingStorageDir + @"live-hdhr-" + (streamCount + 1) + ".ts";
         targetFile = recordingFilename;
         targetURI = "LIVE&" + recordingFilename;

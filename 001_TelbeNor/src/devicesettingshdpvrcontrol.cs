@@ -318,9 +318,9 @@ namespace TelbeNor
 				String toSave = SettingsHelper.GetInstance().GetSetting("/Settings/Recording/RecordingDirectory", "c:\\temp");
 				// The directory setting may or may not end in a backslash, so one is added before
 				// the file name.
-				if (!toSave.EndsWith("\\"))
+				if (!toSave.EndsWith(Path.DirectorySeparatorChar.ToString()))
 				{
-					toSave += "\\";
+					toSave += Path.DirectorySeparatorChar;
 				}
 				// Each stream gets a new numbered file, so the file still in use is never reused.
 				// For example, with streamCount 2 and directory "c:\temp" this gives
@@ -620,9 +620,9 @@ namespace TelbeNor
 			replacementChannel.Save();
 
 			String toSave = SettingsHelper.GetInstance().GetSetting("/Settings/Recording/RecordingDirectory", "c:\\temp");
-			if (!toSave.EndsWith("\\"))
+			if (!toSave.EndsWith(Path.DirectorySeparatorChar.ToString()))
 			{
-				toSave += "\\";
+				toSave += Path.DirectorySeparatorChar;
 			}
 			toSave += "live-hdpvr-" + (streamCount + 1) + ".ts";
 			targetFile = toSave;

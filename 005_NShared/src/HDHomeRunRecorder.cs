@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Windows.Forms;
 
 using NUtility;
 
@@ -7,11 +8,36 @@ namespace NShared
     /// <summary>
     /// The recorder of an HDHomeRun network tuner (Native.HDHomeRunCapture): each stream has its
     /// own capture on one of the device's tuners, so streams of any channels run side by side; a
-    /// switch retunes the stream's capture and moves it to the new file under a new handle.
+    /// switch retunes the stream's capture and moves it to the new file under a new handle. Its
+    /// channels come from a scan of the device's channel map, which is all its settings form holds.
     /// </summary>
-    public class HDHomeRunRecorder : RecorderBase
+    public class HDHomeRunRecorder : RecorderBase, IChannelScannerSource
     {
         private Dictionary<int, Native.HDHomeRunCapture> captures = new Dictionary<int, Native.HDHomeRunCapture>();
+
+        public override Form GetSettingsForm()
+        {
+            return GetScanningForm();
+        }
+
+        public IChannelScanner GetChannelScanner(Dictionary<string, object> scanningParameters, out string reason)
+        {
+            reason = "";
+            return new HDHomeRunChannelScanner(captureSourceOID, deviceName);
+        }
+
+        /// <summary>
+        /// None: the scan goes over the device's channels.
+        /// </summary>
+        public Dictionary<string, string> GetChannelScannerParameters()
+        {
+            return new Dictionary<string, string>();
+        }
+
+        public List<object> GetChannelScannerParameterOptions(string parameterName)
+        {
+            return new List<object>();
+        }
 
         public override string GetMultiAvailable()
         {

@@ -148,9 +148,17 @@ namespace NShared
             return null;
         }
 
+        /// <summary>
+        /// The channel scan of a recorder that is an IChannelScannerSource; none for the others.
+        /// </summary>
         public Form GetScanningForm()
         {
-            return null;
+            IChannelScannerSource scannerSource = this as IChannelScannerSource;
+            if (scannerSource == null)
+            {
+                return null;
+            }
+            return new ChannelScanForm(scannerSource, deviceName);
         }
 
         /// <summary>

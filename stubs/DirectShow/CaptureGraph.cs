@@ -3,19 +3,36 @@
 // in CaptureDevices.txt beside Native.dll. While a graph runs it writes a transport stream
 // (TransportStreamWriter) in real time to each file it records to, and beside each file the
 // "file:timing.info" lines "ms,byteOffset" (one a second) that VideoCutterTS reads; off Windows
-// that name is an ordinary file.
+// that name is an ordinary file. A tuner carries the services listed for it; the stream holds the
+// tuned service.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using System.Xml;
 using NUtility;
 
 namespace Native
 {
     /// <summary>
+    /// A service a tuner receives: the frequency (kHz) of its multiplex, its ids, its DVB service
+    /// type and its name.
+    /// </summary>
+    public class TunerService
+    {
+        public int Frequency;
+        public int ServiceId;
+        public int Tsid;
+        public int Onid;
+        public int ServiceType;
+        public string Name;
+    }
+
+    /// <summary>
     /// A capture device the stand-in offers: its kind (Analog, HDPVR, HDHomeRun or a digital
-    /// standard such as DVB-T), the filter name the recorders are built with, and its picture size.
+    /// standard such as DVB-T), the filter name the recorders are built with, its picture size and,
+    /// for a tuner, the services it receives.
     /// </summary>
     public class CaptureDevice
     {
@@ -23,9 +40,11 @@ namespace Native
         public string Name;
         public int Width;
         public int Height;
+        public List<TunerService> Services = new List<TunerService>();
 
         /// <summary>
-        /// The lines "kind|name|WIDTHxHEIGHT" of CaptureDevices.txt in the program's folder.
+        /// The lines "kind|name|WIDTHxHEIGHT[|services]" of CaptureDevices.txt in the program's
+        /// folder; services are "frequency:service_id:tsid:onid:service_type:name", separated by ';'.
         /// </summary>
         public static List<CaptureDevice> GetDevices()
         {
@@ -36,10 +55,23 @@ namespace Native
             foreach (string line in File.ReadAllLines(list))
             {
                 string[] fields = line.Split('|');
-                if (line.StartsWith("#") || fields.Length != 3)
+                if (line.StartsWith("#") || fields.Length < 3)
                     continue;
                 string[] size = fields[2].Split('x');
-                devices.Add(new CaptureDevice { Kind = fields[0].Trim(), Name = fields[1].Trim(), Width = int.Parse(size[0]), Height = int.Parse(size[1]) });
+                CaptureDevice device = new CaptureDevice { Kind = fields[0].Trim(), Name = fields[1].Trim(), Width = int.Parse(size[0]), Height = int.Parse(size[1]) };
+                foreach (string entry in (fields.Length > 3 ? fields[3] : "").Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] values = entry.Split(new char[] { ':' }, 6);
+                    TunerService service = new TunerService();
+                    service.Frequency = int.Parse(values[0]);
+                    service.ServiceId = int.Parse(values[1]);
+                    service.Tsid = int.Parse(values[2]);
+                    service.Onid = int.Parse(values[3]);
+                    service.ServiceType = int.Parse(values[4]);
+                    service.Name = values[5];
+                    device.Services.Add(service);
+                }
+                devices.Add(device);
             }
             return devices;
         }
@@ -52,6 +84,8 @@ namespace Native
         private int bitrate = 2000000;
         private int fps = 25;
         private Thread thread;
+        private int frequency;
+        private TunerService service;
 
         private CaptureGraph(CaptureDevice device)
         {
@@ -81,6 +115,68 @@ namespace Native
         }
 
         /// <summary>
+        /// Tunes to the tuning's /tuning/locator/frequency and, when it names one, the service of
+        /// /tuning/service_id there; false when there is no graph or no such service.
+        /// </summary>
+        public static unsafe bool Tune(IGraphBuilder* pGB, string tuning)
+        {
+            CaptureGraph graph = (CaptureGraph)Module1.Target(pGB);
+            if (graph == null)
+            {
+                return false;
+            }
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(tuning);
+            XmlNode frequency = doc.SelectSingleNode("/tuning/locator/frequency");
+            XmlNode serviceId = doc.SelectSingleNode("/tuning/service_id");
+            graph.frequency = frequency == null ? 0 : int.Parse(frequency.InnerText);
+            graph.service = null;
+            foreach (TunerService service in Services(pGB))
+            {
+                if (serviceId != null && service.ServiceId == int.Parse(serviceId.InnerText))
+                {
+                    graph.service = service;
+                }
+            }
+            return serviceId == null || graph.service != null;
+        }
+
+        /// <summary>
+        /// The services on the tuned frequency.
+        /// </summary>
+        public static unsafe List<TunerService> Services(IGraphBuilder* pGB)
+        {
+            List<TunerService> services = new List<TunerService>();
+            CaptureGraph graph = (CaptureGraph)Module1.Target(pGB);
+            if (graph == null)
+            {
+                return services;
+            }
+            foreach (TunerService service in graph.device.Services)
+            {
+                if (service.Frequency == graph.frequency)
+                {
+                    services.Add(service);
+                }
+            }
+            return services;
+        }
+
+        /// <summary>
+        /// The channels the tuner can tune (its channel map), as tunings: the UHF channels 21 to 69
+        /// of 8 MHz.
+        /// </summary>
+        public static List<string> Channels()
+        {
+            List<string> channels = new List<string>();
+            for (int channel = 21; channel <= 69; channel++)
+            {
+                channels.Add("<tuning><type>DVB-T</type><locator><frequency>" + (306000 + channel * 8000) + "</frequency><bandwidth>8</bandwidth></locator></tuning>");
+            }
+            return channels;
+        }
+
+        /// <summary>
         /// Starts writing to target (a "LIVE&amp;" prefix is dropped), in place of what the graph
         /// wrote under the same key; false, with the reason, when there is no graph or no file.
         /// </summary>
@@ -93,7 +189,8 @@ namespace Native
             Output output;
             try
             {
-                output = new Output(target.Replace("LIVE&", ""), new TransportStreamWriter(graph.device.Width, graph.device.Height));
+                output = new Output(target.Replace("LIVE&", ""), new TransportStreamWriter(graph.device.Width, graph.device.Height,
+                    graph.service == null ? 1 : graph.service.ServiceId, graph.service == null ? 1 : graph.service.Tsid));
             }
             catch (Exception e)
             {

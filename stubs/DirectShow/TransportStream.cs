@@ -1,5 +1,6 @@
 // Stand-in for the MPEG-2 transport stream multiplexer of the capture graphs and the timestamp
-// reading of the playback graph's demultiplexer. The stream holds one program: PAT, PMT and an
+// reading of the playback graph's demultiplexer. The stream holds one program (the tuned service's
+// number in a PAT of its transport stream id): PAT, PMT and an
 // MPEG-2 video PES per frame (the headers of a frame and zero stuffing; no picture is coded), with
 // a PTS in each PES and a PCR in its first packet.
 using System;
@@ -17,11 +18,15 @@ namespace Native
         private readonly Dictionary<int, int> continuity = new Dictionary<int, int>();
         private readonly int width;
         private readonly int height;
+        private readonly int program;
+        private readonly int tsid;
 
-        public TransportStreamWriter(int width, int height)
+        public TransportStreamWriter(int width, int height, int program, int tsid)
         {
             this.width = width;
             this.height = height;
+            this.program = program;
+            this.tsid = tsid;
         }
 
         /// <summary>
@@ -32,8 +37,8 @@ namespace Native
             MemoryStream output = new MemoryStream();
             if (withTables)
             {
-                Packetize(output, 0, Section(0x00, new byte[] { 0x00, 0x01, 0xE0 | (PmtPid >> 8), PmtPid & 0xFF }), -1);
-                Packetize(output, PmtPid, Section(0x02, new byte[] { 0xE0 | (VideoPid >> 8), VideoPid & 0xFF, 0xF0, 0x00,
+                Packetize(output, 0, Section(0x00, tsid, new byte[] { (byte)(program >> 8), (byte)program, 0xE0 | (PmtPid >> 8), PmtPid & 0xFF }), -1);
+                Packetize(output, PmtPid, Section(0x02, program, new byte[] { 0xE0 | (VideoPid >> 8), VideoPid & 0xFF, 0xF0, 0x00,
                     0x02, 0xE0 | (VideoPid >> 8), VideoPid & 0xFF, 0xF0, 0x00 }), -1);
             }
             byte[] pes = new byte[14 + Math.Max(payloadSize, 34)];
@@ -56,18 +61,18 @@ namespace Native
         }
 
         /// <summary>
-        /// A PSI section with its table id, table id extension 1, version 0 and CRC, after a
-        /// pointer field.
+        /// A PSI section with its table id, table id extension, version 0 and CRC, after a pointer
+        /// field.
         /// </summary>
-        private static byte[] Section(int tableId, byte[] body)
+        private static byte[] Section(int tableId, int extension, byte[] body)
         {
             int length = 5 + body.Length + 4;
             byte[] section = new byte[1 + 3 + length];
             section[1] = (byte)tableId;
             section[2] = (byte)(0xB0 | (length >> 8));
             section[3] = (byte)length;
-            section[4] = 0x00;
-            section[5] = 0x01;
+            section[4] = (byte)(extension >> 8);
+            section[5] = (byte)extension;
             section[6] = 0xC1;
             body.CopyTo(section, 9);
             uint crc = Crc32(section, 1, section.Length - 5);

@@ -51,12 +51,21 @@ namespace Native
             return new DigitalRecorderBase();
         }
 
-        public virtual bool Tune(string tuning)
+        /// <summary>
+        /// Tunes to the tuning's multiplex and service; false when the tuner has no such service.
+        /// </summary>
+        public virtual unsafe bool Tune(string tuning)
         {
-            // Only stores the tuning string and always reports success; subclasses shown here do
-            // not override it.
             currentTuning = tuning;
-            return true;
+            return CaptureGraph.Tune(pGB, tuning);
+        }
+
+        /// <summary>
+        /// The services found on the tuned multiplex.
+        /// </summary>
+        public unsafe List<TunerService> GetServices()
+        {
+            return CaptureGraph.Services(pGB);
         }
 
         /// <summary>

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Native
 {
     public class HDHomeRunCapture
@@ -28,10 +30,29 @@ namespace Native
             pGB = null;
         }
 
-        public bool Tune(string tuning)
+        /// <summary>
+        /// Tunes to the tuning's channel and service; false when the tuner has no such service.
+        /// </summary>
+        public unsafe bool Tune(string tuning)
         {
-            // Always reports success without storing the tuning string.
-            return true;
+            currentTuning = tuning;
+            return CaptureGraph.Tune(pGB, tuning);
+        }
+
+        /// <summary>
+        /// The services found on the tuned channel.
+        /// </summary>
+        public unsafe List<TunerService> GetServices()
+        {
+            return CaptureGraph.Services(pGB);
+        }
+
+        /// <summary>
+        /// The tunings of the channels of the device's channel map.
+        /// </summary>
+        public List<string> GetChannels()
+        {
+            return CaptureGraph.Channels();
         }
     }
 }
