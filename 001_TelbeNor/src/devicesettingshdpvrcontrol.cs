@@ -636,6 +636,9 @@ namespace TelbeNor
 				Logger.Debug("ERROR: " + reason);
 				return false;
 			}
+			// The next input switch writes a new file, so the one the device writes now is the one
+			// it deletes.
+			streamCount++;
 
 			if(showPreview)
 			{
