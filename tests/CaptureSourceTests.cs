@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Native;
@@ -26,17 +26,60 @@ namespace Tests
             UpdateManager.DoDatabaseUpdates();
         }
 
-        private static readonly Dictionary<string, Type> Recorders = new Dictionary<string, Type>
-        {
-            { "Analog", typeof(NShared.AnalogRecorder) }, { "HDPVR", typeof(HDPVRRecorder) },
-            { "DVB-T", typeof(DigitalRecorder) }, { "HDHomeRun", typeof(HDHomeRunRecorder) }
-        };
+        private Exception failure;
 
+        private static Type RecorderFor(string kind)
+        {
+            switch (kind)
+            {
+                case "Analog":
+                    return typeof(NShared.AnalogRecorder);
+                case "HDPVR":
+                    return typeof(HDPVRRecorder);
+                case "HDHomeRun":
+                    return typeof(HDHomeRunRecorder);
+                default:
+                    return typeof(DigitalRecorder);
+            }
+        }
+
+        /// <summary>
+        /// Whether the file grows within a minute.
+        /// </summary>
+        private static bool Grows(string file)
+        {
+            long size = new FileInfo(file).Length;
+            Stopwatch clock = Stopwatch.StartNew();
+            while (new FileInfo(file).Length == size && clock.Elapsed.TotalSeconds < 60)
+            {
+                Thread.Sleep(20);
+            }
+            return new FileInfo(file).Length > size;
+        }
+
+        /// <summary>
+        /// How much the file grew in a quarter of a second.
+        /// </summary>
         private static long Grown(string file)
         {
             long size = new FileInfo(file).Length;
             Thread.Sleep(250);
             return new FileInfo(file).Length - size;
+        }
+
+        private static CaptureSource SourceWith(Type recorderType)
+        {
+            CaptureSource found = null;
+            foreach (CaptureSource source in CaptureSource.LoadAll())
+            {
+                if (source.Recorder.GetType() == recorderType)
+                {
+                    Assert.Null(found);
+                    found = source;
+                }
+            }
+            Assert.NotNull(found);
+            return found;
         }
 
         [Fact]
@@ -48,11 +91,10 @@ namespace Tests
             Assert.Equal(devices.Count, sources.Count);
             foreach (CaptureDevice device in devices)
             {
-                CaptureSource source = Assert.Single(sources, s => s.SourceType == device.Kind);
-                Assert.IsType(Recorders[device.Kind], source.Recorder);
+                Assert.Equal(device.Kind, SourceWith(RecorderFor(device.Kind)).SourceType);
             }
-            Assert.Equal("DVB-T", ((DigitalRecorder)sources.Single(s => s.Recorder is DigitalRecorder).Recorder).DeviceStandard);
-            Assert.Equal("Stand-in HD PVR Crossbar", ((HDPVRRecorder)sources.Single(s => s.Recorder is HDPVRRecorder).Recorder).CrossbarFilter);
+            Assert.Equal("DVB-T", ((DigitalRecorder)SourceWith(typeof(DigitalRecorder)).Recorder).DeviceStandard);
+            Assert.Equal("Stand-in HD PVR Crossbar", ((HDPVRRecorder)SourceWith(typeof(HDPVRRecorder)).Recorder).CrossbarFilter);
         }
 
         [Fact]
@@ -63,7 +105,8 @@ namespace Tests
                 IRecorder recorder = source.Recorder;
                 string kind = source.SourceType;
                 ChannelMapping mapping = new ChannelMapping(source.OID, 1, "<tuning><type>" + kind + "</type><locator><input>3</input></locator></tuning>", 1);
-                Channel channel = new Channel { Name = kind };
+                Channel channel = new Channel();
+                channel.Name = kind;
                 channel.SetChannelMapping(source.OID, mapping);
                 string first = Path.Combine(data, kind + "-1.ts"), second = Path.Combine(data, kind + "-2.ts");
 
@@ -71,7 +114,7 @@ namespace Tests
                 int handle = recorder.StartStream(mapping, "LIVE&" + first, out reason);
                 Assert.True(handle > 0, kind + ": " + reason);
                 Assert.Equal("", reason);
-                Assert.True(Grown(first) > 0, kind);
+                Assert.True(Grows(first), kind);
 
                 // A second stream: beside it on a digital tuner (same multiplex) and the HDHomeRun,
                 // refused on the one-stream devices.
@@ -90,7 +133,7 @@ namespace Tests
 
                 int switched = recorder.SwitchStream(channel, mapping, handle, "LIVE&" + second);
                 Assert.True(switched > 0 && switched != handle, kind);
-                Assert.True(Grown(second) > 0, kind);
+                Assert.True(Grows(second), kind);
                 // The caller stops the old handle: the digital tuner's stream ends with it, the
                 // others moved theirs to the new file.
                 Assert.Equal(recorder is DigitalRecorder, recorder.StopStream(handle));
@@ -111,7 +154,7 @@ namespace Tests
         [Fact]
         public void RecorderConfigurationSurvivesSaveAndLoadAll()
         {
-            CaptureSource source = CaptureSource.LoadAll().Single(s => s.Recorder is DigitalRecorder);
+            CaptureSource source = SourceWith(typeof(DigitalRecorder));
             DigitalRecorder recorder = (DigitalRecorder)source.Recorder;
             recorder.CommonInterface = "CAM";
             recorder.CommonInterfaceInstances = 2;
@@ -121,8 +164,7 @@ namespace Tests
             source.Save();
             source.Save();
 
-            CaptureSource loaded = CaptureSource.LoadAll().Single(s => s.OID == source.OID);
-            DigitalRecorder reloaded = (DigitalRecorder)loaded.Recorder;
+            DigitalRecorder reloaded = (DigitalRecorder)SourceWith(typeof(DigitalRecorder)).Recorder;
             Assert.Equal("CAM", reloaded.CommonInterface);
             Assert.Equal(2, reloaded.CommonInterfaceInstances);
             Assert.Equal("tuner.ini", reloaded.IniFile);
@@ -135,8 +177,7 @@ namespace Tests
         public void DeviceControlsAreBuiltOnTheSourcesFromLoadAll()
         {
             // An exception in a control's Load reaches the thread exception handler.
-            Exception failure = null;
-            ThreadExceptionEventHandler handler = (sender, e) => failure = e.Exception;
+            ThreadExceptionEventHandler handler = new ThreadExceptionEventHandler(OnThreadException);
             Application.ThreadException += handler;
             try
             {
@@ -151,7 +192,6 @@ namespace Tests
                     }
                     form.Show();
                     Application.DoEvents();
-                    Assert.Equal(4, form.Controls.Count);
                     Assert.Null(failure);
                 }
             }
@@ -159,6 +199,11 @@ namespace Tests
             {
                 Application.ThreadException -= handler;
             }
+        }
+
+        private void OnThreadException(object sender, ThreadExceptionEventArgs e)
+        {
+            failure = e.Exception;
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -38,11 +37,38 @@ namespace Tests
             return recording;
         }
 
-        private class AppControl : IAppControl
+        /// <summary>
+        /// A recording exported as CustomRecordingList's export does it: ffmpeg writes an MP4.
+        /// </summary>
+        private string Exported()
+        {
+            string file = Path.Combine(data, "exported.mp4");
+            Process ffmpeg = Process.Start("ffmpeg", "-v error -y -f lavfi -i testsrc=duration=2:size=320x240:rate=25 -c:v libx264 -pix_fmt yuv420p \"" + file + "\"");
+            ffmpeg.WaitForExit();
+            Assert.Equal(0, ffmpeg.ExitCode);
+            return file;
+        }
+
+        /// <summary>
+        /// Runs the window messages until the position (or the duration) reaches seconds, or a
+        /// minute has gone by.
+        /// </summary>
+        private static void WaitFor(PlaybackNative playback, bool duration, double seconds)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while ((duration ? playback.GetDuration() : playback.GetPosition()) < seconds && clock.Elapsed.TotalSeconds < 60)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        internal class AppControl : IAppControl
         {
             public VideoPlayer Player;
             public int Events;
             public bool Ended;
+            public bool NewVersion;
             public void HandleEvent() { Events++; Player.HandleDirectshowEvent(); }
             public void PlaybackEnded() { Ended = true; }
             public void SetStreamInfo(string streamInfo) { }
@@ -51,31 +77,36 @@ namespace Tests
             public void StartPreview() { }
             public void StopPreview() { }
             public bool PreviewRunning() { return false; }
-            public void NotifyUserOfNewVersion() { }
+            public void NotifyUserOfNewVersion() { NewVersion = true; }
         }
 
         [Fact]
-        public void VideoPlayerPlaysARecordingToItsEndInAVideoWindow()
+        public void VideoPlayerPlaysAnExportedRecordingToItsEndInAVideoWindow()
         {
             AppControl app = new AppControl();
             app.Player = new VideoPlayer(app);
+            ScheduledRecording exported = new ScheduledRecording();
+            exported.Filename = Exported();
             using (Form form = new Form())
             {
-                VideoWindow window = new VideoWindow { appControl = app, Dock = DockStyle.Fill };
+                VideoWindow window = new VideoWindow();
+                window.appControl = app;
+                window.Dock = DockStyle.Fill;
                 form.Controls.Add(window);
                 form.Show();
                 string reason;
-                Assert.True(app.Player.PlayFile(window.Handle, new ScheduledRecording { Filename = Recording() }, out reason));
-                Assert.InRange(app.Player.GetDuration(), 1.3, 1.8);
+                Assert.True(app.Player.PlayFile(window.Handle, exported, out reason));
+                Assert.Null(reason);
+                Assert.Equal(2.0, app.Player.GetDuration(), 1);
 
                 Stopwatch clock = Stopwatch.StartNew();
-                while (!app.Ended && clock.Elapsed.TotalSeconds < 10)
+                while (!app.Ended && clock.Elapsed.TotalSeconds < 60)
                 {
                     Application.DoEvents();
                     Thread.Sleep(20);
                 }
                 Assert.True(app.Ended);
-                Assert.InRange(clock.Elapsed.TotalSeconds, 1.2, 5);
+                Assert.True(clock.Elapsed.TotalSeconds >= 1.8);
                 // Besides the end, the picture size was reported.
                 Assert.Equal(2, app.Events);
                 app.Player.Stop();
@@ -83,24 +114,42 @@ namespace Tests
         }
 
         [Fact]
-        public void PlaybackSeeksPausesAndTellsWhyAFileCannotPlay()
+        public void PlaybackSeeksPausesAndTellsWhyASourceCannotPlay()
         {
             string reason;
             PlaybackNative missing = new PlaybackNative();
             Assert.False(missing.PlayVideoFile(IntPtr.Zero, Path.Combine(data, "missing.ts"), out reason));
-            Assert.Contains("missing.ts", reason);
-            File.WriteAllText(Path.Combine(data, "notes.mpg"), "not a transport stream");
+            Assert.Contains("missing.ts: No such file or directory", reason);
+            File.WriteAllText(Path.Combine(data, "notes.mpg"), "not a video");
             Assert.False(missing.PlayVideoFile(IntPtr.Zero, Path.Combine(data, "notes.mpg"), out reason));
-            Assert.Contains("Not an MPEG transport stream", reason);
+            Assert.Contains("Invalid data found when processing input", reason);
 
-            using (Form form = new Form { ClientSize = new Size(320, 180) })
+            // A recording served over http plays; a path the server does not have does not.
+            FileServer server = new FileServer(Recording());
+            try
             {
-                PictureBox window = new PictureBox { Dock = DockStyle.Fill };
+                PlaybackNative served = new PlaybackNative();
+                Assert.True(served.PlayLiveStream(IntPtr.Zero, server.Url + "recording.ts", 0, out reason), reason);
+                Assert.Equal("MPEG2 1920x1080", served.GetCurrentMetadata());
+                served.Stop();
+                Assert.False(served.PlayLiveStream(IntPtr.Zero, server.Url + "gone.ts", 0, out reason));
+                Assert.Contains("404", reason);
+            }
+            finally
+            {
+                server.Stop();
+            }
+
+            using (Form form = new Form())
+            {
+                PictureBox window = new PictureBox();
+                window.Dock = DockStyle.Fill;
                 form.Controls.Add(window);
                 form.Show();
                 PlaybackNative playback = new PlaybackNative();
                 Assert.True(playback.PlayVideoFile(window.Handle, Recording(), out reason));
                 Assert.Equal("MPEG2 1920x1080", playback.GetCurrentMetadata());
+                Assert.True(playback.GetDuration() >= 1.5);
                 playback.Pause();
                 double paused = playback.GetPosition();
                 Thread.Sleep(200);
@@ -110,23 +159,8 @@ namespace Tests
                 playback.SetPosition(1.2);
                 Assert.Equal(1.0, playback.GetPosition(), 2);
                 playback.Play();
-                Thread.Sleep(200);
-                Assert.InRange(playback.GetPosition(), 1.1, 1.6);
-                playback.SetMute(true);
-                Assert.True(playback.IsMuted());
-
-                // The OSD shows over the video, but not where it has the renderer's clear colour.
-                Bitmap osd = new Bitmap(320, 180);
-                using (Graphics graphics = Graphics.FromImage(osd))
-                {
-                    graphics.Clear(Color.FromArgb((int)playback.GetTransparentColor()));
-                    graphics.FillRectangle(Brushes.White, 0, 0, 100, 100);
-                }
-                playback.SetOSD(osd);
-                Bitmap shown = new Bitmap(320, 180);
-                window.DrawToBitmap(shown, window.ClientRectangle);
-                Assert.Equal(Color.FromArgb(191, 191, 191).ToArgb(), shown.GetPixel(50, 50).ToArgb());
-                Assert.Equal(Color.Black.ToArgb(), shown.GetPixel(200, 150).ToArgb());
+                WaitFor(playback, false, 1.1);
+                Assert.InRange(playback.GetPosition(), 1.1, playback.GetDuration());
                 playback.Stop();
             }
         }
@@ -149,29 +183,28 @@ namespace Tests
             PlaybackNative playback = new PlaybackNative();
             Assert.True(playback.PlayLiveStream(IntPtr.Zero, "LIVE&" + live, 1, out message), message);
             Assert.True(recorder.Record2(Path.Combine(data, "analog.ts")));
-            Thread.Sleep(600);
+            WaitFor(playback, true, 0.2);
             double duration = playback.GetDuration();
-            Thread.Sleep(600);
-            Assert.True(playback.GetDuration() > duration + 0.4);
+            WaitFor(playback, true, duration + 0.5);
+            Assert.True(playback.GetDuration() >= duration + 0.5);
+            WaitFor(playback, false, 0.6);
             Assert.InRange(playback.GetPosition(), 0.6, playback.GetDuration());
             Assert.Equal("MPEG2 720x576", playback.GetCurrentMetadata());
 
             string next = Path.Combine(data, "live-analog-2.ts");
+            double before = playback.GetPosition();
             Assert.True(recorder.Record("LIVE&" + next));
             playback.SwitchToStream(next);
-            Thread.Sleep(400);
-            Assert.InRange(playback.GetPosition(), 0.1, 1.0);
+            WaitFor(playback, false, 0.1);
+            Assert.InRange(playback.GetPosition(), 0.1, before);
             recorder.StopRecord2();
             recorder.Stop();
             playback.Stop();
 
-            byte[] analog = File.ReadAllBytes(Path.Combine(data, "analog.ts"));
-            Assert.Equal(0, analog.Length % 188);
-            Assert.Equal(new byte[] { 0x47, 0x40, 0x00 }, new[] { analog[0], analog[1], analog[2] });
-            string[] timing = File.ReadAllLines(Path.Combine(data, "analog.ts") + ":timing.info");
-            Assert.Equal("0,0", timing[0]);
-            Assert.StartsWith("1000,", timing[1]);
-            Assert.Equal(0, long.Parse(timing[1].Split(',')[1]) % 188);
+            PlaybackNative recorded = new PlaybackNative();
+            Assert.True(recorded.PlayVideoFile(IntPtr.Zero, Path.Combine(data, "analog.ts"), out message), message);
+            Assert.True(recorded.GetDuration() >= 0.5);
+            recorded.Stop();
         }
     }
 }

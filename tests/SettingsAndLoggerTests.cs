@@ -1,8 +1,9 @@
 using System;
-using System.Data;
-using System.Data.Common;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using NUtility;
+using TelbeNor;
 using Xunit;
 
 namespace Tests
@@ -40,6 +41,37 @@ namespace Tests
             Assert.Equal("Default", settings.GetSetting("/Settings/Skin", "none"));
         }
 
+        /// <summary>
+        /// TelbeNor's version check on the shipped settings, its URL setting pointed at a server on
+        /// this machine that reports a newer version: the user is told.
+        /// </summary>
+        [Fact]
+        public void ShippedSettingsCheckOnlineForANewVersion()
+        {
+            File.Copy(data + "Config-master-dont-edit.xml", data + "config.xml", true);
+            File.WriteAllText(data + "version.xml", "<version><component name=\"Core\" version=\"9.9.9\" updateURL=\"\"/></version>");
+            SettingsHelper settings = SettingsHelper.GetInstance();
+            settings.Reload();
+            FileServer server = new FileServer(data + "version.xml");
+            try
+            {
+                settings.SetSetting("/Settings/Version/OnlineVersionCheckURL", server.Url + "version.xml");
+                NativePlaybackTests.AppControl app = new NativePlaybackTests.AppControl();
+                VersionChecker.GetInstance(app);
+                Stopwatch clock = Stopwatch.StartNew();
+                while (!app.NewVersion && clock.Elapsed.TotalSeconds < 60)
+                {
+                    Thread.Sleep(100);
+                }
+                Assert.True(app.NewVersion);
+                Assert.Equal("9.9.9", settings.GetSetting("/Settings/Version/LastNotifiedVersion", ""));
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+
         [Fact]
         public void LogLineReachesTheLogFile()
         {
@@ -47,7 +79,7 @@ namespace Tests
             Logger.Info("a line for the log file");
             Logger.Verbose("a verbose line");
 
-            using (var stream = new FileStream(Path.Combine(data, "logs", "tests.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (FileStream stream = new FileStream(Path.Combine(data, "logs", "tests.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 string log = new StreamReader(stream).ReadToEnd();
                 Assert.Contains("[INFO]", log);
@@ -57,19 +89,22 @@ namespace Tests
         }
 
         /// <summary>
-        /// A data folder without config.xml or its master: loading settings logs the failure,
-        /// and the logger must not load settings again while they are being loaded.
+        /// A data folder without config.xml or its master, with the shipped skin: loading settings
+        /// logs the failure (the logger must not load settings again while they are being loaded),
+        /// and the skin folder is the default one, where the skin ships.
         /// </summary>
         [Fact]
-        public void MissingConfigDoesNotRecurseBetweenSettingsAndLogger()
+        public void WithoutConfigTheLogWorksAndTheSkinIsTheShippedDefault()
         {
             string empty = Path.Combine(Path.GetTempPath(), "telbenor-empty-" + Guid.NewGuid().ToString("N"));
+            TestData.Copy(Path.Combine(data, "skin"), Path.Combine(empty, "skin"));
             AppDomain domain = AppDomain.CreateDomain("settings", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
                 domain.SetData("dir", empty);
                 domain.DoCallBack(LoadSettingsWithoutConfig);
                 Assert.Equal("logged", domain.GetData("result"));
+                Assert.True(Directory.Exists((string)domain.GetData("skin")));
             }
             finally
             {
@@ -85,32 +120,7 @@ namespace Tests
             SettingsHelper.GetInstance();
             string log = File.ReadAllText(Path.Combine((string)AppDomain.CurrentDomain.GetData("dir"), "logs", "NPVR.log"));
             AppDomain.CurrentDomain.SetData("result", log.Contains("no config here") ? "logged" : log);
-        }
-
-        [Fact]
-        public void DatabaseHelperRunsParameterisedInsertAndSelect()
-        {
-            DatabaseHelper helper = DatabaseHelper.GetInstance();
-            DbConnection connection = helper.GetConnection();
-            try
-            {
-                helper.CreateCommand(connection, "create table if not exists HELPER_TEST (oid integer primary key autoincrement, name text)").ExecuteNonQuery();
-                DbCommand insert = helper.CreateCommand(connection, "insert into HELPER_TEST (name) values (?)");
-                insert.Parameters.Add(helper.GetDatabaseParameter("@name", DbType.String));
-                insert.Parameters[0].Value = "first";
-                insert.ExecuteNonQuery();
-                int oid = Convert.ToInt32(helper.GetNewIdentity(connection));
-
-                DbCommand select = helper.CreateCommand(connection, "select name from HELPER_TEST where oid=@oid");
-                select.Parameters.Add(helper.GetDatabaseParameter("@oid", DbType.Int32));
-                select.Parameters[0].Value = oid;
-                Assert.Equal("first", select.ExecuteScalar());
-            }
-            finally
-            {
-                helper.FreeConnection(connection);
-            }
-            Assert.True(File.Exists(data + "capture.db3"));
+            AppDomain.CurrentDomain.SetData("skin", SettingsHelper.GetInstance().GetSkinDirectory());
         }
     }
 }

@@ -43,7 +43,7 @@ namespace Tests
             menu.Activate();
             List<UiElement> elements = menu.GetRenderList();
             Assert.Equal(new[] { "ListView", "ListPosition" }, Names(elements).Take(2));
-            Assert.Equal(3, Names(elements).Count(n => n.StartsWith("ui-list-item:")));
+            Assert.Equal(3, ListItems(elements));
             Assert.Equal(new[] { "ListSelectionMetaData", "ScreenButtonSelected", "ScreenButtonNormal" }, Names(elements).Skip(5));
             Assert.Equal("One", Selected(elements));
 
@@ -72,7 +72,9 @@ namespace Tests
         public void MessageBoxReportsThePressedButtonAndCloses()
         {
             Recorder log = new Recorder();
-            Hashtable args = new Hashtable { { "@title", "Delete" }, { "@message", "Delete the recording?" } };
+            Hashtable args = new Hashtable();
+            args["@title"] = "Delete";
+            args["@message"] = "Delete the recording?";
             SimpleMessageBox box = new SimpleMessageBox(args, "Yes", "No", log);
             box.Activate();
             Assert.Equal(new[] { "MessageBox", "PopupCenterButtonSelected", "PopupCenterButtonNormal" }, Names(box.GetRenderList()));
@@ -88,12 +90,12 @@ namespace Tests
         public void ListPopupReturnsTheChosenOption()
         {
             Recorder log = new Recorder();
-            SimpleListPopup popup = new SimpleListPopup(new List<string> { "Red", "Green", "Blue" });
+            SimpleListPopup popup = new SimpleListPopup(new List<string>(new string[] { "Red", "Green", "Blue" }));
             popup.SetPluginCallback(log);
             popup.Activate();
-            List<string> names = Names(popup.GetRenderList());
-            Assert.Equal(new[] { "SelectListPopup", "ListView" }, names.Take(2));
-            Assert.Equal(3, names.Count(n => n.StartsWith("ui-list-item:")));
+            List<UiElement> elements = popup.GetRenderList();
+            Assert.Equal(new[] { "SelectListPopup", "ListView" }, Names(elements).Take(2));
+            Assert.Equal(3, ListItems(elements));
 
             Press(popup.OnKeyDown, Keys.Down, Keys.Down, Keys.Up, Keys.Enter);
             Assert.Equal(new[] { "SelectListItem=Green" }, log.Log);
@@ -111,7 +113,7 @@ namespace Tests
                 List<UiElement> elements = list.GetRenderList();
                 Assert.Equal(mode, list.GetViewMode());
                 Assert.Equal(backgrounds[(int)mode], elements[0].name);
-                Assert.Equal(4, elements.Count(e => e.name.StartsWith("ui-list-item:")));
+                Assert.Equal(4, ListItems(elements));
                 Assert.Equal("C", Selected(elements));
             }
         }
@@ -121,9 +123,9 @@ namespace Tests
         {
             Recorder log = new Recorder();
             UiList list = new UiList(log, "View", "Item", new Hashtable(), new SkinHelper(Path.Combine("Demo2", "skin.xml")), UiList.ViewMode.LIST);
-            list.SetListObjects(Items(Enumerable.Range(0, 12).Select(i => i.ToString()).ToArray()), 0);
+            list.SetListObjects(Items("0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "10", "11"), 0);
             // visibleItems="8" on ListView
-            Assert.Equal(8, Names(list.GetRenderList()).Count(n => n.StartsWith("ui-list-item:")));
+            Assert.Equal(8, ListItems(list.GetRenderList()));
             Assert.False(list.NeedsRendering());
 
             Press(list.OnKeyDown, Keys.PageDown);
@@ -158,7 +160,14 @@ namespace Tests
 
         private static List<UiList.ListObject> Items(params string[] names)
         {
-            return names.Select(n => (UiList.ListObject)new UiList.ListItem { properties = { { "@name", n } } }).ToList();
+            List<UiList.ListObject> items = new List<UiList.ListObject>();
+            foreach (string name in names)
+            {
+                UiList.ListItem item = new UiList.ListItem();
+                item["@name"] = name;
+                items.Add(item);
+            }
+            return items;
         }
 
         private static void Press(Func<KeyEventArgs, bool> onKeyDown, params Keys[] keys)
@@ -171,13 +180,39 @@ namespace Tests
 
         private static List<string> Names(List<UiElement> elements)
         {
-            return elements.Select(e => e.name).ToList();
+            List<string> names = new List<string>();
+            foreach (UiElement element in elements)
+            {
+                names.Add(element.name);
+            }
+            return names;
+        }
+
+        private static int ListItems(List<UiElement> elements)
+        {
+            int count = 0;
+            foreach (UiElement element in elements)
+            {
+                if (element.name.StartsWith("ui-list-item:"))
+                {
+                    count++;
+                }
+            }
+            return count;
         }
 
         /// <summary>The @name of the one list item drawn as selected: its name holds the item's arguments, then "True".</summary>
         private static string Selected(List<UiElement> elements)
         {
-            string name = elements.Single(e => e.name.StartsWith("ui-list-item:") && e.name.EndsWith("True")).name;
+            List<string> selected = new List<string>();
+            foreach (UiElement element in elements)
+            {
+                if (element.name.StartsWith("ui-list-item:") && element.name.EndsWith("True"))
+                {
+                    selected.Add(element.name);
+                }
+            }
+            string name = Assert.Single(selected);
             int start = name.IndexOf("@name_") + "@name_".Length;
             return name.Substring(start, name.IndexOf('|', start) - start);
         }
@@ -193,7 +228,9 @@ namespace Tests
                 foreach (UiElement element in elements)
                 {
                     ImageAttributes attributes = new ImageAttributes();
-                    attributes.SetColorMatrix(new ColorMatrix { Matrix33 = element.alpha / 255f });
+                    ColorMatrix matrix = new ColorMatrix();
+                    matrix.Matrix33 = element.alpha / 255f;
+                    attributes.SetColorMatrix(matrix);
                     graphics.DrawImage(element.image, SkinHelper.GetDisplayRect(element.relativeRect), 0, 0, element.image.Width, element.image.Height, GraphicsUnit.Pixel, attributes);
                 }
             }
@@ -233,7 +270,12 @@ namespace Tests
             public override IMessage Invoke(IMessage message)
             {
                 IMethodCallMessage call = (IMethodCallMessage)message;
-                Calls.Add(call.MethodName + "(" + string.Join(",", call.Args.Select(a => a ?? "null")) + ")");
+                List<string> args = new List<string>();
+                foreach (object arg in call.Args)
+                {
+                    args.Add(arg == null ? "null" : arg.ToString());
+                }
+                Calls.Add(call.MethodName + "(" + string.Join(",", args) + ")");
                 Type type = ((MethodInfo)call.MethodBase).ReturnType;
                 object result = type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
                 return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);

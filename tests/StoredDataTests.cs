@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.IO;
-using System.Linq;
 using NShared;
 using NUtility;
 using Xunit;
@@ -40,7 +39,10 @@ namespace Tests
 
         private static Channel SavedChannel(string name, params int[] captureSources)
         {
-            Channel channel = new Channel { Name = name, Number = 7, Minor = 2 };
+            Channel channel = new Channel();
+            channel.Name = name;
+            channel.Number = 7;
+            channel.Minor = 2;
             foreach (int source in captureSources)
                 channel.SetChannelMapping(source, new ChannelMapping(source, 40 + source, "<tuning><type>DVB-T</type><service_id>" + source + "</service_id></tuning>", 1));
             channel.Save();
@@ -78,13 +80,48 @@ namespace Tests
         {
             string file = Path.Combine(TestData.Directory, name + ".ts");
             File.WriteAllText(file, "");
-            ScheduledRecording recording = new ScheduledRecording
-            {
-                Name = name, Filename = file, Status = status, CaptureSourceOID = 900, ChannelOID = 3, ChannelName = "Three",
-                StartTime = Soon, EndTime = Soon.AddHours(1), RecurrenceOID = recurrenceOID, CachedEventDetails = eventDetails
-            };
+            ScheduledRecording recording = new ScheduledRecording();
+            recording.Name = name;
+            recording.Filename = file;
+            recording.Status = status;
+            recording.CaptureSourceOID = 900;
+            recording.ChannelOID = 3;
+            recording.ChannelName = "Three";
+            recording.StartTime = Soon;
+            recording.EndTime = Soon.AddHours(1);
+            recording.RecurrenceOID = recurrenceOID;
+            recording.CachedEventDetails = eventDetails;
             recording.Save();
             return recording;
+        }
+
+        private static List<int> OIDs(List<ScheduledRecording> recordings)
+        {
+            List<int> oids = new List<int>();
+            foreach (ScheduledRecording recording in recordings)
+            {
+                oids.Add(recording.OID);
+            }
+            return oids;
+        }
+
+        private static List<string> Names(List<Channel> channels)
+        {
+            List<string> names = new List<string>();
+            foreach (Channel channel in channels)
+            {
+                names.Add(channel.Name);
+            }
+            return names;
+        }
+
+        private static VOD NewVOD(string name, string groupName, string url)
+        {
+            VOD vod = new VOD();
+            vod.Name = name;
+            vod.GroupName = groupName;
+            vod.URL = url;
+            return vod;
         }
 
         [Fact]
@@ -101,18 +138,34 @@ namespace Tests
                 string[] tables = { "CHANNEL", "CHANNEL_MAPPING", "CHANNEL_GROUP", "CHANNEL_GROUP_NAME", "EPG_EVENT",
                     "SCHEDULED_RECORDING", "RECURRING_RECORDING", "RECENTLY_DELETED", "VOD", "PLAYBACK_POSITION", "EPG_GENRE",
                     "CAPTURE_SOURCE", "ANALOG_RECORDER", "HDPVR_RECORDER", "DIGITAL_RECORDER", "DIGITAL_RECORDER_LNB" };
-                foreach (string table in tables)
-                    Assert.Equal(1L, Scalar("select count(*) from sqlite_master where type='table' and name='" + table + "'"));
+                DatabaseHelper helper = DatabaseHelper.GetInstance();
+                DbConnection connection = helper.GetConnection();
+                try
+                {
+                    DbCommand count = helper.CreateCommand(connection, "select count(*) from sqlite_master where type='table' and name=?");
+                    count.Parameters.Add(helper.GetDatabaseParameter("@name", DbType.String));
+                    foreach (string table in tables)
+                    {
+                        count.Parameters[0].Value = table;
+                        Assert.Equal(1L, count.ExecuteScalar());
+                    }
+                }
+                finally
+                {
+                    helper.FreeConnection(connection);
+                }
                 long version = (long)Scalar("PRAGMA user_version");
                 Assert.True(version >= 1);
 
                 // An older database: the updates run again over tables that hold data, twice.
-                VOD.SaveAll("old", new List<VOD> { new VOD { Name = "Kept" } });
+                List<VOD> old = new List<VOD>();
+                old.Add(NewVOD("Kept", "", ""));
+                VOD.SaveAll("old", old);
                 Scalar("PRAGMA user_version = 0");
                 UpdateManager.DoDatabaseUpdates();
                 UpdateManager.DoDatabaseUpdates();
                 Assert.Equal(version, (long)Scalar("PRAGMA user_version"));
-                Assert.Equal("Kept", VOD.LoadAll().Single().Name);
+                Assert.Equal("Kept", Assert.Single(VOD.LoadAll()).Name);
             }
             finally
             {
@@ -130,16 +183,18 @@ namespace Tests
             Assert.Equal("7.2", loaded.FormattedNumber);
             Assert.Equal(2, loaded.Mappings.Count);
             Assert.Equal(12, loaded.GetChannelMapping(12).SID);
-            Assert.Single(Channel.LoadForCaptureSource(11), c => c.OID == channel.OID);
+            Assert.Contains("Channel Job", Names(Channel.LoadForCaptureSource(11)));
             Assert.Equal(channel.OID, Channel.LoadForFromTuning(loaded.GetChannelMapping(11).Tuning).OID);
 
             loaded.Name = "Channel Job renamed";
             loaded.Save();
             Assert.Equal("Channel Job renamed", Channel.LoadByOID(channel.OID).Name);
 
-            Channel.SaveGroupMemberships("Job group", new List<Channel> { channel });
+            List<Channel> members = new List<Channel>();
+            members.Add(channel);
+            Channel.SaveGroupMemberships("Job group", members);
             Assert.Contains("Job group", Channel.GetChannelGroups());
-            Assert.Equal(channel.OID, Channel.LoadForGroup("Job group").Single().OID);
+            Assert.Equal(channel.OID, Assert.Single(Channel.LoadForGroup("Job group")).OID);
 
             loaded.DeleteMapping(11);
             Assert.Null(Channel.LoadByOID(channel.OID).GetChannelMapping(11));
@@ -156,15 +211,25 @@ namespace Tests
             SavedEvent(channel.OID, "Guide Later", Soon.AddHours(1), "guide-2");
 
             List<EPGEvent> window = EPGEvent.GetListingsForTimePeriodForChannel(channel, Soon.AddMinutes(30), Soon.AddMinutes(90));
-            Assert.Equal(new[] { "Guide Show", "Guide Later" }, window.Select(e => e.Title));
+            Assert.Equal(2, window.Count);
+            Assert.Equal("Guide Show", window[0].Title);
+            Assert.Equal("Guide Later", window[1].Title);
             Assert.Equal(new[] { "Drama", "News" }, window[0].Genres);
 
             Dictionary<Channel, List<EPGEvent>> guide = EPGEvent.GetListingsForTimePeriod(Soon.AddMinutes(70), Soon.AddMinutes(80));
-            Assert.Equal("Guide Later", guide.Single(g => g.Key.OID == channel.OID).Value.Single().Title);
+            List<EPGEvent> found = null;
+            foreach (KeyValuePair<Channel, List<EPGEvent>> listing in guide)
+            {
+                if (listing.Key.OID == channel.OID)
+                {
+                    found = listing.Value;
+                }
+            }
+            Assert.Equal("Guide Later", Assert.Single(found).Title);
 
             Assert.Equal(first, EPGEvent.LoadByUniqueID("guide-1").OID);
             Assert.Equal(Soon, EPGEvent.LoadByOID(first).StartTime);
-            Assert.Equal("guide-2", EPGEvent.LoadByName("Guide Later").Single().UniqueID);
+            Assert.Equal("guide-2", Assert.Single(EPGEvent.LoadByName("Guide Later")).UniqueID);
             Assert.Equal(first, EPGEvent.LoadByNameAndTime(channel.OID, "Guide Show", Soon.AddMinutes(-1), Soon.AddMinutes(1)).OID);
             Assert.Equal(2, EPGEvent.LoadByNameLike("Guide").Count);
         }
@@ -176,11 +241,13 @@ namespace Tests
             ScheduledRecording completed = SavedRecording("Completed job", RecordingStatus.STATUS_COMPLETED, 0, "");
             ScheduledRecording failed = SavedRecording("Failed job", RecordingStatus.STATUS_COMPLETED_WITH_ERROR, 0, "");
 
-            Assert.Contains(ScheduledRecording.LoadAll(true), r => r.OID == pending.OID);
-            Assert.DoesNotContain(ScheduledRecording.LoadAll(true), r => r.OID == completed.OID);
-            Assert.Equal(new[] { completed.OID, failed.OID },
-                ScheduledRecording.LoadCompleted().Select(r => r.OID).Where(o => o == completed.OID || o == failed.OID).OrderBy(o => o));
-            Assert.Contains(ScheduledRecording.LoadPendingForCaptureSource(900), r => r.OID == pending.OID);
+            Assert.Contains(pending.OID, OIDs(ScheduledRecording.LoadAll(true)));
+            Assert.DoesNotContain(completed.OID, OIDs(ScheduledRecording.LoadAll(true)));
+            List<int> done = OIDs(ScheduledRecording.LoadCompleted());
+            Assert.Contains(completed.OID, done);
+            Assert.Contains(failed.OID, done);
+            Assert.DoesNotContain(pending.OID, done);
+            Assert.Contains(pending.OID, OIDs(ScheduledRecording.LoadPendingForCaptureSource(900)));
 
             pending.Status = RecordingStatus.STATUS_IN_PROGRESS;
             pending.Save();
@@ -206,13 +273,11 @@ namespace Tests
         {
             Channel channel = SavedChannel("Rule Channel", 31);
             EPGEvent evt = EPGEvent.LoadByOID(SavedEvent(channel.OID, "Rule Show", Soon, "rule-1"));
-            RecurringRecording rule = new RecurringRecording
-            {
-                Name = evt.Title,
-                MatchRules = "<Rules><EPGTitle>" + evt.Title + "</EPGTitle><ChannelOID>" + evt.ChannelOID + "</ChannelOID><ChannelName>" + channel.Name +
-                    "</ChannelName><StartTime>" + evt.StartTime.ToString("o") + "</StartTime><EndTime>" + evt.EndTime.ToString("o") +
-                    "</EndTime><PrePadding>1</PrePadding><PostPadding>2</PostPadding><Quality>0</Quality><Keep>0</Keep></Rules>"
-            };
+            RecurringRecording rule = new RecurringRecording();
+            rule.Name = evt.Title;
+            rule.MatchRules = "<Rules><EPGTitle>" + evt.Title + "</EPGTitle><ChannelOID>" + evt.ChannelOID + "</ChannelOID><ChannelName>" + channel.Name +
+                "</ChannelName><StartTime>" + evt.StartTime.ToString("o") + "</StartTime><EndTime>" + evt.EndTime.ToString("o") +
+                "</EndTime><PrePadding>1</PrePadding><PostPadding>2</PostPadding><Quality>0</Quality><Keep>0</Keep></Rules>";
             rule.Save();
             ScheduledRecording episode = SavedRecording("Rule Show", RecordingStatus.STATUS_PENDING, rule.OID, evt.ToString());
             RecentlyDeleted.AddRecentlyDeleted("rule-1", rule.OID, 0, DateTime.Now);
@@ -244,21 +309,40 @@ namespace Tests
         [Fact]
         public void VODEntriesAreReplacedPerSourceAndLoaded()
         {
-            VOD.SaveAll("vod-a", new List<VOD> { new VOD { Name = " Film A ", GroupName = "vod-films", URL = "a.ts" }, new VOD { Name = "Show A", GroupName = "vod-shows" } });
-            VOD.SaveAll("vod-b", new List<VOD> { new VOD { Name = "Film B", GroupName = "vod-films", Description = null } });
+            List<VOD> a = new List<VOD>();
+            a.Add(NewVOD(" Film A ", "vod-films", "a.ts"));
+            a.Add(NewVOD("Show A", "vod-shows", ""));
+            VOD.SaveAll("vod-a", a);
+            List<VOD> b = new List<VOD>();
+            b.Add(NewVOD("Film B", "vod-films", ""));
+            b[0].Description = null;
+            VOD.SaveAll("vod-b", b);
 
             List<VOD> films = VOD.LoadAll("vod-films");
-            Assert.Equal(new[] { "Film A", "Film B" }, films.Select(v => v.Name));
+            Assert.Equal(2, films.Count);
+            Assert.Equal("Film A", films[0].Name);
+            Assert.Equal("Film B", films[1].Name);
             Assert.Equal("a.ts", VOD.Load(films[0].OID).URL);
 
             VOD.SaveAll("vod-a", new List<VOD>());
-            Assert.Equal(new[] { "Film B" }, VOD.LoadAll().Where(v => v.Source.StartsWith("vod-")).Select(v => v.Name));
+            List<string> left = new List<string>();
+            foreach (VOD vod in VOD.LoadAll())
+            {
+                if (vod.Source.StartsWith("vod-"))
+                {
+                    left.Add(vod.Name);
+                }
+            }
+            Assert.Equal(new[] { "Film B" }, left);
         }
 
         [Fact]
         public void RecordingWithoutChannelNameOrEventDetailsLoads()
         {
-            ScheduledRecording recording = new ScheduledRecording { Name = "No details", StartTime = Soon, EndTime = Soon };
+            ScheduledRecording recording = new ScheduledRecording();
+            recording.Name = "No details";
+            recording.StartTime = Soon;
+            recording.EndTime = Soon;
             recording.Save();
             Assert.NotNull(ScheduledRecording.LoadByOID(recording.OID));
         }
@@ -266,7 +350,12 @@ namespace Tests
         [Fact]
         public void ColourFlagsAreSaved()
         {
-            ScheduledRecording recording = new ScheduledRecording { Name = "Colours", StartTime = Soon, EndTime = Soon, Red = true, Blue = true };
+            ScheduledRecording recording = new ScheduledRecording();
+            recording.Name = "Colours";
+            recording.StartTime = Soon;
+            recording.EndTime = Soon;
+            recording.Red = true;
+            recording.Blue = true;
             recording.Save();
             ScheduledRecording loaded = ScheduledRecording.LoadByOID(recording.OID);
             Assert.Equal(new[] { true, false, false, true }, new[] { loaded.Red, loaded.Green, loaded.Yellow, loaded.Blue });
@@ -278,22 +367,43 @@ namespace Tests
             Assert.Equal(new[] { false, false, true, true }, new[] { loaded.Red, loaded.Green, loaded.Yellow, loaded.Blue });
         }
 
+        /// <summary>
+        /// Groups set on a channel are saved with it; a channel whose groups were read and that is
+        /// saved again keeps its place in them.
+        /// </summary>
         [Fact]
-        public void ChannelGroupsAreSavedWithTheChannel()
+        public void ChannelGroupsAreSavedWithTheChannelInTheirOrder()
         {
-            Channel channel = SavedChannel("Grouped", 41);
-            channel.Groups = new List<string> { "Saved group" };
-            channel.Save();
-            Assert.Equal(new[] { "Saved group" }, Channel.LoadByOID(channel.OID).Groups);
-            Assert.Equal(channel.OID, Channel.LoadForGroup("Saved group").Single().OID);
+            Channel alpha = SavedChannel("Alpha One", 41);
+            alpha.Groups = new List<string>();
+            alpha.Groups.Add("Saved group");
+            alpha.Save();
+            Assert.Equal(new[] { "Saved group" }, Channel.LoadByOID(alpha.OID).Groups);
+            Assert.Equal(alpha.OID, Assert.Single(Channel.LoadForGroup("Saved group")).OID);
+
+            Channel beta = SavedChannel("Beta Two", 42);
+            List<Channel> favourites = new List<Channel>();
+            favourites.Add(beta);
+            favourites.Add(alpha);
+            Channel.SaveGroupMemberships("Saved favourites", favourites);
+            Channel renamed = Channel.LoadByOID(alpha.OID);
+            Assert.Contains("Saved favourites", renamed.Groups);
+            renamed.Name = "Alpha One HD";
+            renamed.Save();
+            Assert.Equal(new[] { "Beta Two", "Alpha One HD" }, Names(Channel.LoadForGroup("Saved favourites")));
         }
 
         [Fact]
         public void DeletingARecurringRuleKeepsOneOffRecordings()
         {
-            RecurringRecording rule = new RecurringRecording { Name = "Rule", MatchRules = "<Rules><ChannelOID>0</ChannelOID></Rules>" };
+            RecurringRecording rule = new RecurringRecording();
+            rule.Name = "Rule";
+            rule.MatchRules = "<Rules><ChannelOID>0</ChannelOID></Rules>";
             rule.Save();
+            // A one-off recording whose quality has the number of the rule's OID.
             ScheduledRecording oneOff = SavedRecording("One-off", RecordingStatus.STATUS_PENDING, 0, "");
+            oneOff.Quality = (RecordingQuality)rule.OID;
+            oneOff.Save();
             rule.Delete();
             Assert.NotNull(ScheduledRecording.LoadByOID(oneOff.OID));
         }

@@ -16,6 +16,17 @@ namespace TelbeNor
         private int maximum = 100;
         private int value = 0;
         private int step = 1;
+        private Color barInnerColor;
+        private Color barOuterColor;
+        private Color barPenColor;
+        private Color elapsedInnerColor;
+        private Color elapsedOuterColor;
+        private Color thumbPenColor;
+        private Size borderRoundRectSize;
+        private Size thumbRoundRectSize;
+        private bool drawSemitransparentThumb;
+        private uint smallChange;
+        private uint largeChange;
 
         public event ScrollEventHandler Scroll;
 
@@ -31,17 +42,71 @@ namespace TelbeNor
             DrawSemitransparentThumb = true;
         }
 
-        public Color BarInnerColor { get; set; }
-        public Color BarOuterColor { get; set; }
-        public Color BarPenColor { get; set; }
-        public Color ElapsedInnerColor { get; set; }
-        public Color ElapsedOuterColor { get; set; }
-        public Color ThumbPenColor { get; set; }
-        public Size BorderRoundRectSize { get; set; }
-        public Size ThumbRoundRectSize { get; set; }
-        public bool DrawSemitransparentThumb { get; set; }
-        public uint SmallChange { get; set; }
-        public uint LargeChange { get; set; }
+        public Color BarInnerColor
+        {
+            get { return barInnerColor; }
+            set { barInnerColor = value; }
+        }
+
+        public Color BarOuterColor
+        {
+            get { return barOuterColor; }
+            set { barOuterColor = value; }
+        }
+
+        public Color BarPenColor
+        {
+            get { return barPenColor; }
+            set { barPenColor = value; }
+        }
+
+        public Color ElapsedInnerColor
+        {
+            get { return elapsedInnerColor; }
+            set { elapsedInnerColor = value; }
+        }
+
+        public Color ElapsedOuterColor
+        {
+            get { return elapsedOuterColor; }
+            set { elapsedOuterColor = value; }
+        }
+
+        public Color ThumbPenColor
+        {
+            get { return thumbPenColor; }
+            set { thumbPenColor = value; }
+        }
+
+        public Size BorderRoundRectSize
+        {
+            get { return borderRoundRectSize; }
+            set { borderRoundRectSize = value; }
+        }
+
+        public Size ThumbRoundRectSize
+        {
+            get { return thumbRoundRectSize; }
+            set { thumbRoundRectSize = value; }
+        }
+
+        public bool DrawSemitransparentThumb
+        {
+            get { return drawSemitransparentThumb; }
+            set { drawSemitransparentThumb = value; }
+        }
+
+        public uint SmallChange
+        {
+            get { return smallChange; }
+            set { smallChange = value; }
+        }
+
+        public uint LargeChange
+        {
+            get { return largeChange; }
+            set { largeChange = value; }
+        }
 
         /// <summary>
         /// Kept within Minimum and Maximum.

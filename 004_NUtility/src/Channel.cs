@@ -271,6 +271,17 @@ namespace NUtility
                 }
                 reader.Close();
 
+                // the place of each membership ("channel:group") in its group, kept when the
+                // memberships are written again
+                Dictionary<string, int> sorts = new Dictionary<string, int>();
+                command = dbHelper.CreateCommand(connection, "select channel_oid, group_oid, sort from CHANNEL_GROUP");
+                reader = command.ExecuteReader();
+                while (reader.Read())
+                {
+                    sorts[reader.GetInt32(0) + ":" + reader.GetInt32(1)] = reader.GetInt32(2);
+                }
+                reader.Close();
+
                 DbCommand channelInsertCommand = dbHelper.CreateCommand(connection, "insert into CHANNEL (name, number, epg_source, epg_mapping, minor) values (?, ?, ?, ?, ?)");
                 channelInsertCommand.Parameters.Add(dbHelper.GetDatabaseParameter("@name", DbType.String));
                 channelInsertCommand.Parameters.Add(dbHelper.GetDatabaseParameter("@number", DbType.Int32));
@@ -310,9 +321,10 @@ namespace NUtility
                 groupInsertCommand.Prepare();
                 groupInsertCommand.Transaction = transaction;
 
-                DbCommand groupMembershipInsertCommand = dbHelper.CreateCommand(connection, "insert into CHANNEL_GROUP (channel_oid, group_oid) values (?,?)");
+                DbCommand groupMembershipInsertCommand = dbHelper.CreateCommand(connection, "insert into CHANNEL_GROUP (channel_oid, group_oid, sort) values (?,?,?)");
                 groupMembershipInsertCommand.Parameters.Add(dbHelper.GetDatabaseParameter("@channel_oid", DbType.Int32));
                 groupMembershipInsertCommand.Parameters.Add(dbHelper.GetDatabaseParameter("@group_oid", DbType.Int32));
+                groupMembershipInsertCommand.Parameters.Add(dbHelper.GetDatabaseParameter("@sort", DbType.Int32));
                 groupMembershipInsertCommand.Prepare();
                 groupMembershipInsertCommand.Transaction = transaction;
 
@@ -388,7 +400,7 @@ namespace NUtility
                     }
 
                     // handle group memberships, when the channel's groups were read or set; an
-                    // unknown group name is created
+                    // unknown group name is created, and a new membership takes the default place
                     if (channel.groups != null)
                     {
                         groupMembershipDeleteCommand.Parameters[0].Value = channel.oid;
@@ -403,6 +415,9 @@ namespace NUtility
                             }
                             groupMembershipInsertCommand.Parameters[0].Value = channel.oid;
                             groupMembershipInsertCommand.Parameters[1].Value = groups[group];
+                            int sort;
+                            sorts.TryGetValue(channel.oid + ":" + groups[group], out sort);
+                            groupMembershipInsertCommand.Parameters[2].Value = sort;
                             groupMembershipInsertCommand.ExecuteNonQuery();
                         }
                     }

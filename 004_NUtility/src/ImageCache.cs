@@ -235,7 +235,9 @@ namespace NUtility
 
             // Returns false both when nothing was loaded and when no load was needed.
             if (this.thumbnailCache.ContainsKey(hashcode))
+            {
                 return false;
+            }
 
             // Check the cache first
             if (!System.IO.File.Exists(dataDirectory +

@@ -96,7 +96,9 @@ namespace NUtility
             lock (locker)
             {
                 if (writer != null)
+                {
                     writer.Flush();
+                }
             }
         }
 
@@ -120,7 +122,9 @@ namespace NUtility
                     lock (locker)
                     {
                         if (initialising)
+                        {
                             return;
+                        }
                         initialising = true;
                         String sLevel = "DEBUG";
                         try { sLevel = SettingsHelper.GetInstance().GetSetting("/Settings/General/LogLevel", "DEBUG"); }
@@ -218,7 +222,9 @@ namespace NUtility
         public static void Verbose(String message)
         {
             if (verboseLogging)
+            {
                 WriteMessage(0, "VERBOSE", message);
+            }
         }
 
         public static void Debug(String message)

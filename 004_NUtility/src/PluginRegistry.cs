@@ -286,10 +286,6 @@ namespace NUtility
 
                                                                         IEventNotification evObj = (IEventNotification)myInstance;
 
-                                                                        // A reload replaces the listener loaded before from this DLL.
-                                                                        IEventNotification previous;
-                                                                        if (eventOnlyPlugins.TryGetValue(file.ToLower(), out previous))
-                                                                            EventBus.GetInstance().RemoveListener(previous);
                                                                         eventOnlyPlugins[file.ToLower()] = evObj;
                                                                         EventBus.GetInstance().AddListener(evObj);
 

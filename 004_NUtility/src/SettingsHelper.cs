@@ -50,7 +50,7 @@ namespace NUtility {
 
         private Hashtable settingsCache = new Hashtable();
 
-        String skinDirectory = RuntimePlatform.IsWindows() ? "C:\\Users\\Public\\NPVR\\Skin\\Default\\" : dataDirectory + "Skin" + separator + "Default" + separator;
+        String skinDirectory = RuntimePlatform.IsWindows() ? "C:\\Users\\Public\\NPVR\\Skin\\Default\\" : dataDirectory + "skin" + separator + "Default" + separator;
         DateTime lastFileCheckTime = DateTime.Now;
         DateTime lastFileWriteTime = DateTime.Now;
 
@@ -91,7 +91,7 @@ namespace NUtility {
                 }
                 if (root != null) {
                     dataDirectory = (String)root.GetValue("DataDirectory", dataDirectory);
-                    // Every folder kept here ends in a backslash so callers can append file names
+                    // Every folder kept here ends in a separator so callers can append file names
                     // directly.
                     if (!dataDirectory.EndsWith(separator)) {
                         dataDirectory += separator;
@@ -130,7 +130,7 @@ namespace NUtility {
             Reload();
             try {
                 // The skin folder comes from the config, e.g. Skin "Blue" gives dataDirectory +
-                // "skin\Blue\". Errors keep the registry-based default.
+                // "skin", "Blue" and a separator. Errors keep the registry-based default.
                 skinDirectory = dataDirectory + "skin" + separator + GetSetting("/Settings/Skin", "Default") + separator;
             }
             catch (Exception) { }

@@ -18,11 +18,34 @@ namespace NShared
         private Native.DigitalRecorderBase magic;
         private bool graphBuilt;
         private string[] lnbs = { "", "", "", "" };
+        private string commonInterface = "";
+        private int commonInterfaceInstances;
+        private string iniFile = "";
+        private string diSEqC = "";
 
-        public string CommonInterface { get; set; } = "";
-        public int CommonInterfaceInstances { get; set; }
-        public string IniFile { get; set; } = "";
-        public string DiSEqC { get; set; } = "";
+        public string CommonInterface
+        {
+            get { return commonInterface; }
+            set { commonInterface = value; }
+        }
+
+        public int CommonInterfaceInstances
+        {
+            get { return commonInterfaceInstances; }
+            set { commonInterfaceInstances = value; }
+        }
+
+        public string IniFile
+        {
+            get { return iniFile; }
+            set { iniFile = value; }
+        }
+
+        public string DiSEqC
+        {
+            get { return diSEqC; }
+            set { diSEqC = value; }
+        }
 
         /// <summary>
         /// The four LNBs a DiSEqC switch selects from.

@@ -7,35 +7,25 @@ namespace NShared
     /// The settings of a digital recorder: common interface, DiSEqC and the four LNBs. OK puts
     /// them into the recorder; the caller saves its capture source.
     /// </summary>
-    public class DigitalRecorderSettingsForm : Form
+    public partial class DigitalRecorderSettingsForm : Form
     {
         private DigitalRecorder recorder;
-        private TextBox textBoxCommonInterface = new TextBox();
-        private NumericUpDown numericUpDownInstances = new NumericUpDown();
-        private TextBox textBoxIniFile = new TextBox();
-        private TextBox textBoxDiSEqC = new TextBox();
-        private TextBox[] textBoxLNBs = { new TextBox(), new TextBox(), new TextBox(), new TextBox() };
+        private TextBox[] textBoxLNBs;
 
         public DigitalRecorderSettingsForm(DigitalRecorder recorder)
         {
+            InitializeComponent();
             this.recorder = recorder;
+            textBoxLNBs = new TextBox[] { textBoxLNB1, textBoxLNB2, textBoxLNB3, textBoxLNB4 };
             Text = recorder.DeviceStandard + " Settings";
             textBoxCommonInterface.Text = recorder.CommonInterface;
             numericUpDownInstances.Value = recorder.CommonInterfaceInstances;
             textBoxIniFile.Text = recorder.IniFile;
             textBoxDiSEqC.Text = recorder.DiSEqC;
-
-            TableLayoutPanel table = SettingsLayout.Table(this, 2);
-            SettingsLayout.AddRow(table, "Common Interface:", textBoxCommonInterface);
-            SettingsLayout.AddRow(table, "Common Interface Instances:", numericUpDownInstances);
-            SettingsLayout.AddRow(table, "INI File:", textBoxIniFile);
-            SettingsLayout.AddRow(table, "DiSEqC:", textBoxDiSEqC);
             for (int i = 0; i < textBoxLNBs.Length; i++)
             {
                 textBoxLNBs[i].Text = recorder.LNBs[i];
-                SettingsLayout.AddRow(table, "LNB " + (i + 1) + ":", textBoxLNBs[i]);
             }
-            SettingsLayout.AddButtons(this, table, buttonOK_Click);
         }
 
         private void buttonOK_Click(object sender, EventArgs e)

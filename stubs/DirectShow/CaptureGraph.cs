@@ -32,14 +32,23 @@ namespace Native
             List<CaptureDevice> devices = new List<CaptureDevice>();
             string list = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CaptureDevices.txt");
             if (!File.Exists(list))
+            {
                 return devices;
+            }
             foreach (string line in File.ReadAllLines(list))
             {
                 string[] fields = line.Split('|');
                 if (line.StartsWith("#") || fields.Length != 3)
+                {
                     continue;
+                }
                 string[] size = fields[2].Split('x');
-                devices.Add(new CaptureDevice { Kind = fields[0].Trim(), Name = fields[1].Trim(), Width = int.Parse(size[0]), Height = int.Parse(size[1]) });
+                CaptureDevice device = new CaptureDevice();
+                device.Kind = fields[0].Trim();
+                device.Name = fields[1].Trim();
+                device.Width = int.Parse(size[0]);
+                device.Height = int.Parse(size[1]);
+                devices.Add(device);
             }
             return devices;
         }
@@ -64,7 +73,14 @@ namespace Native
         public static unsafe IGraphBuilder* Build(string kind, string name, int instance, out string message)
         {
             message = null;
-            List<CaptureDevice> devices = CaptureDevice.GetDevices().FindAll(d => d.Name == name && (kind == null || d.Kind == kind));
+            List<CaptureDevice> devices = new List<CaptureDevice>();
+            foreach (CaptureDevice device in CaptureDevice.GetDevices())
+            {
+                if (device.Name == name && (kind == null || device.Kind == kind))
+                {
+                    devices.Add(device);
+                }
+            }
             if (instance < 0 || instance >= devices.Count)
             {
                 message = "No " + (kind ?? "capture") + " device named " + name + " (instance " + instance + ")";
@@ -89,7 +105,9 @@ namespace Native
             reason = "No capture graph";
             CaptureGraph graph = (CaptureGraph)Module1.Target(pGB);
             if (graph == null)
+            {
                 return false;
+            }
             Output output;
             try
             {
@@ -108,7 +126,9 @@ namespace Native
                 graph.outputs[key] = output;
                 if (graph.thread == null)
                 {
-                    graph.thread = new Thread(graph.Run) { IsBackground = true, Name = "capture " + graph.device.Name };
+                    graph.thread = new Thread(graph.Run);
+                    graph.thread.IsBackground = true;
+                    graph.thread.Name = "capture " + graph.device.Name;
                     graph.thread.Start();
                 }
             }
@@ -119,12 +139,16 @@ namespace Native
         {
             CaptureGraph graph = (CaptureGraph)Module1.Target(pGB);
             if (graph == null)
+            {
                 return false;
+            }
             lock (graph.outputs)
             {
                 Output output;
                 if (!graph.outputs.TryGetValue(key, out output))
+                {
                     return false;
+                }
                 graph.outputs.Remove(key);
                 output.Close();
                 return true;
@@ -138,7 +162,9 @@ namespace Native
         {
             CaptureGraph graph = (CaptureGraph)Module1.Target(pGB);
             if (graph == null)
+            {
                 return;
+            }
             lock (graph.outputs)
             {
                 foreach (Output output in graph.outputs.Values)
@@ -158,7 +184,9 @@ namespace Native
                 lock (outputs)
                 {
                     if (thread != Thread.CurrentThread)
+                    {
                         return;
+                    }
                     for (long due = clock.ElapsedMilliseconds * fps / 1000; frame <= due; frame++)
                     {
                         foreach (Output output in outputs.Values)
@@ -193,7 +221,9 @@ namespace Native
             public void Write(long frame, int fps, int frameSize)
             {
                 if (firstFrame < 0)
+                {
                     firstFrame = frame;
+                }
                 long ms = (frame - firstFrame) * 1000 / fps;
                 if (ms >= nextTimingMs)
                 {

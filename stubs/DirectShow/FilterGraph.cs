@@ -1,16 +1,17 @@
-// Stand-in for the DirectShow playback graph that PlaybackNative builds (source filter, transport
-// stream demultiplexer, reference clock and media event queue). Its source is a file, a file a
-// capture is still writing ("LIVE&" sources), or an http URL downloaded to a temporary file. It
-// keeps the graph state and a position clock, reads the duration from the stream's timestamps and
-// queues EC_COMPLETE at the end of a finished source and the video size once it is known, posting
-// WM_GRAPH_NOTIFYEVENT to the window it was given for each. Nothing is decoded or rendered.
+// Stand-in for the DirectShow playback graph that PlaybackNative builds (source filter,
+// demultiplexer, reference clock and media event queue). A finished file or an http URL is opened
+// when Debian's ffprobe can read it, with the duration, first timestamp and video stream ffprobe
+// reports, and refused with ffprobe's reason otherwise. A file a capture is still writing ("LIVE&"
+// sources) is read as the transport stream it is, its duration growing with its timestamps. The
+// graph keeps its state and a position clock and queues EC_COMPLETE at the end of a finished
+// source and the video size once it is known, posting WM_GRAPH_NOTIFYEVENT to the window it was
+// given for each. Nothing is decoded or rendered.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
-using System.Net;
 using System.Runtime.InteropServices;
-using System.Threading;
 using System.Windows.Forms;
 using NUtility;
 
@@ -30,8 +31,8 @@ namespace Native
         private readonly Queue<uint[]> events = new Queue<uint[]>();
         private readonly Stopwatch clock = new Stopwatch();
         private string file;
-        private string downloadFile;
         private bool growing;
+        private double probedDuration = -1;
         private IntPtr notifyWindow;
         private System.Threading.Timer timer;
         private double startPosition;
@@ -50,87 +51,122 @@ namespace Native
         public bool Open(string source, bool live, out string reason)
         {
             reason = null;
-            if (source.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || source.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
-                return Download(source, out reason);
+            file = source;
+            growing = live;
+            if (!live)
+            {
+                return Probe(source, out reason);
+            }
             if (!File.Exists(source))
             {
                 reason = "File not found: " + source;
                 return false;
             }
-            file = source;
-            growing = live;
-            if (!Scan() && !live)
-            {
-                reason = "Not an MPEG transport stream with timestamps: " + source;
-                return false;
-            }
-            return true;
-        }
-
-        private bool Download(string url, out string reason)
-        {
-            reason = null;
-            WebResponse response;
-            try
-            {
-                response = WebRequest.Create(url).GetResponse();
-            }
-            catch (WebException e)
-            {
-                reason = url + ": " + e.Message;
-                return false;
-            }
-            file = downloadFile = Path.GetTempFileName();
-            growing = true;
-            Stream target = new FileStream(downloadFile, FileMode.Create, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete);
-            new Thread(() =>
-            {
-                try
-                {
-                    using (response)
-                    using (target)
-                    {
-                        Stream body = response.GetResponseStream();
-                        byte[] buffer = new byte[64 * 1024];
-                        int read;
-                        while ((read = body.Read(buffer, 0, buffer.Length)) > 0 && downloadFile != null)
-                        {
-                            target.Write(buffer, 0, read);
-                            target.Flush();
-                        }
-                    }
-                }
-                catch (Exception e)
-                {
-                    Logger.Debug("Download of " + url + " ended: " + e.Message);
-                }
-                growing = false;
-            }) { IsBackground = true }.Start();
             return true;
         }
 
         /// <summary>
-        /// Reads the tables and first timestamp from the start of the file (once) and the last
-        /// timestamp from its end (again whenever the file has grown). False while it holds none.
+        /// Reads with ffprobe the duration and start of the source and the codec, size and aspect
+        /// of its first video stream; false, with ffprobe's reason, when ffprobe cannot read it.
+        /// A duration ffprobe cannot tell (a live http stream) leaves the source without an end.
+        /// </summary>
+        private bool Probe(string source, out string reason)
+        {
+            Process ffprobe = new Process();
+            ffprobe.StartInfo.FileName = "ffprobe";
+            ffprobe.StartInfo.Arguments = "-v error -select_streams v:0 -show_entries format=start_time,duration:stream=codec_name,width,height,display_aspect_ratio -of default=noprint_wrappers=1 \"" + source + "\"";
+            ffprobe.StartInfo.UseShellExecute = false;
+            ffprobe.StartInfo.CreateNoWindow = true;
+            ffprobe.StartInfo.RedirectStandardOutput = true;
+            ffprobe.StartInfo.RedirectStandardError = true;
+            string output;
+            try
+            {
+                ffprobe.Start();
+                output = ffprobe.StandardOutput.ReadToEnd();
+                reason = ffprobe.StandardError.ReadToEnd().Trim();
+                ffprobe.WaitForExit();
+            }
+            catch (Exception e)
+            {
+                reason = "ffprobe: " + e.Message;
+                return false;
+            }
+            if (ffprobe.ExitCode != 0)
+            {
+                return false;
+            }
+            reason = null;
+            foreach (string line in output.Split('\n'))
+            {
+                string[] entry = line.Trim().Split('=');
+                double number;
+                if (entry.Length != 2 || !double.TryParse(entry[1], NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                {
+                    number = -1;
+                }
+                if (entry[0] == "codec_name")
+                {
+                    // A file has no PIDs: 0 marks that it holds video.
+                    Info.VideoPid = 0;
+                    Info.StreamType = entry[1] == "h264" ? 0x1B : entry[1] == "hevc" ? 0x24 : entry[1] == "mpeg1video" ? 0x01 : 0x02;
+                }
+                else if (entry[0] == "width")
+                {
+                    Info.Width = (int)number;
+                }
+                else if (entry[0] == "height")
+                {
+                    Info.Height = (int)number;
+                }
+                else if (entry[0] == "display_aspect_ratio" && entry[1].Contains(":") && !entry[1].StartsWith("0"))
+                {
+                    Info.AspectX = int.Parse(entry[1].Split(':')[0]);
+                    Info.AspectY = int.Parse(entry[1].Split(':')[1]);
+                }
+                else if (entry[0] == "start_time" && number >= 0)
+                {
+                    firstTimestamp = (long)(number * 90000);
+                }
+                else if (entry[0] == "duration")
+                {
+                    probedDuration = number;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Reads the tables and first timestamp from the start of the live file (once) and the
+        /// last timestamp from its end (again whenever the file has grown). False while it holds
+        /// none.
         /// </summary>
         private bool Scan()
         {
             if (!File.Exists(file))
+            {
                 return scannedLength > 0;
+            }
             using (FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
             {
                 long length = stream.Length;
                 if (length == scannedLength)
+                {
                     return scannedLength > 0;
+                }
                 byte[] buffer = new byte[ScanSize];
                 if (scannedLength == 0)
                 {
                     int count = stream.Read(buffer, 0, buffer.Length);
                     if (!TransportStreamInfo.IsTransportStream(buffer, count))
+                    {
                         return false;
+                    }
                     firstTimestamp = TransportStreamInfo.Timestamp(buffer, count, false);
                     if (firstTimestamp < 0)
+                    {
                         return false;
+                    }
                     Info.Read(buffer, count);
                 }
                 stream.Seek(Math.Max(0, (length - ScanSize) / TransportStreamWriter.PacketSize * TransportStreamWriter.PacketSize), SeekOrigin.Begin);
@@ -152,7 +188,9 @@ namespace Native
             {
                 clock.Start();
                 if (timer == null)
+                {
                     timer = new System.Threading.Timer(Tick, null, 0, 100);
+                }
             }
         }
 
@@ -170,25 +208,16 @@ namespace Native
             {
                 clock.Stop();
                 if (timer != null)
+                {
                     timer.Dispose();
+                }
                 timer = null;
-            }
-            if (downloadFile != null)
-            {
-                string temp = downloadFile;
-                downloadFile = null;
-                try
-                {
-                    File.Delete(temp);
-                }
-                catch (IOException)
-                {
-                }
             }
         }
 
         /// <summary>
-        /// Seconds from the first timestamp to the last one read, or 0 before there are two.
+        /// Seconds of the source: ffprobe's duration for a finished source, from the first
+        /// timestamp to the last one read so far for a live file; 0 while it is not known.
         /// </summary>
         public double Duration
         {
@@ -196,15 +225,30 @@ namespace Native
             {
                 lock (sync)
                 {
+                    if (!growing)
+                    {
+                        return Math.Max(0, probedDuration);
+                    }
                     if (scannedLength == 0 && !Scan())
+                    {
                         return 0;
+                    }
                     return Math.Max(0, (lastTimestamp - firstTimestamp) / 90000.0);
                 }
             }
         }
 
         /// <summary>
-        /// The clock, which does not run past the data the source holds so far.
+        /// Where the clock stops: the end of the data the source holds so far, or nowhere for a
+        /// stream whose length is not known.
+        /// </summary>
+        private double End
+        {
+            get { return !growing && probedDuration < 0 ? double.MaxValue : Duration; }
+        }
+
+        /// <summary>
+        /// The clock, which does not run past the end of the data.
         /// </summary>
         public double Position
         {
@@ -212,25 +256,30 @@ namespace Native
             {
                 lock (sync)
                 {
-                    return Math.Min(startPosition + clock.Elapsed.TotalSeconds, Duration);
+                    return Math.Min(startPosition + clock.Elapsed.TotalSeconds, End);
                 }
             }
             set
             {
                 lock (sync)
                 {
-                    startPosition = Math.Max(0, Math.Min(value, Duration));
+                    startPosition = Math.Max(0, Math.Min(value, End));
                     completeQueued = false;
                     if (clock.IsRunning)
+                    {
                         clock.Restart();
+                    }
                     else
+                    {
                         clock.Reset();
+                    }
                 }
             }
         }
 
         /// <summary>
-        /// Seeks to the timestamp of the first packet at or after the byte offset.
+        /// Seeks to the timestamp of the first packet at or after the byte offset of a transport
+        /// stream.
         /// </summary>
         public void SeekToOffset(long offset)
         {
@@ -243,7 +292,9 @@ namespace Native
             }
             long timestamp = TransportStreamInfo.Timestamp(buffer, count, false);
             if (timestamp >= 0)
+            {
                 Position = (timestamp - firstTimestamp) / 90000.0;
+            }
         }
 
         /// <summary>
@@ -260,7 +311,9 @@ namespace Native
                 sizeQueued = completeQueued = false;
                 startPosition = 0;
                 if (clock.IsRunning)
+                {
                     clock.Restart();
+                }
             }
         }
 
@@ -273,7 +326,9 @@ namespace Native
             {
                 param1 = param2 = 0;
                 if (events.Count == 0)
+                {
                     return 0;
+                }
                 uint[] e = events.Dequeue();
                 param1 = e[1];
                 param2 = e[2];
@@ -287,10 +342,14 @@ namespace Native
             lock (sync)
             {
                 if (timer == null)
+                {
                     return;
-                if (growing || scannedLength == 0)
+                }
+                if (growing)
+                {
                     Scan();
-                if (startPosition + clock.Elapsed.TotalSeconds > Duration)
+                }
+                if (startPosition + clock.Elapsed.TotalSeconds > End)
                 {
                     // The clock waits at the end of the data a live source holds so far.
                     startPosition = Duration;
@@ -308,7 +367,9 @@ namespace Native
                 }
             }
             if (notify)
+            {
                 PostNotify();
+            }
         }
 
         /// <summary>
@@ -318,7 +379,9 @@ namespace Native
         private void PostNotify()
         {
             if (notifyWindow == IntPtr.Zero)
+            {
                 return;
+            }
             if (RuntimePlatform.IsWindows())
             {
                 PostMessage(notifyWindow, WM_GRAPH_NOTIFYEVENT, IntPtr.Zero, IntPtr.Zero);
@@ -326,13 +389,20 @@ namespace Native
             }
             Control control = Control.FromHandle(notifyWindow);
             if (control == null || !control.IsHandleCreated || control.IsDisposed)
-                return;
-            IntPtr hwnd = notifyWindow;
-            control.BeginInvoke((MethodInvoker)delegate
             {
-                Message message = Message.Create(hwnd, WM_GRAPH_NOTIFYEVENT, IntPtr.Zero, IntPtr.Zero);
+                return;
+            }
+            control.BeginInvoke(new MethodInvoker(DeliverNotify));
+        }
+
+        private void DeliverNotify()
+        {
+            Control control = Control.FromHandle(notifyWindow);
+            if (control != null)
+            {
+                Message message = Message.Create(notifyWindow, WM_GRAPH_NOTIFYEVENT, IntPtr.Zero, IntPtr.Zero);
                 control.WindowTarget.OnMessage(ref message);
-            });
+            }
         }
     }
 }

@@ -27,64 +27,37 @@ internal class Module1
     public static unsafe void DeleteObject(void* gdiObject)
     {
         if (RuntimePlatform.IsWindows())
+        {
             DeleteGdiObject((IntPtr)gdiObject);
+        }
         else
+        {
             GdipDisposeImage((IntPtr)gdiObject);
+        }
     }
 
     /// <summary>
-    /// A frame grabber holds the last frame of its capture device; the caller gets a copy.
+    /// Nothing in this build attaches a frame grabber or an EPG handler (their pointers stay
+    /// null), so the four members below have nothing to read from and return nothing.
     /// </summary>
     public static unsafe Bitmap GetAnalogFrame(AnalogFrameGrab* frameGrab)
     {
-        Bitmap frame = (Bitmap)Target(frameGrab);
-        lock (frame)
-        {
-            return new Bitmap(frame);
-        }
+        return null;
     }
 
-    /// <summary>
-    /// An EPG handler holds the events read from a stream's EIT tables, keyed by
-    /// "onid:tsid:serviceId"; mappings name the channel OID of each such key. The stand-in's
-    /// capture devices write no EIT, so their handlers stay empty.
-    /// </summary>
     public static unsafe List<EPGEvent> GetEPGEvents(EPGCallbackHandler* handler, Dictionary<string, int> mappings)
     {
-        List<EPGEvent> events = new List<EPGEvent>();
-        foreach (KeyValuePair<string, List<EPGEvent>> service in (Dictionary<string, List<EPGEvent>>)Target(handler))
-        {
-            int channelOID;
-            if (!mappings.TryGetValue(service.Key, out channelOID))
-                continue;
-            foreach (EPGEvent epgEvent in service.Value)
-            {
-                epgEvent.ChannelOID = channelOID;
-                events.Add(epgEvent);
-            }
-        }
-        return events;
+        return null;
     }
 
     public static unsafe EPGEvent GetNowEvent(EPGCallbackHandler* handler, int serviceID, int tsid, int onid)
     {
-        DateTime now = DateTime.Now;
-        return ServiceEvents(handler, serviceID, tsid, onid).Find(e => e.StartTime <= now && e.EndTime > now);
+        return null;
     }
 
     public static unsafe EPGEvent GetNextEvent(EPGCallbackHandler* handler, int serviceID, int tsid, int onid)
     {
-        DateTime now = DateTime.Now;
-        List<EPGEvent> later = ServiceEvents(handler, serviceID, tsid, onid).FindAll(e => e.StartTime > now);
-        later.Sort((a, b) => a.StartTime.CompareTo(b.StartTime));
-        return later.Count > 0 ? later[0] : null;
-    }
-
-    private static unsafe List<EPGEvent> ServiceEvents(EPGCallbackHandler* handler, int serviceID, int tsid, int onid)
-    {
-        List<EPGEvent> events;
-        ((Dictionary<string, List<EPGEvent>>)Target(handler)).TryGetValue(onid + ":" + tsid + ":" + serviceID, out events);
-        return events ?? new List<EPGEvent>();
+        return null;
     }
 
     /// <summary>

@@ -139,7 +139,7 @@ namespace Native
     /// <summary>
     /// What the demultiplexer reads from a transport stream: the video PID and stream type from the
     /// PAT and PMT, the picture size and aspect from the first MPEG-2 sequence header, and the
-    /// 90 kHz timestamps (PCR, or PTS where a packet has no PCR).
+    /// 90 kHz timestamps (PTS, or PCR where a packet starts no PES).
     /// </summary>
     internal class TransportStreamInfo
     {
@@ -165,7 +165,9 @@ namespace Native
             for (int offset = 0; offset + TransportStreamWriter.PacketSize <= count; offset += TransportStreamWriter.PacketSize)
             {
                 if (data[offset] != 0x47 || (data[offset + 3] & 0x10) == 0)
+                {
                     continue;
+                }
                 int pid = ((data[offset + 1] & 0x1F) << 8) | data[offset + 2];
                 bool unitStart = (data[offset + 1] & 0x40) != 0;
                 int payload = offset + 4 + ((data[offset + 3] & 0x20) != 0 ? data[offset + 4] + 1 : 0);
@@ -223,7 +225,9 @@ namespace Native
                 int offset = start + (last ? packets - 1 - n : n) * TransportStreamWriter.PacketSize;
                 long timestamp = PacketTimestamp(data, offset);
                 if (timestamp >= 0)
+                {
                     return timestamp;
+                }
             }
             return -1;
         }
@@ -231,19 +235,21 @@ namespace Native
         private static long PacketTimestamp(byte[] data, int offset)
         {
             if (data[offset] != 0x47)
-                return -1;
-            bool adaptation = (data[offset + 3] & 0x20) != 0;
-            if (adaptation && data[offset + 4] >= 7 && (data[offset + 5] & 0x10) != 0)
             {
-                return ((long)data[offset + 6] << 25) | ((long)data[offset + 7] << 17) | ((long)data[offset + 8] << 9)
-                    | ((long)data[offset + 9] << 1) | ((long)data[offset + 10] >> 7);
+                return -1;
             }
+            bool adaptation = (data[offset + 3] & 0x20) != 0;
             int payload = offset + 4 + (adaptation ? data[offset + 4] + 1 : 0);
             if ((data[offset + 1] & 0x40) != 0 && payload + 14 <= offset + TransportStreamWriter.PacketSize
                 && data[payload] == 0 && data[payload + 1] == 0 && data[payload + 2] == 1 && (data[payload + 7] & 0x80) != 0)
             {
                 return ((long)(data[payload + 9] & 0x0E) << 29) | ((long)data[payload + 10] << 22) | ((long)(data[payload + 11] & 0xFE) << 14)
                     | ((long)data[payload + 12] << 7) | ((long)data[payload + 13] >> 1);
+            }
+            if (adaptation && data[offset + 4] >= 7 && (data[offset + 5] & 0x10) != 0)
+            {
+                return ((long)data[offset + 6] << 25) | ((long)data[offset + 7] << 17) | ((long)data[offset + 8] << 9)
+                    | ((long)data[offset + 9] << 1) | ((long)data[offset + 10] >> 7);
             }
             return -1;
         }

@@ -58,11 +58,15 @@ namespace Native
             lock (this)
             {
                 if (osd != null)
+                {
                     osd.Dispose();
+                }
                 osd = image;
                 osdAttributes = new ImageAttributes();
                 osdAttributes.SetColorKey(clearColor, clearColor);
-                osdAttributes.SetColorMatrix(new ColorMatrix { Matrix33 = alpha });
+                ColorMatrix matrix = new ColorMatrix();
+                matrix.Matrix33 = alpha;
+                osdAttributes.SetColorMatrix(matrix);
             }
             Invalidate();
         }
@@ -72,7 +76,9 @@ namespace Native
             SetOSD(null, Color.Empty, 1f);
             HideVideo();
             if (control != null)
+            {
                 control.Paint -= Paint;
+            }
         }
 
         private void Paint(object sender, PaintEventArgs e)
@@ -80,7 +86,9 @@ namespace Native
             lock (this)
             {
                 if (videoVisible)
+                {
                     e.Graphics.FillRectangle(Brushes.Black, videoArea);
+                }
                 if (osd != null)
                 {
                     Rectangle area = control.ClientRectangle;
@@ -92,11 +100,17 @@ namespace Native
         private void Invalidate()
         {
             if (control == null || !control.IsHandleCreated || control.IsDisposed)
+            {
                 return;
+            }
             if (control.InvokeRequired)
+            {
                 control.BeginInvoke((MethodInvoker)control.Invalidate);
+            }
             else
+            {
                 control.Invalidate();
+            }
         }
     }
 }

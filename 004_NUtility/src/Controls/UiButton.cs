@@ -13,7 +13,8 @@ namespace NUtility.Controls
   {
     private UiStatic normal;
     private UiStatic selectedStatic;
-    private bool? shownSelected;
+    private bool rendered;
+    private bool shownSelected;
 
     public UiButton(string normalElement, string selectedElement, string buttonName, Hashtable args, SkinHelper skin)
       : base(buttonName, args, skin)
@@ -27,11 +28,12 @@ namespace NUtility.Controls
 
     public override bool NeedsRendering()
     {
-      return selected != shownSelected || (selected ? selectedStatic : normal).NeedsRendering();
+      return !rendered || selected != shownSelected || (selected ? selectedStatic : normal).NeedsRendering();
     }
 
     public override List<UiElement> GetRenderList()
     {
+      rendered = true;
       shownSelected = selected;
       if (!visible)
       {

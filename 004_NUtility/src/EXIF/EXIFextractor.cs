@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Drawing.Imaging;
-using System.IO;
 using System.Text;
 
 namespace  NUtility.EXIF
@@ -23,66 +22,37 @@ namespace  NUtility.EXIF
 	}
 	/// <summary>
 	/// Reads the EXIF property items of an image file into a table keyed by tag name (the name
-	/// EXIFTranslation gives, else the tag number in hex). Multi-valued tags are joined with the
-	/// separator; numbers are written with the format when one is given.
+	/// EXIFTranslation gives, else the tag number in hex): a SHORT tag as its numbers joined with the
+	/// separator (written with the format when one is given), a RATIONAL tag as an EXIFRational.
 	/// </summary>
 	public class EXIFextractor : IEnumerable {
 		private Hashtable properties = new Hashtable();
-		private string separator;
-		private string format;
 
 		public EXIFextractor(string file, string separator, string format) {
-			this.separator = separator;
-			this.format = format;
 			EXIFTranslation translation = new EXIFTranslation();
 			// From the file, not a stream: libgdiplus leaves out the property items of a JPEG read from a stream.
 			using (Image image = Image.FromFile(file)) {
 				foreach (PropertyItem item in image.PropertyItems) {
 					object name = translation.ContainsKey(item.Id) ? translation[item.Id] : "0x" + item.Id.ToString("x4");
-					properties[name] = ReadValue(item);
+					if (item.Type == 3) {
+						StringBuilder numbers = new StringBuilder();
+						for (int i = 0; i + 2 <= item.Len; i += 2) {
+							if (i > 0) {
+								numbers.Append(separator);
+							}
+							numbers.Append(BitConverter.ToUInt16(item.Value, i).ToString(format));
+						}
+						properties[name] = numbers.ToString();
+					}
+					else if (item.Type == 5 && item.Len >= 8) {
+						properties[name] = new EXIFRational(BitConverter.ToUInt32(item.Value, 0), BitConverter.ToUInt32(item.Value, 4));
+					}
 				}
 			}
 		}
 
 		public object this[string tagName] {
 			get { return properties[tagName]; }
-		}
-
-		private object ReadValue(PropertyItem item) {
-			byte[] v = item.Value ?? new byte[0];
-			switch (item.Type) {
-				case 2: // ASCII
-					return Encoding.ASCII.GetString(v).TrimEnd('\0');
-				case 3: // SHORT
-					return Join(v.Length / 2, i => Number(BitConverter.ToUInt16(v, i * 2)));
-				case 4: // LONG
-					return Join(v.Length / 4, i => Number(BitConverter.ToUInt32(v, i * 4)));
-				case 9: // SLONG
-					return Join(v.Length / 4, i => Number(BitConverter.ToInt32(v, i * 4)));
-				case 5: // RATIONAL
-					if (v.Length == 8)
-						return new EXIFRational(BitConverter.ToUInt32(v, 0), BitConverter.ToUInt32(v, 4));
-					return Join(v.Length / 8, i => new EXIFRational(BitConverter.ToUInt32(v, i * 8), BitConverter.ToUInt32(v, i * 8 + 4)));
-				case 10: // SRATIONAL
-					if (v.Length == 8)
-						return new EXIFRational(BitConverter.ToInt32(v, 0), BitConverter.ToInt32(v, 4));
-					return Join(v.Length / 8, i => new EXIFRational(BitConverter.ToInt32(v, i * 8), BitConverter.ToInt32(v, i * 8 + 4)));
-				default: // BYTE, UNDEFINED
-					return Join(v.Length, i => Number(v[i]));
-			}
-		}
-
-		private string Number(IFormattable n) {
-			return string.IsNullOrEmpty(format) ? n.ToString() : n.ToString(format, null);
-		}
-
-		private string Join(int count, Func<int, object> valueAt) {
-			StringBuilder sb = new StringBuilder();
-			for (int i = 0; i < count; i++) {
-				if (i > 0) sb.Append(separator);
-				sb.Append(valueAt(i));
-			}
-			return sb.ToString();
 		}
 
 		public IEnumerator GetEnumerator() {

@@ -127,15 +127,23 @@ namespace NUtility.Controls.ListRenderers
       {
         case Keys.Up:
           if (selectedItemIndex > 0)
+          {
             MoveTo(selectedItemIndex - 1);
+          }
           else
+          {
             callback.ExitUp();
+          }
           break;
         case Keys.Down:
           if (selectedItemIndex < listObjects.Count - 1)
+          {
             MoveTo(selectedItemIndex + 1);
+          }
           else
+          {
             callback.ExitDown();
+          }
           break;
         case Keys.PageUp:
           MoveTo(selectedItemIndex - visibleItems);
@@ -151,7 +159,9 @@ namespace NUtility.Controls.ListRenderers
           break;
         case Keys.Enter:
           if (listObjects.Count > 0)
+          {
             callback.ActivateItem(listObjects[selectedItemIndex]);
+          }
           break;
         default:
           return false;
