@@ -66,6 +66,8 @@ namespace Tests
             File.WriteAllText(Path.Combine(data, "languages", "Testish.xml"),
                 "<Translations><Translation original=\"Record\" translated=\"Opnemen\"/></Translations>");
             SettingsHelper settings = SettingsHelper.GetInstance();
+            // Overrides live in the cache, which a reload of a config.xml saved since drops.
+            settings.Reload();
             settings.SetOverride("/Settings/General/LogTranslations", "true");
             settings.SetOverride("/Settings/General/Language", "Testish");
             try

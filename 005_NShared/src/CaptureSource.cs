@@ -123,14 +123,22 @@ namespace NShared.Visible
         /// </summary>
         internal static void AddNewDevices()
         {
-            List<CaptureSource> sources = LoadAll();
+            Dictionary<string, int> sources = new Dictionary<string, int>();
+            foreach (CaptureSource source in LoadAll())
+            {
+                int count;
+                sources.TryGetValue(source.name, out count);
+                sources[source.name] = count + 1;
+            }
             Dictionary<string, int> instances = new Dictionary<string, int>();
             foreach (CaptureDevice device in CaptureDevice.GetDevices())
             {
                 int instance;
                 instances.TryGetValue(device.Name, out instance);
                 instances[device.Name] = instance + 1;
-                if (sources.FindAll(s => s.name == device.Name).Count > instance)
+                int existing;
+                sources.TryGetValue(device.Name, out existing);
+                if (existing > instance)
                 {
                     continue;
                 }
