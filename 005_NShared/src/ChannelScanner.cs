@@ -148,9 +148,25 @@ namespace NShared
             this.standard = standard;
         }
 
-        public static string GetFrequencyListDirectory(string standard)
+        private static string GetFrequencyListDirectory(string standard)
         {
             return Path.Combine(Path.Combine(SettingsHelper.GetInstance().GetDataDirectory(), "tuning"), standard);
+        }
+
+        /// <summary>
+        /// The names of the standard's frequency lists, first the one given when it is there.
+        /// </summary>
+        public static List<object> GetFrequencyLists(string standard, string first)
+        {
+            List<object> lists = new List<object>();
+            if (Directory.Exists(GetFrequencyListDirectory(standard)))
+            {
+                foreach (string file in Directory.GetFiles(GetFrequencyListDirectory(standard), "*.ini"))
+                {
+                    lists.Insert(Path.GetFileName(file) == first ? 0 : lists.Count, Path.GetFileName(file));
+                }
+            }
+            return lists;
         }
 
         /// <summary>

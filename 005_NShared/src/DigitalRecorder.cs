@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.Common;
 using System.Windows.Forms;
 
@@ -11,9 +12,9 @@ namespace NShared
     /// The tuner carries one multiplex at a time and any number of streams from it: each stream is
     /// a service of the tuned multiplex written to its own file. A switch starts the new stream and
     /// the caller stops the old one. The common interface, DiSEqC and LNB settings are kept with
-    /// the capture source.
+    /// the capture source. Its channels come from a scan over a frequency list, its IniFile.
     /// </summary>
-    public class DigitalRecorder : RecorderBase
+    public class DigitalRecorder : RecorderBase, IChannelScannerSource
     {
         private Native.DigitalRecorderBase magic;
         private bool graphBuilt;
@@ -91,6 +92,35 @@ namespace NShared
         public override Form GetSettingsForm()
         {
             return new DigitalRecorderSettingsForm(this);
+        }
+
+        /// <summary>
+        /// The one parameter is the frequency list, IniFile.
+        /// </summary>
+        public Dictionary<string, string> GetChannelScannerParameters()
+        {
+            Dictionary<string, string> parameters = new Dictionary<string, string>();
+            parameters["IniFile"] = "Frequency list";
+            return parameters;
+        }
+
+        public List<object> GetChannelScannerParameterOptions(string parameterName)
+        {
+            return DigitalChannelScanner.GetFrequencyLists(DeviceStandard, IniFile);
+        }
+
+        public IChannelScanner GetChannelScanner(Dictionary<string, object> scanningParameters, out string reason)
+        {
+            reason = "";
+            try
+            {
+                return new DigitalChannelScanner(captureSourceOID, deviceName, DeviceStandard, DigitalChannelScanner.ReadFrequencyList(DeviceStandard, (string)scanningParameters["IniFile"]));
+            }
+            catch (Exception ex)
+            {
+                reason = "Unable to read the frequency list: " + ex.Message;
+                return null;
+            }
         }
 
         public override string GetMultiAvailable()

@@ -46,6 +46,7 @@ namespace NShared
             this.textBoxLNB4 = new System.Windows.Forms.TextBox();
             this.buttonOK = new System.Windows.Forms.Button();
             this.buttonCancel = new System.Windows.Forms.Button();
+            this.buttonScan = new System.Windows.Forms.Button();
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDownInstances)).BeginInit();
             this.SuspendLayout();
             // 
@@ -197,6 +198,16 @@ namespace NShared
             this.buttonCancel.Text = "Cancel";
             this.buttonCancel.UseVisualStyleBackColor = true;
             // 
+            // buttonScan
+            // 
+            this.buttonScan.Location = new System.Drawing.Point(12, 228);
+            this.buttonScan.Name = "buttonScan";
+            this.buttonScan.Size = new System.Drawing.Size(75, 23);
+            this.buttonScan.TabIndex = 18;
+            this.buttonScan.Text = "Scan...";
+            this.buttonScan.UseVisualStyleBackColor = true;
+            this.buttonScan.Click += new System.EventHandler(this.buttonScan_Click);
+            // 
             // DigitalRecorderSettingsForm
             // 
             this.AcceptButton = this.buttonOK;
@@ -204,6 +215,7 @@ namespace NShared
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.CancelButton = this.buttonCancel;
             this.ClientSize = new System.Drawing.Size(332, 263);
+            this.Controls.Add(this.buttonScan);
             this.Controls.Add(this.buttonCancel);
             this.Controls.Add(this.buttonOK);
             this.Controls.Add(this.textBoxLNB4);
@@ -253,5 +265,6 @@ namespace NShared
         private System.Windows.Forms.TextBox textBoxLNB4;
         private System.Windows.Forms.Button buttonOK;
         private System.Windows.Forms.Button buttonCancel;
+        private System.Windows.Forms.Button buttonScan;
     }
 }

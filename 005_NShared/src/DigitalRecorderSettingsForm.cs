@@ -4,8 +4,8 @@ using System.Windows.Forms;
 namespace NShared
 {
     /// <summary>
-    /// The settings of a digital recorder: common interface, DiSEqC and the four LNBs. OK puts
-    /// them into the recorder; the caller saves its capture source.
+    /// The settings of a digital recorder: common interface, DiSEqC and the four LNBs, and its
+    /// channel scan. OK puts them into the recorder; the caller saves its capture source.
     /// </summary>
     public partial class DigitalRecorderSettingsForm : Form
     {
@@ -39,6 +39,17 @@ namespace NShared
                 recorder.LNBs[i] = textBoxLNBs[i].Text;
             }
             DialogResult = DialogResult.OK;
+        }
+
+        /// <summary>
+        /// Keeping the channels a scan found keeps these settings too.
+        /// </summary>
+        private void buttonScan_Click(object sender, EventArgs e)
+        {
+            if (recorder.GetScanningForm().ShowDialog(this) == DialogResult.OK)
+            {
+                buttonOK_Click(sender, e);
+            }
         }
     }
 }

@@ -4,8 +4,8 @@
 // reports, and refused with ffprobe's reason otherwise. A file a capture is still writing ("LIVE&"
 // sources) is read as the transport stream it is, its duration growing with its timestamps. The
 // graph keeps its state and a position clock and queues EC_COMPLETE at the end of a finished
-// source and the video size once it is known, posting WM_GRAPH_NOTIFYEVENT to the window it was
-// given for each. Nothing is decoded or rendered.
+// source and the video size once it is known (from the demultiplexer, 0x8101, and the video
+// renderer, 0x8201), posting WM_GRAPH_NOTIFYEVENT to the window it was given for each. Nothing is decoded or rendered.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -21,6 +21,7 @@ namespace Native
     {
         public const int EC_COMPLETE = 1;
         public const int EC_VIDEO_SIZE = 0x8101;
+        public const int EC_RENDERER_SIZE = 0x8201;
         public const int WM_GRAPH_NOTIFYEVENT = 0x81FF;
         private const int ScanSize = 256 * 1024;
 
@@ -338,7 +339,7 @@ namespace Native
 
         private void Tick(object state)
         {
-            bool notify = false;
+            int notify = 0;
             lock (sync)
             {
                 if (timer == null)
@@ -357,16 +358,19 @@ namespace Native
                     if (!growing && !completeQueued)
                     {
                         events.Enqueue(new uint[] { EC_COMPLETE, 0, 0 });
-                        completeQueued = notify = true;
+                        completeQueued = true;
+                        notify++;
                     }
                 }
                 if (!sizeQueued && Info.Width > 0)
                 {
                     events.Enqueue(new uint[] { EC_VIDEO_SIZE, 0, (uint)((Info.Width << 16) | Info.Height) });
-                    sizeQueued = notify = true;
+                    events.Enqueue(new uint[] { EC_RENDERER_SIZE, 0, (uint)((Info.Width << 16) | Info.Height) });
+                    sizeQueued = true;
+                    notify += 2;
                 }
             }
-            if (notify)
+            for (; notify > 0; notify--)
             {
                 PostNotify();
             }

@@ -125,8 +125,9 @@ namespace Native
         }
 
         /// <summary>
-        /// Takes the next graph event: 1 when the source has played to its end, 0x8101 with p2 =
-        /// (width &lt;&lt; 16) | height when the picture size is known, 0 when there is none.
+        /// Takes the next graph event: 1 when the source has played to its end, 0x8101 (from the
+        /// demultiplexer) and 0x8201 (from the video renderer) with p2 = (width &lt;&lt; 16) | height
+        /// when the picture size is known, 0 when there is none.
         /// </summary>
         public int GetEventCode(out uint p1, out uint p2)
         {
