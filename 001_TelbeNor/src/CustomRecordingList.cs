@@ -456,7 +456,8 @@ namespace TelbeNor
              {
                  // The converter is searched for again on every right-click. The result is kept
                  // for the export handlers.
-                 ffmpeg = this.FindFFMPEG(SettingsHelper.GetInstance().GetDataDirectory() + "3rd Party\\");
+                 String thirdParty = System.IO.Path.Combine(SettingsHelper.GetInstance().GetDataDirectory(), "3rd Party");
+                 ffmpeg = System.IO.Directory.Exists(thirdParty) ? this.FindFFMPEG(thirdParty) : null;
                  // The export entries appear only when the converter exists. Otherwise Advanced
                  // Options is offered in their place.
                  if (ffmpeg != null && System.IO.File.Exists(ffmpeg))
@@ -569,9 +570,9 @@ namespace TelbeNor
                 {
                     String directory = System.IO.Path.GetDirectoryName(selectedRecording.Filename);
                     // A trailing separator is added so the new name can be appended directly.
-                    if (!directory.EndsWith("\\"))
+                    if (!directory.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
                     {
-                        directory = directory + "\\";
+                        directory = directory + System.IO.Path.DirectorySeparatorChar;
                     }
 
                     // The renamed file always gets a .ts extension, whatever the original
@@ -585,6 +586,11 @@ namespace TelbeNor
                         if (!System.IO.File.Exists(newFilename))
                         {
                             System.IO.File.Move(selectedRecording.Filename, newFilename);
+                            // Off Windows the timing.info stream is a file of its own.
+                            if (!RuntimePlatform.IsWindows() && System.IO.File.Exists(selectedRecording.Filename + ":timing.info"))
+                            {
+                                System.IO.File.Move(selectedRecording.Filename + ":timing.info", newFilename + ":timing.info");
+                            }
                             selectedRecording.Filename = newFilename;
                             selectedRecording.Save();
                         }

@@ -59,6 +59,18 @@ namespace TelbeNor
         /// </summary>
         public String GetADS(String filename)
         {
+            // Off Windows the stream's name is an ordinary file.
+            if (!RuntimePlatform.IsWindows())
+            {
+                try
+                {
+                    return File.ReadAllText(filename);
+                }
+                catch (Exception e)
+                {
+                    return null;
+                }
+            }
 
             // CreateFile is used because FileStream paths do not accept the ":stream" suffix.
             SafeFileHandle hFile = CreateFile(filename, GENERIC_READ,
@@ -417,6 +429,11 @@ namespace TelbeNor
         {
             if (timingInfo != null || timingInfo == "")
             {
+                if (!RuntimePlatform.IsWindows())
+                {
+                    File.WriteAllText(destFile + ":timing.info", timingInfo);
+                    return;
+                }
                 SafeFileHandle hFile = CreateFile(destFile + ":timing.info", GENERIC_WRITE,
                      FILE_SHARE_WRITE,
                      IntPtr.Zero,

@@ -38,12 +38,16 @@ namespace TelbeNor
 
         public void SetMute(Boolean mute)
         {
-            playbackNative.SetMute(mute);
+            if (playbackNative != null)
+            {
+                playbackNative.SetMute(mute);
+            }
         }
 
         public Boolean PlayFile(IntPtr videoWindow, ScheduledRecording recording, out String reason)
         {
             reason = "";
+            Stop();
             this.recording = recording;
             String filename = recording.Filename;
             playbackNative = new PlaybackNative();

@@ -74,11 +74,11 @@ namespace TelbeNor
             String appFolder = System.Reflection.Assembly.GetExecutingAssembly().Location;
 
             String appDir = Path.GetDirectoryName(appFolder);
-            if (!appDir.EndsWith(@"\"))
-                appDir = appDir + @"\";
+            if (!appDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                appDir = appDir + Path.DirectorySeparatorChar;
             bool usingInstallDir = false;
 
-            if (File.Exists(appDir + "data\\AnalogDevices.xml"))
+            if (File.Exists(Path.Combine(appDir, "data", "AnalogDevices.xml")))
             {
                 SettingsHelper.DisableRegistryLookup();
                 dataFolder = appDir + "data";
@@ -88,7 +88,7 @@ namespace TelbeNor
             // Logger and settings must be configured before the database updates and before any
             // database use.
             Environment.SetEnvironmentVariable("NEXTAPP", "TELBENOR");
-            Logger.SetLogFileName(@"logs\capture.log");
+            Logger.SetLogFileName(Path.Combine("logs", "capture.log"));
             SettingsHelper.SetRegistryRoot("TelbeNor");
             SettingsHelper.SetDataDirectory(dataFolder);
             if (usingInstallDir)

@@ -1,0 +1,284 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Windows.Forms;
+using NUtility;
+
+namespace TelbeNor
+{
+    /// <summary>
+    /// The main window: the recordings list beside the video window, the player's controls under
+    /// it, and the cutter and version checker the window drives.
+    /// </summary>
+    public partial class TelbeNorForm : Form, IAppControl, IVideoCutterProgress
+    {
+        private VideoPlayer videoPlayer;
+        private bool playingFile;
+
+        public TelbeNorForm()
+        {
+            InitializeComponent();
+            videoPlayer = new VideoPlayer(this);
+            videoWindow.appControl = this;
+            customRecordingList1.SetAppController(this);
+        }
+
+        private void TelbeNorForm_Load(object sender, EventArgs e)
+        {
+            LoadRecordings();
+            VersionChecker.GetInstance(this);
+        }
+
+        private void TelbeNorForm_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            timerPosition.Stop();
+            videoPlayer.Stop();
+            StopPreview();
+            SettingsHelper.GetInstance().Save();
+        }
+
+        private void LoadRecordings()
+        {
+            customRecordingList1.SetRecordingList(ScheduledRecording.LoadAll());
+        }
+
+        public void SetStreamInfo(String streamInfo)
+        {
+            labelStreamInfo.Text = streamInfo;
+        }
+
+        public void SetStatusInfo(String status)
+        {
+            labelStatus.Text = status;
+        }
+
+        public void HandleEvent()
+        {
+            // The device controls (a later part) take the events while their preview runs.
+            if (playingFile)
+            {
+                videoPlayer.HandleDirectshowEvent();
+            }
+        }
+
+        public void PlayScheduledRecording(ScheduledRecording scheduledRecording)
+        {
+            StopPreview();
+            String reason;
+            videoPlayer.PlayFile(videoWindow.Handle, scheduledRecording, out reason);
+            videoPlayer.SetMute(checkBoxMute.Checked);
+            playingFile = true;
+            buttonPlay.Text = "Pause";
+            SetStatusInfo(reason != null && reason != "" ? reason : "Playing " + Path.GetFileName(scheduledRecording.Filename));
+            timerPosition.Start();
+        }
+
+        public void PlaybackEnded()
+        {
+            timerPosition.Stop();
+            videoPlayer.Stop();
+            playingFile = false;
+            buttonPlay.Text = "Play";
+            trackBarPosition.Value = 0;
+            SetStatusInfo("Playback ended");
+        }
+
+        /// <summary>
+        /// The preview of the capture devices; their controls join the window in a later part.
+        /// </summary>
+        public void StartPreview()
+        {
+        }
+
+        public void StopPreview()
+        {
+        }
+
+        public bool PreviewRunning()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Called on the version checker's thread: the user is told on the window's thread.
+        /// </summary>
+        public void NotifyUserOfNewVersion()
+        {
+            this.BeginInvoke(new MethodInvoker(ShowNewVersion));
+        }
+
+        private void ShowNewVersion()
+        {
+            MessageBox.Show(this, "Version " + VersionChecker.GetInstance(this).CurrentOnlineVersion() + " of TelbeNor is available.", "New Version");
+        }
+
+        /// <summary>
+        /// Deletes the selected recording's file and row.
+        /// </summary>
+        public void DeleteRecording()
+        {
+            ScheduledRecording recording = customRecordingList1.Selected;
+            if (recording == null)
+            {
+                return;
+            }
+            if (recording == videoPlayer.GetRecording())
+            {
+                PlaybackEnded();
+            }
+            try
+            {
+                File.Delete(recording.Filename);
+                // Off Windows the timing.info stream is a file of its own.
+                if (!RuntimePlatform.IsWindows())
+                {
+                    File.Delete(recording.Filename + ":timing.info");
+                }
+                recording.Delete();
+                SetStatusInfo("Deleted " + Path.GetFileName(recording.Filename));
+            }
+            catch (Exception ex)
+            {
+                SetStatusInfo("Unable to delete " + recording.Filename + ": " + ex.Message);
+            }
+            LoadRecordings();
+        }
+
+        /// <summary>
+        /// Sends the selected recording's file to the upload address in the settings and tells the
+        /// user the result.
+        /// </summary>
+        public void UploadToYoutube()
+        {
+            ScheduledRecording recording = customRecordingList1.Selected;
+            if (recording == null)
+            {
+                return;
+            }
+            String name = Path.GetFileName(recording.Filename);
+            String uploadUrl = SettingsHelper.GetInstance().GetSetting("/Settings/YouTube/UploadURL", "");
+            this.Cursor = Cursors.WaitCursor;
+            try
+            {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uploadUrl + "?name=" + Uri.EscapeDataString(name));
+                request.Method = "POST";
+                request.ContentType = "video/mp2t";
+                request.AllowWriteStreamBuffering = false;
+                using (FileStream file = File.OpenRead(recording.Filename))
+                {
+                    request.ContentLength = file.Length;
+                    using (Stream body = request.GetRequestStream())
+                    {
+                        file.CopyTo(body);
+                    }
+                }
+                request.GetResponse().Close();
+                MessageBox.Show(this, name + " was uploaded.", "Upload To YouTube");
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, "Unable to upload " + name + ": " + ex.Message, "Upload To YouTube");
+            }
+            this.Cursor = Cursors.Default;
+        }
+
+        private void buttonPlay_Click(object sender, EventArgs e)
+        {
+            if (!playingFile)
+            {
+                if (customRecordingList1.Selected != null)
+                {
+                    PlayScheduledRecording(customRecordingList1.Selected);
+                }
+            }
+            else if (videoPlayer.IsPaused())
+            {
+                videoPlayer.Play();
+                buttonPlay.Text = "Pause";
+            }
+            else
+            {
+                videoPlayer.Pause();
+                buttonPlay.Text = "Play";
+            }
+        }
+
+        private void buttonStop_Click(object sender, EventArgs e)
+        {
+            PlaybackEnded();
+            SetStatusInfo("");
+        }
+
+        private void checkBoxMute_CheckedChanged(object sender, EventArgs e)
+        {
+            videoPlayer.SetMute(checkBoxMute.Checked);
+        }
+
+        private void timerPosition_Tick(object sender, EventArgs e)
+        {
+            int value = (int)(videoPlayer.GetPosition() / videoPlayer.GetDuration() * trackBarPosition.Maximum);
+            trackBarPosition.Value = Math.Max(0, Math.Min(trackBarPosition.Maximum, value));
+        }
+
+        private void trackBarPosition_Scroll(object sender, EventArgs e)
+        {
+            videoPlayer.SetPosition(videoPlayer.GetDuration() * trackBarPosition.Value / trackBarPosition.Maximum);
+        }
+
+        private void buttonCutStart_Click(object sender, EventArgs e)
+        {
+            Cut(CutType.CUT_BEFORE);
+        }
+
+        private void buttonCutEnd_Click(object sender, EventArgs e)
+        {
+            Cut(CutType.CUT_AFTER);
+        }
+
+        private void buttonSplit_Click(object sender, EventArgs e)
+        {
+            Cut(CutType.CUT_SPLIT_AB);
+        }
+
+        /// <summary>
+        /// Cuts the playing recording at the player's position into new recordings beside it.
+        /// </summary>
+        private void Cut(CutType cutType)
+        {
+            if (!playingFile)
+            {
+                return;
+            }
+            ScheduledRecording recording = videoPlayer.GetRecording();
+            double duration = videoPlayer.GetDuration();
+            int seconds = (int)videoPlayer.GetPosition();
+            VideoCutterTS cutter = new VideoCutterTS();
+            this.Cursor = Cursors.WaitCursor;
+            switch (cutType)
+            {
+                case CutType.CUT_BEFORE:
+                    cutter.CutSecondsFromStart(this, recording, duration, seconds);
+                    break;
+                case CutType.CUT_AFTER:
+                    cutter.CutSecondsFromEnd(this, recording, duration, seconds);
+                    break;
+                case CutType.CUT_SPLIT_AB:
+                    cutter.SplitRecordingAtSeconds(this, recording, duration, seconds);
+                    break;
+            }
+            this.Cursor = Cursors.Default;
+        }
+
+        public bool CutterProgress(double percentage, bool complete)
+        {
+            progressBarCutter.Value = Math.Max(0, Math.Min(100, (int)percentage));
+            progressBarCutter.Update();
+            if (complete)
+            {
+                SetStatusInfo("Cut complete");
+                LoadRecordings();
+            }
+            return true;
+        }
+    }
+}
