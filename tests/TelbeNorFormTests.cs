@@ -1,0 +1,471 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Native;
+using NShared;
+using NUtility;
+using TelbeNor;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// TelbeNor's main window as Main builds it, driven through its buttons and the recordings
+    /// list's menu; the dialogs a job opens are answered as a user would.
+    /// </summary>
+    public class TelbeNorFormTests
+    {
+        private readonly string data = TestData.Directory;
+        private static string master;
+
+        public TelbeNorFormTests()
+        {
+            UpdateManager.DoDatabaseUpdates();
+        }
+
+        /// <summary>
+        /// A recording as the HD PVR makes one (3.2 s, timing lines at 0, 1, 2 and 3 s), copied
+        /// with its timing info for each test and saved as a completed recording.
+        /// </summary>
+        private ScheduledRecording Recording(string name)
+        {
+            if (master == null)
+            {
+                string message;
+                AnalogHDRecorder recorder = new AnalogHDRecorder();
+                Assert.True(recorder.BuildGraph("Stand-in HD PVR Crossbar", 0, 0, out message), message);
+                Assert.True(recorder.Tune("<tuning><type>HDPVR</type></tuning>"));
+                Assert.True(recorder.Record("LIVE&" + Path.Combine(data, "live-form.ts")));
+                Assert.True(recorder.Record2(Path.Combine(data, "master.ts")));
+                Thread.Sleep(3200);
+                recorder.StopRecord2();
+                recorder.Stop();
+                master = Path.Combine(data, "master.ts");
+            }
+            string file = Path.Combine(data, "Recordings", name + ".ts");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.Copy(master, file, true);
+            File.Copy(master + ":timing.info", file + ":timing.info", true);
+            ScheduledRecording recording = new ScheduledRecording();
+            recording.Name = name;
+            recording.Filename = file;
+            recording.Status = RecordingStatus.STATUS_COMPLETED;
+            recording.StartTime = new DateTime(2024, 5, 1, 20, 0, 0, DateTimeKind.Utc);
+            recording.EndTime = recording.StartTime.AddSeconds(3);
+            recording.Save();
+            return recording;
+        }
+
+        private static long Offset(string file, int ms)
+        {
+            return long.Parse(File.ReadAllLines(file + ":timing.info").Single(l => l.StartsWith(ms + ",")).Split(',')[1]);
+        }
+
+        private static T Find<T>(Control form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true).Single();
+        }
+
+        private static object Member(object control, string name)
+        {
+            return control.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
+        }
+
+        private static TelbeNorForm ShowForm()
+        {
+            TelbeNorForm form = new TelbeNorForm();
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        private static void Pump(Func<bool> done, double seconds)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!done() && clock.Elapsed.TotalSeconds < seconds)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>
+        /// Selects the recording with this file, as the arrow keys do.
+        /// </summary>
+        private static CustomRecordingList Select(TelbeNorForm form, string file)
+        {
+            CustomRecordingList list = Find<CustomRecordingList>(form, "customRecordingList1");
+            for (int i = 0; i < 500 && list.Selected != null && list.Selected.Filename != file; i++)
+            {
+                list.OnKeyDown(list, new KeyEventArgs(Keys.Down));
+            }
+            Assert.Equal(file, list.Selected.Filename);
+            return list;
+        }
+
+        /// <summary>
+        /// Right-clicks the list (away from the rows, so the selection stays) and clicks the entry.
+        /// </summary>
+        private static void Menu(CustomRecordingList list, string item)
+        {
+            list.GetType().GetMethod("OnListMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(list, new object[] { list, new MouseEventArgs(MouseButtons.Right, 1, -5, -5, 0) });
+            ToolStripMenuItem menuItem = (ToolStripMenuItem)Member(list, item);
+            Assert.True(menuItem.Available, item);
+            menuItem.PerformClick();
+            ((ContextMenuStrip)Member(list, "contextMenuStrip1")).Close();
+        }
+
+        private static string MessageText(Form box)
+        {
+            FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            return box.Text + ": " + (text == null ? "" : text.GetValue(box));
+        }
+
+        /// <summary>
+        /// Runs the job; each window that opens meanwhile is handed to answer until it takes it
+        /// (closes it). Returns "caption: message" of the message boxes answered.
+        /// </summary>
+        public static List<string> Answering(Action job, Func<Form, bool> answer)
+        {
+            List<string> messages = new List<string>();
+            List<Form> answered = new List<Form>();
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+            timer.Interval = 50;
+            timer.Tick += (sender, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (form.Visible && !answered.Contains(form) && answer(form))
+                    {
+                        answered.Add(form);
+                        if (form.GetType().Name == "MessageBoxForm")
+                        {
+                            messages.Add(MessageText(form));
+                        }
+                    }
+                }
+            };
+            timer.Start();
+            try
+            {
+                job();
+            }
+            finally
+            {
+                timer.Stop();
+                timer.Dispose();
+            }
+            return messages;
+        }
+
+        private static bool ClickOK(Form form)
+        {
+            if (form is TelbeNorForm)
+            {
+                return false;
+            }
+            form.DialogResult = DialogResult.OK;
+            return true;
+        }
+
+        [Fact]
+        public void ARecordingInTheDatabaseShowsInTheListAndPlaysToItsEnd()
+        {
+            ScheduledRecording recording = Recording("Play");
+            using (TelbeNorForm form = ShowForm())
+            {
+                Select(form, recording.Filename);
+                // Mute with nothing playing is kept for the next file.
+                Find<CheckBox>(form, "checkBoxMute").Checked = true;
+                Find<Button>(form, "buttonPlay").PerformClick();
+                Assert.Equal("Playing Play.ts", Find<Label>(form, "labelStatus").Text);
+                Pump(() => Find<TrackBar>(form, "trackBarPosition").Value > 0, 5);
+                Assert.InRange(Find<TrackBar>(form, "trackBarPosition").Value, 1, 1000);
+
+                Pump(() => Find<Label>(form, "labelStatus").Text == "Playback ended", 10);
+                Assert.Equal("Playback ended", Find<Label>(form, "labelStatus").Text);
+                Assert.Equal("Play", Find<Button>(form, "buttonPlay").Text);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void CutFromStartCutFromEndAndSplitAtThePlayersPosition()
+        {
+            ScheduledRecording recording = Recording("Cut");
+            string file = recording.Filename;
+            long length = new FileInfo(file).Length, second2 = Offset(file, 2000);
+            using (TelbeNorForm form = ShowForm())
+            {
+                Select(form, file);
+                Button play = Find<Button>(form, "buttonPlay");
+                play.PerformClick();
+                play.PerformClick();
+                // The seek bar to the middle of the second second: the player seeks to that second.
+                TrackBar seek = Find<TrackBar>(form, "trackBarPosition");
+                seek.Value = 500;
+                seek.GetType().GetMethod("OnScroll", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(seek, new object[] { EventArgs.Empty });
+                Assert.Equal(1.0, ((VideoPlayer)Member(form, "videoPlayer")).GetPosition(), 3);
+
+                // Cuts go to the first timing line after the cut second, on a whole packet.
+                Find<Button>(form, "buttonCutStart").PerformClick();
+                Find<Button>(form, "buttonCutEnd").PerformClick();
+                Find<Button>(form, "buttonSplit").PerformClick();
+                Assert.Equal("Cut complete", Find<Label>(form, "labelStatus").Text);
+                Assert.Equal(100, Find<ProgressBar>(form, "progressBarCutter").Value);
+                form.Close();
+            }
+            List<ScheduledRecording> cuts = ScheduledRecording.LoadAll().Where(r => r.Name == "Cut").OrderBy(r => r.OID).ToList();
+            Assert.Equal(new[] { file, file.Replace(".ts", "-A.ts"), file.Replace(".ts", "-A2.ts"), file.Replace(".ts", "-A3.ts"), file.Replace(".ts", "-B.ts") },
+                cuts.Select(r => r.Filename));
+            Assert.Equal(new[] { length, length - second2, second2, second2, length - second2 }, cuts.Select(r => new FileInfo(r.Filename).Length));
+            Assert.Equal(new[] { 0, 1, 0, 0, 1 }, cuts.Select(r => (int)(r.StartTime - recording.StartTime).TotalSeconds));
+            Assert.Equal(new[] { 3, 3, 1, 1, 3 }, cuts.Select(r => (int)(r.EndTime - recording.StartTime).TotalSeconds));
+            Assert.Equal("0,0\r\n1000," + (Offset(file, 3000) - second2) + "\r\n", File.ReadAllText(file.Replace(".ts", "-A.ts") + ":timing.info"));
+            Assert.Equal("0,0\r\n", File.ReadAllText(file.Replace(".ts", "-A2.ts") + ":timing.info"));
+            Assert.Equal(File.ReadAllBytes(file).Skip((int)second2), File.ReadAllBytes(file.Replace(".ts", "-B.ts")));
+        }
+
+        [Fact]
+        public void RenameMovesTheFileWithItsTimingAndKeepsTheRecording()
+        {
+            ScheduledRecording recording = Recording("Rename");
+            string renamed = Path.Combine(Path.GetDirectoryName(recording.Filename), "Renamed.ts");
+            using (TelbeNorForm form = ShowForm())
+            {
+                CustomRecordingList list = Select(form, recording.Filename);
+                Answering(() => Menu(list, "renameToolStripMenuItem"), dialog =>
+                {
+                    if (!(dialog is RenameForm))
+                    {
+                        return false;
+                    }
+                    Assert.Equal("Rename", Find<TextBox>(dialog, "textBoxName").Text);
+                    Find<TextBox>(dialog, "textBoxName").Text = "Renamed";
+                    Find<Button>(dialog, "buttonOK").PerformClick();
+                    return true;
+                });
+                Select(form, renamed);
+                form.Close();
+            }
+            Assert.False(File.Exists(recording.Filename));
+            Assert.True(File.Exists(renamed + ":timing.info"));
+            Assert.Equal(renamed, ScheduledRecording.LoadByOID(recording.OID).Filename);
+        }
+
+        [Fact]
+        public void DeleteRemovesTheFileItsTimingAndTheRow()
+        {
+            ScheduledRecording recording = Recording("Delete");
+            using (TelbeNorForm form = ShowForm())
+            {
+                CustomRecordingList list = Select(form, recording.Filename);
+                Menu(list, "deleteRecordingToolStripMenuItem");
+                Assert.DoesNotContain(recording.Filename, ((List<ScheduledRecording>)Member(list, "recordings")).Select(r => r.Filename));
+                form.Close();
+            }
+            Assert.False(File.Exists(recording.Filename));
+            Assert.False(File.Exists(recording.Filename + ":timing.info"));
+            Assert.Null(ScheduledRecording.LoadByOID(recording.OID));
+        }
+
+        private static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// The stand-in for the version and upload servers, on a free loopback port.
+        /// </summary>
+        private static string Server(string version, string uploads)
+        {
+            int port = FreePort();
+            Thread server = new Thread(() => VersionServer.Program.Main(new[] { port.ToString(), version, uploads }));
+            server.IsBackground = true;
+            server.Start();
+            string url = "http://127.0.0.1:" + port + "/";
+            Pump(() => { try { new WebClient().DownloadString(url); return true; } catch (WebException) { return false; } }, 10);
+            return url;
+        }
+
+        [Fact]
+        public void TheUserIsToldOfANewVersionOnceAndNotOfTheSameOne()
+        {
+            SettingsHelper settings = SettingsHelper.GetInstance();
+            string url = Server("2.0.0", Path.Combine(data, "uploads"));
+            using (TelbeNorForm form = ShowForm())
+            {
+                VersionChecker checker = VersionChecker.GetInstance(form);
+                // The check the form started, with the settings as they were, has run first.
+                Thread started = (Thread)Member(checker, "versionCheckerThread");
+                if (started != null)
+                {
+                    started.Join();
+                }
+                settings.SetSetting("/Settings/Version/OnlineVersionCheck", true);
+                settings.SetSetting("/Settings/Version/OnlineVersionCheckURL", url + "version.xml");
+                settings.SetSetting("/Settings/Version/LastNotifiedVersion", "1.0.0");
+                try
+                {
+                    List<string> told = Answering(() =>
+                    {
+                        checker.WebUpdaterThread();
+                        Pump(() => false, 1);
+                        checker.WebUpdaterThread();
+                        Pump(() => false, 1);
+                    }, ClickOK);
+                    Assert.Equal(new[] { "New Version: Version 2.0.0 of TelbeNor is available." }, told);
+                    Assert.Equal("2.0.0", settings.GetSetting("/Settings/Version/LastNotifiedVersion", ""));
+                }
+                finally
+                {
+                    settings.SetSetting("/Settings/Version/OnlineVersionCheck", false);
+                    settings.SetSetting("/Settings/Version/OnlineVersionCheckURL", "");
+                }
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void ExportRemuxesIntoEachContainerWhenTheConverterIsFound()
+        {
+            ScheduledRecording recording = Recording("Export");
+            string thirdParty = Path.Combine(data, "3rd Party");
+            using (TelbeNorForm form = ShowForm())
+            {
+                CustomRecordingList list = Select(form, recording.Filename);
+                List<string> results = new List<string>();
+                Func<Form, bool> finished = dialog =>
+                {
+                    Label result = dialog is ExportForm ? Find<Label>(dialog, "labelResult") : null;
+                    if (result == null || result.Text == "")
+                    {
+                        return false;
+                    }
+                    results.Add(result.Text);
+                    dialog.Close();
+                    return true;
+                };
+                Answering(() => Menu(list, "remuxTomp4ToolStripMenuItem"), finished);
+                Answering(() => Menu(list, "remuxTomkvToolStripMenuItem"), finished);
+                Answering(() => Menu(list, "exportm2tsFileToolStripMenuItem"), finished);
+                Assert.Equal(new[] { ".mp4", ".mkv", ".m2ts" }.Select(e => "Export complete: " + Path.ChangeExtension(recording.Filename, e)), results);
+
+                // A recording the converter cannot read: its message is shown.
+                File.WriteAllText(recording.Filename, "not a recording");
+                Answering(() => Menu(list, "remuxTomp4ToolStripMenuItem"), finished);
+                Assert.StartsWith("Export failed: ", results[3]);
+                Assert.Contains("Invalid data found when processing input", results[3]);
+
+                // Without the converter's folder the menu offers Advanced Options instead.
+                Directory.Move(thirdParty, thirdParty + "-away");
+                try
+                {
+                    bool told = false;
+                    Answering(() => Menu(list, "advancedOptionsToolStripMenuItem"), dialog =>
+                    {
+                        told = dialog is AdvancedOptionsForm && Find<Label>(dialog, "labelFolder").Text == thirdParty;
+                        return ClickOK(dialog);
+                    });
+                    Assert.True(told);
+                    Assert.False(((ToolStripItem)Member(list, "remuxTomp4ToolStripMenuItem")).Available);
+                }
+                finally
+                {
+                    Directory.Move(thirdParty + "-away", thirdParty);
+                }
+                form.Close();
+            }
+            byte[] mp4 = File.ReadAllBytes(Path.ChangeExtension(recording.Filename, ".mp4"));
+            Assert.Equal("ftyp", System.Text.Encoding.ASCII.GetString(mp4, 4, 4));
+            Assert.Equal(new byte[] { 0x1A, 0x45, 0xDF, 0xA3 }, File.ReadAllBytes(Path.ChangeExtension(recording.Filename, ".mkv")).Take(4));
+            // 192-byte packets: a 4-byte time code before each sync byte.
+            byte[] m2ts = File.ReadAllBytes(Path.ChangeExtension(recording.Filename, ".m2ts"));
+            Assert.Equal(0, m2ts.Length % 192);
+            Assert.Equal(new byte[] { 0x47, 0x47, 0x47 }, new[] { m2ts[4], m2ts[196], m2ts[388] });
+        }
+
+        [Fact]
+        public void UploadSendsTheRecordingByteForByteAndReportsARefusal()
+        {
+            ScheduledRecording recording = Recording("Upload");
+            string uploads = Path.Combine(data, "uploads");
+            string url = Server("1.0.0", uploads);
+            SettingsHelper settings = SettingsHelper.GetInstance();
+            using (TelbeNorForm form = ShowForm())
+            {
+                CustomRecordingList list = Select(form, recording.Filename);
+                settings.SetSetting("/Settings/YouTube/UploadURL", url + "upload");
+                List<string> told = Answering(() => Menu(list, "uploadToYouTubeToolStripMenuItem"), ClickOK);
+                settings.SetSetting("/Settings/YouTube/UploadURL", url + "refused");
+                told.AddRange(Answering(() => Menu(list, "uploadToYouTubeToolStripMenuItem"), ClickOK));
+                settings.SetSetting("/Settings/YouTube/UploadURL", "");
+                Assert.Equal(new[] { "Upload To YouTube: Upload.ts was uploaded.",
+                    "Upload To YouTube: Unable to upload Upload.ts: The remote server returned an error: (404) Not Found." }, told);
+                form.Close();
+            }
+            Assert.Equal(File.ReadAllBytes(recording.Filename), File.ReadAllBytes(Path.Combine(uploads, "Upload.ts")));
+        }
+
+        /// <summary>
+        /// Runs TelbeNor's Main in an application domain of its own, from a copy of the program
+        /// with its own data folder.
+        /// </summary>
+        public class MainRun : MarshalByRefObject
+        {
+            public int RecordingsAfter(string exe, params string[] args)
+            {
+                MethodInfo main = Assembly.LoadFrom(exe).GetType("TelbeNor.Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+                List<string> told = Answering(() => main.Invoke(null, new object[] { args }), form =>
+                {
+                    form.DialogResult = DialogResult.Yes;
+                    form.Close();
+                    return true;
+                });
+                Assert.Equal(args.Length == 0 ? new string[0] : new[] { "Info: Are you sure you want to empty the database?" }, told);
+                ScheduledRecording recording = new ScheduledRecording();
+                recording.Name = "Pending";
+                recording.Filename = "Pending.ts";
+                recording.StartTime = DateTime.UtcNow.AddDays(1);
+                recording.EndTime = recording.StartTime.AddHours(1);
+                int count = ScheduledRecording.LoadAll().Count;
+                recording.Save();
+                return count;
+            }
+        }
+
+        [Fact]
+        public void EmptyDbAsksThenEmptiesTheDatabase()
+        {
+            string folder = Path.Combine(data, "program");
+            TestData.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"), Path.Combine(folder, "data"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TelbeNor.exe"), Path.Combine(folder, "TelbeNor.exe"));
+            AppDomain domain = AppDomain.CreateDomain("TelbeNor", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                MainRun program = (MainRun)domain.CreateInstanceAndUnwrap(typeof(MainRun).Assembly.FullName, typeof(MainRun).FullName);
+                string exe = Path.Combine(folder, "TelbeNor.exe");
+                Assert.Equal(0, program.RecordingsAfter(exe));
+                Assert.Equal(1, program.RecordingsAfter(exe));
+                Assert.Equal(0, program.RecordingsAfter(exe, "-emptydb"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+            Assert.True(File.Exists(Path.Combine(folder, "data", "capture.db3")));
+        }
+    }
+}
