@@ -31,7 +31,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// A recording as the HD PVR makes one (3.2 s, timing lines at 0, 1, 2 and 3 s), copied
+        /// A recording as the HD PVR makes one (3.5 s, timing lines at 0, 1, 2 and 3 s), copied
         /// with its timing info for each test and saved as a completed recording.
         /// </summary>
         private ScheduledRecording Recording(string name)
@@ -44,7 +44,7 @@ namespace Tests
                 Assert.True(recorder.Tune("<tuning><type>HDPVR</type></tuning>"));
                 Assert.True(recorder.Record("LIVE&" + Path.Combine(data, "live-form.ts")));
                 Assert.True(recorder.Record2(Path.Combine(data, "master.ts")));
-                Thread.Sleep(3200);
+                Thread.Sleep(3500);
                 recorder.StopRecord2();
                 recorder.Stop();
                 master = Path.Combine(data, "master.ts");
@@ -334,7 +334,11 @@ namespace Tests
                     settings.SetSetting("/Settings/Version/OnlineVersionCheck", false);
                     settings.SetSetting("/Settings/Version/OnlineVersionCheckURL", "");
                 }
+                // The time of the check is saved with the settings when the window closes.
+                string config = Path.Combine(data, "config.xml");
+                Assert.Contains("<LastChecked>0</LastChecked>", File.ReadAllText(config));
                 form.Close();
+                Assert.DoesNotContain("<LastChecked>0</LastChecked>", File.ReadAllText(config));
             }
         }
 
@@ -347,10 +351,11 @@ namespace Tests
             {
                 CustomRecordingList list = Select(form, recording.Filename);
                 List<string> results = new List<string>();
+                Stopwatch clock = Stopwatch.StartNew();
                 Func<Form, bool> finished = dialog =>
                 {
                     Label result = dialog is ExportForm ? Find<Label>(dialog, "labelResult") : null;
-                    if (result == null || result.Text == "")
+                    if (result == null || (result.Text == "" && clock.Elapsed.TotalSeconds < 60))
                     {
                         return false;
                     }
