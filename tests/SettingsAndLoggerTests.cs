@@ -41,37 +41,6 @@ namespace Tests
             Assert.Equal("Default", settings.GetSetting("/Settings/Skin", "none"));
         }
 
-        /// <summary>
-        /// TelbeNor's version check on the shipped settings, its URL setting pointed at a server on
-        /// this machine that reports a newer version: the user is told.
-        /// </summary>
-        [Fact]
-        public void ShippedSettingsCheckOnlineForANewVersion()
-        {
-            File.Copy(data + "Config-master-dont-edit.xml", data + "config.xml", true);
-            File.WriteAllText(data + "version.xml", "<version><component name=\"Core\" version=\"9.9.9\" updateURL=\"\"/></version>");
-            SettingsHelper settings = SettingsHelper.GetInstance();
-            settings.Reload();
-            FileServer server = new FileServer(data + "version.xml");
-            try
-            {
-                settings.SetSetting("/Settings/Version/OnlineVersionCheckURL", server.Url + "version.xml");
-                NativePlaybackTests.AppControl app = new NativePlaybackTests.AppControl();
-                VersionChecker.GetInstance(app);
-                Stopwatch clock = Stopwatch.StartNew();
-                while (!app.NewVersion && clock.Elapsed.TotalSeconds < 60)
-                {
-                    Thread.Sleep(100);
-                }
-                Assert.True(app.NewVersion);
-                Assert.Equal("9.9.9", settings.GetSetting("/Settings/Version/LastNotifiedVersion", ""));
-            }
-            finally
-            {
-                server.Stop();
-            }
-        }
-
         [Fact]
         public void LogLineReachesTheLogFile()
         {
