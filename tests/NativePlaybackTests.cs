@@ -107,8 +107,9 @@ namespace Tests
                 }
                 Assert.True(app.Ended);
                 Assert.True(clock.Elapsed.TotalSeconds >= 1.8);
-                // Besides the end, the picture size was reported.
-                Assert.Equal(2, app.Events);
+                // Besides the end, the picture size was reported by the demultiplexer and the
+                // renderer.
+                Assert.Equal(3, app.Events);
                 app.Player.Stop();
             }
         }

@@ -68,17 +68,17 @@ namespace Tests
             return long.Parse(File.ReadAllLines(file + ":timing.info").Single(l => l.StartsWith(ms + ",")).Split(',')[1]);
         }
 
-        private static T Find<T>(Control form, string name) where T : Control
+        internal static T Find<T>(Control form, string name) where T : Control
         {
             return (T)form.Controls.Find(name, true).Single();
         }
 
-        private static object Member(object control, string name)
+        internal static object Member(object control, string name)
         {
             return control.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
         }
 
-        private static TelbeNorForm ShowForm()
+        internal static TelbeNorForm ShowForm()
         {
             TelbeNorForm form = new TelbeNorForm();
             form.Show();
@@ -86,7 +86,7 @@ namespace Tests
             return form;
         }
 
-        private static void Pump(Func<bool> done, double seconds)
+        internal static void Pump(Func<bool> done, double seconds)
         {
             Stopwatch clock = Stopwatch.StartNew();
             while (!done() && clock.Elapsed.TotalSeconds < seconds)
@@ -99,7 +99,7 @@ namespace Tests
         /// <summary>
         /// Selects the recording with this file, as the arrow keys do.
         /// </summary>
-        private static CustomRecordingList Select(TelbeNorForm form, string file)
+        internal static CustomRecordingList Select(TelbeNorForm form, string file)
         {
             CustomRecordingList list = Find<CustomRecordingList>(form, "customRecordingList1");
             for (int i = 0; i < 500 && list.Selected != null && list.Selected.Filename != file; i++)

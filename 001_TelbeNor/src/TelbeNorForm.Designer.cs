@@ -44,10 +44,18 @@ namespace TelbeNor
             this.labelStatus = new TelbeNor.CustomLabel();
             this.labelStreamInfo = new TelbeNor.CustomLabel();
             this.timerPosition = new System.Windows.Forms.Timer(this.components);
+            this.panelDevices = new System.Windows.Forms.Panel();
+            this.tabControlDevices = new System.Windows.Forms.TabControl();
+            this.panelDeviceButtons = new System.Windows.Forms.Panel();
+            this.buttonPreview = new System.Windows.Forms.Button();
+            this.buttonRecord = new System.Windows.Forms.Button();
+            this.timerDevices = new System.Windows.Forms.Timer(this.components);
             this.splitContainer1.Panel1.SuspendLayout();
             this.splitContainer1.Panel2.SuspendLayout();
             this.splitContainer1.SuspendLayout();
             this.panelControls.SuspendLayout();
+            this.panelDevices.SuspendLayout();
+            this.panelDeviceButtons.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.trackBarPosition)).BeginInit();
             this.SuspendLayout();
             // 
@@ -61,11 +69,12 @@ namespace TelbeNor
             // splitContainer1.Panel2
             // 
             this.splitContainer1.Panel2.Controls.Add(this.videoWindow);
+            this.splitContainer1.Panel2.Controls.Add(this.panelDevices);
             this.splitContainer1.Panel2.Controls.Add(this.panelControls);
             this.splitContainer1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.splitContainer1.Location = new System.Drawing.Point(0, 0);
             this.splitContainer1.Name = "splitContainer1";
-            this.splitContainer1.Size = new System.Drawing.Size(884, 521);
+            this.splitContainer1.Size = new System.Drawing.Size(1044, 561);
             this.splitContainer1.SplitterDistance = 260;
             this.splitContainer1.TabIndex = 0;
             // 
@@ -74,7 +83,7 @@ namespace TelbeNor
             this.customRecordingList1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.customRecordingList1.Location = new System.Drawing.Point(0, 0);
             this.customRecordingList1.Name = "customRecordingList1";
-            this.customRecordingList1.Size = new System.Drawing.Size(260, 521);
+            this.customRecordingList1.Size = new System.Drawing.Size(260, 561);
             this.customRecordingList1.TabIndex = 0;
             // 
             // videoWindow
@@ -83,7 +92,7 @@ namespace TelbeNor
             this.videoWindow.Dock = System.Windows.Forms.DockStyle.Fill;
             this.videoWindow.Location = new System.Drawing.Point(0, 0);
             this.videoWindow.Name = "videoWindow";
-            this.videoWindow.Size = new System.Drawing.Size(620, 425);
+            this.videoWindow.Size = new System.Drawing.Size(532, 465);
             this.videoWindow.TabIndex = 0;
             this.videoWindow.TabStop = false;
             // 
@@ -100,9 +109,9 @@ namespace TelbeNor
             this.panelControls.Controls.Add(this.buttonPlay);
             this.panelControls.Controls.Add(this.trackBarPosition);
             this.panelControls.Dock = System.Windows.Forms.DockStyle.Bottom;
-            this.panelControls.Location = new System.Drawing.Point(0, 425);
+            this.panelControls.Location = new System.Drawing.Point(0, 465);
             this.panelControls.Name = "panelControls";
-            this.panelControls.Size = new System.Drawing.Size(620, 96);
+            this.panelControls.Size = new System.Drawing.Size(780, 96);
             this.panelControls.TabIndex = 1;
             // 
             // trackBarPosition
@@ -112,7 +121,7 @@ namespace TelbeNor
             this.trackBarPosition.Location = new System.Drawing.Point(0, 0);
             this.trackBarPosition.Maximum = 1000;
             this.trackBarPosition.Name = "trackBarPosition";
-            this.trackBarPosition.Size = new System.Drawing.Size(620, 45);
+            this.trackBarPosition.Size = new System.Drawing.Size(780, 45);
             this.trackBarPosition.TabIndex = 0;
             this.trackBarPosition.TickStyle = System.Windows.Forms.TickStyle.None;
             this.trackBarPosition.Scroll += new System.EventHandler(this.trackBarPosition_Scroll);
@@ -208,11 +217,65 @@ namespace TelbeNor
             this.timerPosition.Interval = 500;
             this.timerPosition.Tick += new System.EventHandler(this.timerPosition_Tick);
             // 
+            // panelDevices
+            // 
+            this.panelDevices.Controls.Add(this.tabControlDevices);
+            this.panelDevices.Controls.Add(this.panelDeviceButtons);
+            this.panelDevices.Dock = System.Windows.Forms.DockStyle.Right;
+            this.panelDevices.Location = new System.Drawing.Point(532, 0);
+            this.panelDevices.Name = "panelDevices";
+            this.panelDevices.Size = new System.Drawing.Size(248, 465);
+            this.panelDevices.TabIndex = 2;
+            // 
+            // tabControlDevices
+            // 
+            this.tabControlDevices.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tabControlDevices.Location = new System.Drawing.Point(0, 0);
+            this.tabControlDevices.Name = "tabControlDevices";
+            this.tabControlDevices.SelectedIndex = 0;
+            this.tabControlDevices.Size = new System.Drawing.Size(248, 433);
+            this.tabControlDevices.TabIndex = 0;
+            // 
+            // panelDeviceButtons
+            // 
+            this.panelDeviceButtons.Controls.Add(this.buttonPreview);
+            this.panelDeviceButtons.Controls.Add(this.buttonRecord);
+            this.panelDeviceButtons.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.panelDeviceButtons.Location = new System.Drawing.Point(0, 433);
+            this.panelDeviceButtons.Name = "panelDeviceButtons";
+            this.panelDeviceButtons.Size = new System.Drawing.Size(248, 32);
+            this.panelDeviceButtons.TabIndex = 1;
+            // 
+            // buttonPreview
+            // 
+            this.buttonPreview.Location = new System.Drawing.Point(3, 4);
+            this.buttonPreview.Name = "buttonPreview";
+            this.buttonPreview.Size = new System.Drawing.Size(100, 23);
+            this.buttonPreview.TabIndex = 0;
+            this.buttonPreview.Text = "Preview";
+            this.buttonPreview.UseVisualStyleBackColor = true;
+            this.buttonPreview.Click += new System.EventHandler(this.buttonPreview_Click);
+            // 
+            // buttonRecord
+            // 
+            this.buttonRecord.Location = new System.Drawing.Point(109, 4);
+            this.buttonRecord.Name = "buttonRecord";
+            this.buttonRecord.Size = new System.Drawing.Size(100, 23);
+            this.buttonRecord.TabIndex = 1;
+            this.buttonRecord.Text = "Record";
+            this.buttonRecord.UseVisualStyleBackColor = true;
+            this.buttonRecord.Click += new System.EventHandler(this.buttonRecord_Click);
+            // 
+            // timerDevices
+            // 
+            this.timerDevices.Interval = 500;
+            this.timerDevices.Tick += new System.EventHandler(this.timerDevices_Tick);
+            // 
             // TelbeNorForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.ClientSize = new System.Drawing.Size(884, 521);
+            this.ClientSize = new System.Drawing.Size(1044, 561);
             this.Controls.Add(this.splitContainer1);
             this.Name = "TelbeNorForm";
             this.Text = "TelbeNor";
@@ -223,6 +286,8 @@ namespace TelbeNor
             this.splitContainer1.ResumeLayout(false);
             this.panelControls.ResumeLayout(false);
             this.panelControls.PerformLayout();
+            this.panelDevices.ResumeLayout(false);
+            this.panelDeviceButtons.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.trackBarPosition)).EndInit();
             this.ResumeLayout(false);
 
@@ -245,5 +310,11 @@ namespace TelbeNor
         private TelbeNor.CustomLabel labelStatus;
         private TelbeNor.CustomLabel labelStreamInfo;
         private System.Windows.Forms.Timer timerPosition;
+        private System.Windows.Forms.Panel panelDevices;
+        private System.Windows.Forms.TabControl tabControlDevices;
+        private System.Windows.Forms.Panel panelDeviceButtons;
+        private System.Windows.Forms.Button buttonPreview;
+        private System.Windows.Forms.Button buttonRecord;
+        private System.Windows.Forms.Timer timerDevices;
     }
 }

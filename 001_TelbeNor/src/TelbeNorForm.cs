@@ -2,18 +2,29 @@ using System;
 using System.IO;
 using System.Net;
 using System.Windows.Forms;
+using NShared;
+using NShared.Visible;
 using NUtility;
 
 namespace TelbeNor
 {
     /// <summary>
     /// The main window: the recordings list beside the video window, the player's controls under
-    /// it, and the cutter and version checker the window drives.
+    /// it, a device control for each capture source with its preview and record commands, and the
+    /// cutter and version checker the window drives.
     /// </summary>
     public partial class TelbeNorForm : Form, IAppControl, IVideoCutterProgress
     {
+        private const string RecordingDirectorySetting = "/Settings/Recording/RecordingDirectory";
         private VideoPlayer videoPlayer;
         private bool playingFile;
+        /// <summary>
+        /// The device control whose preview runs, and the one recording with the start of its
+        /// recording.
+        /// </summary>
+        private DeviceSettingsControl previewControl;
+        private DeviceSettingsControl recordingControl;
+        private ScheduledRecording recording;
 
         public TelbeNorForm()
         {
@@ -26,12 +37,60 @@ namespace TelbeNor
         private void TelbeNorForm_Load(object sender, EventArgs e)
         {
             LoadRecordings();
+            LoadDevices();
             VersionChecker.GetInstance(this);
+        }
+
+        /// <summary>
+        /// A tab with the device control of each capture source, chosen by its recorder; the live
+        /// files and recordings go to the recording folder, until one is set the controls' default
+        /// c:\temp (off Windows, where that cannot be, a folder in the data folder).
+        /// </summary>
+        private void LoadDevices()
+        {
+            SettingsHelper settings = SettingsHelper.GetInstance();
+            if (settings.GetSetting(RecordingDirectorySetting, "") == "")
+            {
+                settings.SetSetting(RecordingDirectorySetting, RuntimePlatform.IsWindows() ? @"c:\temp" : Path.Combine(settings.GetDataDirectory(), "Recordings"));
+            }
+            Directory.CreateDirectory(settings.GetSetting(RecordingDirectorySetting, @"c:\temp"));
+            foreach (CaptureSource source in CaptureSource.LoadAll())
+            {
+                DeviceSettingsControl control;
+                if (source.Recorder is NShared.AnalogRecorder)
+                {
+                    control = new DeviceSettingsAnalogControl(source);
+                }
+                else if (source.Recorder is HDPVRRecorder)
+                {
+                    control = new DeviceSettingsHDPVRControl(source);
+                }
+                else if (source.Recorder is HDHomeRunRecorder)
+                {
+                    control = new DeviceSettingsHDHomeRunControl(source);
+                }
+                else if (source.Recorder is DigitalRecorder)
+                {
+                    control = new DeviceSettingsDigitalControl(source);
+                }
+                else
+                {
+                    continue;
+                }
+                control.SetAppControl(this);
+                control.Dock = DockStyle.Fill;
+                TabPage page = new TabPage(source.SourceType);
+                page.Tag = source;
+                page.Controls.Add(control);
+                tabControlDevices.TabPages.Add(page);
+            }
+            timerDevices.Start();
         }
 
         private void TelbeNorForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             timerPosition.Stop();
+            timerDevices.Stop();
             videoPlayer.Stop();
             StopPreview();
             SettingsHelper.GetInstance().Save();
@@ -54,10 +113,13 @@ namespace TelbeNor
 
         public void HandleEvent()
         {
-            // The device controls (a later part) take the events while their preview runs.
             if (playingFile)
             {
                 videoPlayer.HandleDirectshowEvent();
+            }
+            else if (previewControl != null)
+            {
+                previewControl.HandleDirectshowEvent();
             }
         }
 
@@ -84,19 +146,142 @@ namespace TelbeNor
         }
 
         /// <summary>
-        /// The preview of the capture devices; their controls join the window in a later part.
+        /// Previews the device of the selected tab in the video window.
         /// </summary>
         public void StartPreview()
         {
+            if (previewControl != null || tabControlDevices.SelectedTab == null)
+            {
+                return;
+            }
+            if (playingFile)
+            {
+                PlaybackEnded();
+            }
+            DeviceSettingsControl control = (DeviceSettingsControl)tabControlDevices.SelectedTab.Controls[0];
+            String reason;
+            control.AboutToStartPreviewStream();
+            if (!control.StartPreviewStream(videoWindow.Handle, out reason))
+            {
+                control.StopPreview();
+                SetStatusInfo(reason);
+                return;
+            }
+            previewControl = control;
+            buttonPreview.Text = "Stop Preview";
+            SetStatusInfo("Previewing " + tabControlDevices.SelectedTab.Text);
         }
 
+        /// <summary>
+        /// Ends the preview and the recording with it.
+        /// </summary>
         public void StopPreview()
         {
+            StopRecording();
+            if (previewControl == null)
+            {
+                return;
+            }
+            previewControl.StopPreview();
+            previewControl = null;
+            buttonPreview.Text = "Preview";
+            SetStreamInfo("");
+            SetStatusInfo("");
         }
 
         public bool PreviewRunning()
         {
-            return false;
+            return previewControl != null;
+        }
+
+        /// <summary>
+        /// Records the previewing device, else the selected one (when it can record without a
+        /// preview), to a new file in the recording folder.
+        /// </summary>
+        private void StartRecording()
+        {
+            DeviceSettingsControl control = previewControl;
+            if (control == null && tabControlDevices.SelectedTab != null)
+            {
+                control = (DeviceSettingsControl)tabControlDevices.SelectedTab.Controls[0];
+            }
+            if (control == null)
+            {
+                return;
+            }
+            CaptureSource source = (CaptureSource)control.Parent.Tag;
+            ScheduledRecording started = new ScheduledRecording();
+            started.Name = control.Parent.Text + " " + DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss");
+            started.Filename = Path.Combine(SettingsHelper.GetInstance().GetSetting(RecordingDirectorySetting, @"c:\temp"), started.Name + ".ts");
+            started.StartTime = DateTime.UtcNow;
+            started.CaptureSourceOID = source.OID;
+            started.ChannelName = control.Parent.Text;
+            String reason;
+            if (!control.StartRecording(started.Filename, out reason))
+            {
+                SetStatusInfo(reason);
+                return;
+            }
+            recordingControl = control;
+            recording = started;
+            buttonRecord.Text = "Stop Recording";
+            SetStatusInfo("Recording " + Path.GetFileName(recording.Filename));
+        }
+
+        /// <summary>
+        /// The finished recording becomes a completed recording in the list; a device started
+        /// only for the recording stops with it.
+        /// </summary>
+        private void StopRecording()
+        {
+            if (recordingControl == null)
+            {
+                return;
+            }
+            recordingControl.StopRecording();
+            if (recordingControl != previewControl)
+            {
+                recordingControl.StopPreview();
+            }
+            recordingControl = null;
+            recording.EndTime = DateTime.UtcNow;
+            recording.Status = RecordingStatus.STATUS_COMPLETED;
+            recording.Save();
+            buttonRecord.Text = "Record";
+            SetStatusInfo("Recorded " + Path.GetFileName(recording.Filename));
+            LoadRecordings();
+        }
+
+        private void buttonPreview_Click(object sender, EventArgs e)
+        {
+            if (previewControl == null)
+            {
+                StartPreview();
+            }
+            else
+            {
+                StopPreview();
+            }
+        }
+
+        private void buttonRecord_Click(object sender, EventArgs e)
+        {
+            if (recordingControl == null)
+            {
+                StartRecording();
+            }
+            else
+            {
+                StopRecording();
+            }
+        }
+
+        private void timerDevices_Tick(object sender, EventArgs e)
+        {
+            if (previewControl != null)
+            {
+                previewControl.Tick();
+            }
         }
 
         /// <summary>

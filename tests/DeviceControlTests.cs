@@ -1,0 +1,301 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using NShared;
+using NShared.Visible;
+using NUtility;
+using TelbeNor;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The device controls in TelbeNor's window on the stand-in's devices: channel scans, preview,
+    /// channel switches, recording and the analog encoder settings, driven through the window's
+    /// and the controls' buttons.
+    /// </summary>
+    public class DeviceControlTests
+    {
+        private readonly string recordings = Path.Combine(TestData.Directory, "Recordings");
+
+        public DeviceControlTests()
+        {
+            UpdateManager.DoDatabaseUpdates();
+        }
+
+        private static T Find<T>(Control control, string name) where T : Control
+        {
+            return TelbeNorFormTests.Find<T>(control, name);
+        }
+
+        private static TabPage Tab(TelbeNorForm form, Func<TabPage, bool> which)
+        {
+            TabControl tabs = Find<TabControl>(form, "tabControlDevices");
+            tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().First(which);
+            Application.DoEvents();
+            return tabs.SelectedTab;
+        }
+
+        private static TabPage Tab(TelbeNorForm form, string sourceType)
+        {
+            return Tab(form, page => page.Text == sourceType);
+        }
+
+        private static List<Channel> Channels(TabPage page)
+        {
+            return Channel.LoadForCaptureSource(((CaptureSource)page.Tag).OID);
+        }
+
+        /// <summary>
+        /// The control's Scan button: the settings form's Scan button where it has one, then the scan
+        /// to its end, kept with OK or dropped with Cancel.
+        /// </summary>
+        private static void Scan(TabPage page, bool keep)
+        {
+            TelbeNorFormTests.Answering(() => Find<Button>(page, "buttonScan").PerformClick(), form =>
+            {
+                if (form is DigitalRecorderSettingsForm)
+                {
+                    form.BeginInvoke(new MethodInvoker(Find<Button>(form, "buttonScan").PerformClick));
+                    return true;
+                }
+                if (!(form is ChannelScanForm))
+                {
+                    return false;
+                }
+                if (Find<Button>(form, "buttonStart").Enabled)
+                {
+                    Find<Button>(form, "buttonStart").PerformClick();
+                }
+                if (!Find<Button>(form, "buttonOK").Enabled)
+                {
+                    return false;
+                }
+                Find<Button>(form, keep ? "buttonOK" : "buttonCancel").PerformClick();
+                return true;
+            });
+        }
+
+        /// <summary>
+        /// Selects the tab's channel (after a scan, when it has none yet).
+        /// </summary>
+        private static ListView SelectChannel(TabPage page, int index)
+        {
+            ListView list = Find<ListView>(page, "listViewChannels");
+            if (list.Items.Count == 0)
+            {
+                Scan(page, true);
+            }
+            list.SelectedItems.Cast<ListViewItem>().ToList().ForEach(item => item.Selected = false);
+            list.Items[index].Selected = true;
+            return list;
+        }
+
+        /// <summary>
+        /// The live file being written, once it grows.
+        /// </summary>
+        private string GrowingLiveFile(string notThis)
+        {
+            Func<string> newest = () => Directory.GetFiles(recordings, "live-*.ts").OrderBy(File.GetLastWriteTimeUtc).LastOrDefault();
+            TelbeNorFormTests.Pump(() => newest() != null && newest() != notThis, 30);
+            string file = newest();
+            long size = new FileInfo(file).Length;
+            TelbeNorFormTests.Pump(() => new FileInfo(file).Length > size, 30);
+            Assert.True(new FileInfo(file).Length > size, file);
+            return file;
+        }
+
+        /// <summary>
+        /// Whether the player shows the picture size of what it plays.
+        /// </summary>
+        private static bool Plays(TelbeNorForm form)
+        {
+            Label info = Find<Label>(form, "labelStreamInfo");
+            TelbeNorFormTests.Pump(() => info.Text.Contains("x"), 30);
+            return System.Text.RegularExpressions.Regex.IsMatch(info.Text, "[0-9]+x[0-9]+");
+        }
+
+        /// <summary>
+        /// The program number in the PAT at the start of a transport stream.
+        /// </summary>
+        private static int ProgramNumber(string file)
+        {
+            byte[] packet = new byte[188];
+            using (FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
+            {
+                stream.Read(packet, 0, packet.Length);
+            }
+            int section = 4 + ((packet[3] & 0x20) != 0 ? packet[4] + 1 : 0);
+            section += 1 + packet[section];
+            Assert.Equal(0, packet[section]);
+            return (packet[section + 8] << 8) | packet[section + 9];
+        }
+
+        [Fact]
+        public void EachDevicePreviewsItsLiveFileAndARecordingJoinsTheList()
+        {
+            using (TelbeNorForm form = TelbeNorFormTests.ShowForm())
+            {
+                foreach (string kind in new[] { "Analog", "HDPVR", "DVB-T", "HDHomeRun" })
+                {
+                    TabPage page = Tab(form, kind);
+                    if (page.Controls.Find("listViewChannels", true).Length > 0)
+                    {
+                        SelectChannel(page, 0);
+                    }
+                    Find<Button>(form, "buttonPreview").PerformClick();
+                    Assert.True(form.PreviewRunning(), kind + ": " + Find<Label>(form, "labelStatus").Text);
+                    GrowingLiveFile(null);
+                    Assert.True(Plays(form), kind);
+
+                    Find<Button>(form, "buttonRecord").PerformClick();
+                    ScheduledRecording started = (ScheduledRecording)TelbeNorFormTests.Member(form, "recording");
+                    TelbeNorFormTests.Pump(() => File.Exists(started.Filename) && new FileInfo(started.Filename).Length > 100000, 30);
+                    Find<Button>(form, "buttonRecord").PerformClick();
+                    Assert.Equal("Record", Find<Button>(form, "buttonRecord").Text);
+
+                    ScheduledRecording recorded = ScheduledRecording.LoadAll().Single(r => r.Filename == started.Filename);
+                    Assert.Equal(recordings, Path.GetDirectoryName(recorded.Filename));
+                    Assert.Equal(RecordingStatus.STATUS_COMPLETED, recorded.Status);
+                    Assert.Equal(((CaptureSource)page.Tag).OID, recorded.CaptureSourceOID);
+                    Assert.True(new FileInfo(recorded.Filename).Length > 100000, kind);
+                    TelbeNorFormTests.Select(form, recorded.Filename);
+
+                    Find<Button>(form, "buttonPreview").PerformClick();
+                    Assert.False(form.PreviewRunning());
+                }
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void SwitchingChannelsWhilePreviewingMovesTheLiveStreamToTheNewService()
+        {
+            using (TelbeNorForm form = TelbeNorFormTests.ShowForm())
+            {
+                foreach (string kind in new[] { "DVB-T", "HDHomeRun" })
+                {
+                    TabPage page = Tab(form, kind);
+                    ListView list = SelectChannel(page, 0);
+                    Find<Button>(form, "buttonPreview").PerformClick();
+                    string live = GrowingLiveFile(null);
+                    // The second service shares the multiplex and service type, the third (HD) is
+                    // elsewhere and of another type, so the player is built anew.
+                    for (int i = 0; i < 3; i++)
+                    {
+                        if (i > 0)
+                        {
+                            Find<Label>(form, "labelStreamInfo").Text = "";
+                            SelectChannel(page, i);
+                            string previous = live;
+                            live = GrowingLiveFile(previous);
+                            Assert.False(File.Exists(previous), previous);
+                        }
+                        Assert.Equal(((Channel)list.Items[i].Tag).GetChannelMapping(((CaptureSource)page.Tag).OID).SID, ProgramNumber(live));
+                        Assert.True(Plays(form), kind + " " + i);
+                    }
+                    Find<Button>(form, "buttonPreview").PerformClick();
+                }
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void AScanAddsTheTunersServicesAsChannelsAndASecondDigitalSourceCopiesThem()
+        {
+            CaptureSource first;
+            using (TelbeNorForm form = TelbeNorFormTests.ShowForm())
+            {
+                // Cancel leaves the source as it was.
+                TabPage hdhr = Tab(form, "HDHomeRun");
+                int before = Channels(hdhr).Count;
+                Scan(hdhr, false);
+                Assert.Equal(before, Channels(hdhr).Count);
+                Scan(hdhr, true);
+                Assert.Equal(new[] { "Stand-in News", "Stand-in Movies", "Stand-in Sport HD" }, Channels(hdhr).Select(c => c.Name));
+                Assert.Equal(3, Find<ListView>(hdhr, "listViewChannels").Items.Count);
+
+                // Scanning again finds the same channels.
+                TabPage dvbt = Tab(form, "DVB-T");
+                Scan(dvbt, true);
+                Scan(dvbt, true);
+                first = (CaptureSource)dvbt.Tag;
+                List<Channel> found = Channels(dvbt);
+                Assert.Equal(new[] { "Stand-in One", "Stand-in Two", "Stand-in HD" }, found.Select(c => c.Name));
+                ChannelMapping one = found[0].GetChannelMapping(first.OID);
+                Assert.Equal("<tuning><type>DVB-T</type><locator><frequency>506000</frequency><bandwidth>8</bandwidth></locator>"
+                    + "<service_id>4164</service_id><tsid>4164</tsid><onid>9018</onid><service_type>1</service_type></tuning>", one.tuning);
+                Assert.Equal(new[] { 1, 1, 25 }, found.Select(c => c.GetChannelMapping(first.OID).serviceType));
+                form.Close();
+            }
+            ((DigitalRecorder)first.Recorder).IniFile = "UHF-8MHz.ini";
+            first.Save();
+
+            // A second source of the same standard offers the first one's setup and channels.
+            DatabaseHelper db = DatabaseHelper.GetInstance();
+            DbConnection connection = db.GetConnection();
+            DbCommand insert = db.CreateCommand(connection, "insert into CAPTURE_SOURCE (name, source_type, recorder) values ('Second DVB-T Tuner', 'DVB-T', 'NShared.DigitalRecorder')");
+            insert.ExecuteNonQuery();
+            int second = Convert.ToInt32(db.GetNewIdentity(connection));
+            try
+            {
+                using (TelbeNorForm form = TelbeNorFormTests.ShowForm())
+                {
+                    TabPage page = Tab(form, p => ((CaptureSource)p.Tag).OID == second);
+                    List<string> told = TelbeNorFormTests.Answering(() => Find<Button>(page, "buttonScan").PerformClick(), box =>
+                    {
+                        if (box.GetType().Name != "MessageBoxForm")
+                        {
+                            return false;
+                        }
+                        box.DialogResult = DialogResult.Yes;
+                        return true;
+                    });
+                    Assert.Single(told);
+                    Assert.Equal(Channel.LoadForCaptureSource(first.OID).Select(c => c.OID + c.GetChannelMapping(first.OID).tuning),
+                        Channels(page).Select(c => c.OID + c.GetChannelMapping(second).tuning));
+                    Assert.Equal(3, Find<ListView>(page, "listViewChannels").Items.Count);
+                    form.Close();
+                }
+                Assert.Equal("UHF-8MHz.ini", ((DigitalRecorder)CaptureSource.LoadAll().Single(s => s.OID == second).Recorder).IniFile);
+            }
+            finally
+            {
+                foreach (string table in new[] { "CHANNEL_MAPPING", "DIGITAL_RECORDER", "DIGITAL_RECORDER_LNB" })
+                {
+                    db.CreateCommand(connection, "delete from " + table + " where capture_source_oid=" + second).ExecuteNonQuery();
+                }
+                db.CreateCommand(connection, "delete from CAPTURE_SOURCE where oid=" + second).ExecuteNonQuery();
+                db.FreeConnection(connection);
+            }
+        }
+
+        [Fact]
+        public void TheAnalogBitrateSlidersKeepThePeakAtOrAboveTheBitrateAndSaveBoth()
+        {
+            SettingsHelper settings = SettingsHelper.GetInstance();
+            using (TelbeNorForm form = TelbeNorFormTests.ShowForm())
+            {
+                TabPage page = Tab(form, "Analog");
+                ColorSlider bitrate = Find<ColorSlider>(page, "colorSliderBitrate"), peak = Find<ColorSlider>(page, "colorSliderPeakBitrate");
+                MethodInfo keyDown = typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance);
+
+                keyDown.Invoke(bitrate, new object[] { new KeyEventArgs(Keys.End) });
+                Assert.Equal(new[] { 6000, 6000 }, new[] { bitrate.Value, peak.Value });
+                keyDown.Invoke(peak, new object[] { new KeyEventArgs(Keys.Home) });
+                Assert.Equal(new[] { 1500, 1500 }, new[] { bitrate.Value, peak.Value });
+                keyDown.Invoke(peak, new object[] { new KeyEventArgs(Keys.PageUp) });
+                Find<RadioButton>(page, "radioButtonConstant").Checked = true;
+                form.Close();
+            }
+            settings.Reload();
+            Assert.Equal(1500000, settings.GetSetting("/Settings/Analog/Bitrate", 0));
+            Assert.Equal(1600000, settings.GetSetting("/Settings/Analog/BitratePeak", 0));
+            Assert.Equal("CBR", settings.GetSetting("/Settings/Analog/BitrateMode", ""));
+        }
+    }
+}
