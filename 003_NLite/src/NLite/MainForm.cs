@@ -110,7 +110,7 @@ namespace NLite
         {
             MainForm.instance = this;
             client.Headers["user-agent"] = "NLite-DShow";
-            NUtility.Logger.SetLogFileName("logs\\nlite.log");
+            NUtility.Logger.SetLogFileName(Path.Combine("logs", "nlite.log"));
             systemMenu = new SystemMenu(this);
             systemMenu.AddCommand("&Settings…", new Action(this.OnSysMenuSettings), true);
 
@@ -559,7 +559,9 @@ namespace NLite
                     if (saveScreens)
                     {
                         screenCount++;
-                        File.WriteAllBytes("c:\\temp\\screen-" + screenCount + ".png", data);
+                        // c:\temp exists on no other system: there the temporary folder takes the screens.
+                        string folder = RuntimePlatform.IsWindows() ? "c:\\temp\\" : Path.GetTempPath();
+                        File.WriteAllBytes(Path.Combine(folder, "screen-" + screenCount + ".png"), data);
                     }
 
                     // SKCodec.Create returns null for data it cannot decode. In that case

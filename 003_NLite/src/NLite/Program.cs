@@ -5,12 +5,14 @@ using System.IO;
 using System.Threading;
 using System.Runtime.InteropServices;
 using System.Security.Principal;
+using NUtility;
 
 namespace NLite
 {
     static class Program
     {
         private static Mutex mutex;
+        private static FileStream lockFile;
         [DllImport("user32.dll")]
         private static extern bool SetProcessDPIAware();
 
@@ -42,23 +44,35 @@ namespace NLite
         static void Main(string[] args)
         {
             // Set the landaria userdata to %ProgramData%\Nlite\userdata so settings are shared with the coorindator
-            var pd = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments));
-            // The parent of the common documents folder is the shared ProgramData root, giving a
-            // path such as ProgramData\Nlite\.
-            var userDir = Path.Combine(pd.Parent.FullName, @"Nlite\");
+            string userDir;
+            if (RuntimePlatform.IsWindows())
+            {
+                var pd = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments));
+                // The parent of the common documents folder is the shared ProgramData root, giving a
+                // path such as ProgramData\Nlite\.
+                userDir = Path.Combine(pd.Parent.FullName, @"Nlite\");
+            }
+            else
+            {
+                // No common documents folder exists here: the user's local data folder is used.
+                userDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Nlite") + Path.DirectorySeparatorChar;
+            }
             Environment.SetEnvironmentVariable("LANDARIA_DATADIR_USERDATA", userDir);
 
             bool doubleInstance = false;
 
-            // The switches are read only on Windows Vista or later; older systems ignore both DPI
-            // awareness and multi-instance.
-            if (Environment.OSVersion.Version.Major >= 6)
+            // On Windows the switches are read only on Vista or later; older systems ignore both DPI
+            // awareness and multi-instance. Other systems have no user32 to make DPI aware.
+            if (!RuntimePlatform.IsWindows() || Environment.OSVersion.Version.Major >= 6)
             {
                 for (int i = 0; i < args.Length; i++)
                 {
                     if (args[i] == "-half" || args[i] == "-dpi")
                     {
-                        SetProcessDPIAware();
+                        if (RuntimePlatform.IsWindows())
+                        {
+                            SetProcessDPIAware();
+                        }
                     }
                     else if (args[i] == "-multi" || args[i] == "-multiple")
                     {
@@ -68,8 +82,27 @@ namespace NLite
             }
 
             bool isnew;
-            // The name is under Local, so the single-instance check applies per session only.
-            mutex = new Mutex(true, "Local\\single.NLite.exe", out isnew);
+            if (RuntimePlatform.IsWindows())
+            {
+                // The name is under Local, so the single-instance check applies per session only.
+                mutex = new Mutex(true, "Local\\single.NLite.exe", out isnew);
+            }
+            else
+            {
+                // Mono's named mutexes are seen by this process only: a lock on a file in the user
+                // data folder, held until exit, marks the first copy instead.
+                Directory.CreateDirectory(userDir);
+                lockFile = new FileStream(Path.Combine(userDir, "single.NLite.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+                try
+                {
+                    lockFile.Lock(0, 1);
+                    isnew = true;
+                }
+                catch (IOException)
+                {
+                    isnew = false;
+                }
+            }
 
             // A second copy only brings the first to the front and exits, unless -multi or
             // -multiple was given.
