@@ -1375,7 +1375,7 @@ namespace NLite
 
         private void skControl_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            Form_MouseClick(sender, e);
+            Form_MouseDoubleClick(sender, e);
         }
 
         private void timer1_Tick(object sender, EventArgs e)
