@@ -18,9 +18,9 @@ namespace Tests
     /// </summary>
     public class ServerTests : IDisposable
     {
-        private const string Pin = "4321";
+        internal const string Pin = "4321";
         private readonly string media = Path.Combine(TestData.Directory, "media");
-        private readonly string server;
+        internal readonly string server;
         private readonly HttpServer http;
 
         public ServerTests()

@@ -136,7 +136,9 @@ namespace NLite
                 }
                 else if (arg.StartsWith("-osd"))
                 {
-                    usedOSDForm = true;
+                    // The OSD window is see-through only by its colour key, which only Windows
+                    // offers: elsewhere it would hide the menu and video, so the player draws the OSD.
+                    usedOSDForm = RuntimePlatform.IsWindows();
                 }
                 // Resolutions
                 else if (arg.StartsWith("-low"))
@@ -1139,7 +1141,7 @@ namespace NLite
         {
             // Bare modifier presses are ignored. Modifiers only count when combined with another
             // key.
-            if (e.KeyValue == 17) return; // Control
+            if (e.KeyCode == Keys.ControlKey) return; // Control (Mono's KeyValue also holds the modifiers)
             if (e.KeyCode == Keys.ShiftKey) return; // Shift
 
             if (e.Alt && e.KeyCode == Keys.Return)
