@@ -74,7 +74,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ADoubleClickOnAVideoPlaysIt()
+        public void ADoubleClickOnAVideoStartsItsPlayer()
         {
             using (MainForm form = Connect())
             {
