@@ -110,7 +110,7 @@ namespace NLite
         {
             MainForm.instance = this;
             client.Headers["user-agent"] = "NLite-DShow";
-            NUtility.Logger.SetLogFileName("logs\\nlite.log");
+            NUtility.Logger.SetLogFileName(Path.Combine("logs", "nlite.log"));
             systemMenu = new SystemMenu(this);
             systemMenu.AddCommand("&Settings…", new Action(this.OnSysMenuSettings), true);
 
@@ -136,7 +136,9 @@ namespace NLite
                 }
                 else if (arg.StartsWith("-osd"))
                 {
-                    usedOSDForm = true;
+                    // The OSD window is see-through only by its colour key, which only Windows
+                    // offers: elsewhere it would hide the menu and video, so the player draws the OSD.
+                    usedOSDForm = RuntimePlatform.IsWindows();
                 }
                 // Resolutions
                 else if (arg.StartsWith("-low"))
@@ -559,7 +561,9 @@ namespace NLite
                     if (saveScreens)
                     {
                         screenCount++;
-                        File.WriteAllBytes("c:\\temp\\screen-" + screenCount + ".png", data);
+                        // c:\temp exists on no other system: there the temporary folder takes the screens.
+                        string folder = RuntimePlatform.IsWindows() ? "c:\\temp\\" : Path.GetTempPath();
+                        File.WriteAllBytes(Path.Combine(folder, "screen-" + screenCount + ".png"), data);
                     }
 
                     // SKCodec.Create returns null for data it cannot decode. In that case
@@ -1137,7 +1141,7 @@ namespace NLite
         {
             // Bare modifier presses are ignored. Modifiers only count when combined with another
             // key.
-            if (e.KeyValue == 17) return; // Control
+            if (e.KeyCode == Keys.ControlKey) return; // Control (Mono's KeyValue also holds the modifiers)
             if (e.KeyCode == Keys.ShiftKey) return; // Shift
 
             if (e.Alt && e.KeyCode == Keys.Return)
@@ -1373,7 +1377,7 @@ namespace NLite
 
         private void skControl_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            Form_MouseClick(sender, e);
+            Form_MouseDoubleClick(sender, e);
         }
 
         private void timer1_Tick(object sender, EventArgs e)
