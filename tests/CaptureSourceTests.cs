@@ -94,7 +94,7 @@ namespace Tests
                 Assert.Equal(device.Kind, SourceWith(RecorderFor(device.Kind)).SourceType);
             }
             Assert.Equal("DVB-T", ((DigitalRecorder)SourceWith(typeof(DigitalRecorder)).Recorder).DeviceStandard);
-            Assert.Equal("Stand-in HD PVR Crossbar", ((HDPVRRecorder)SourceWith(typeof(HDPVRRecorder)).Recorder).CrossbarFilter);
+            Assert.Equal("Stand-in Colossus Crossbar", ((HDPVRRecorder)SourceWith(typeof(HDPVRRecorder)).Recorder).CrossbarFilter);
         }
 
         [Fact]

@@ -25,7 +25,7 @@ namespace Tests
             {
                 string message;
                 AnalogHDRecorder recorder = new AnalogHDRecorder();
-                Assert.True(recorder.BuildGraph("Stand-in HD PVR Crossbar", 0, 0, out message), message);
+                Assert.True(recorder.BuildGraph("Stand-in Colossus Crossbar", 0, 0, out message), message);
                 Assert.True(recorder.Tune("<tuning><type>HDPVR</type></tuning>"));
                 Assert.True(recorder.Record("LIVE&" + Path.Combine(data, "live-hdpvr-1.ts")));
                 Assert.True(recorder.Record2(Path.Combine(data, "recording.ts")));

@@ -40,7 +40,7 @@ namespace Tests
             {
                 string message;
                 AnalogHDRecorder recorder = new AnalogHDRecorder();
-                Assert.True(recorder.BuildGraph("Stand-in HD PVR Crossbar", 0, 0, out message), message);
+                Assert.True(recorder.BuildGraph("Stand-in Colossus Crossbar", 0, 0, out message), message);
                 Assert.True(recorder.Tune("<tuning><type>HDPVR</type></tuning>"));
                 Assert.True(recorder.Record("LIVE&" + Path.Combine(data, "live-form.ts")));
                 Assert.True(recorder.Record2(Path.Combine(data, "master.ts")));
