@@ -32,17 +32,22 @@ namespace Tests
             return TelbeNorFormTests.Find<T>(control, name);
         }
 
-        private static TabPage Tab(TelbeNorForm form, Func<TabPage, bool> which)
+        /// <summary>
+        /// Selects the tab of the source type (a string) or of the source's OID (an int).
+        /// </summary>
+        private static TabPage Tab(TelbeNorForm form, object which)
         {
             TabControl tabs = Find<TabControl>(form, "tabControlDevices");
-            tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().First(which);
-            Application.DoEvents();
-            return tabs.SelectedTab;
-        }
-
-        private static TabPage Tab(TelbeNorForm form, string sourceType)
-        {
-            return Tab(form, page => page.Text == sourceType);
+            foreach (TabPage page in tabs.TabPages)
+            {
+                if (which.Equals(page.Text) || which.Equals(((CaptureSource)page.Tag).OID))
+                {
+                    tabs.SelectedTab = page;
+                    Application.DoEvents();
+                    return page;
+                }
+            }
+            return null;
         }
 
         private static List<Channel> Channels(TabPage page)
@@ -51,12 +56,19 @@ namespace Tests
         }
 
         /// <summary>
-        /// The control's Scan button: the settings form's Scan button where it has one, then the scan
-        /// to its end, kept with OK or dropped with Cancel.
+        /// Answers a scan: the settings form's Scan button where it has one, then the scan to its
+        /// end, kept with OK or dropped with Cancel.
         /// </summary>
-        private static void Scan(TabPage page, bool keep)
+        private class ScanAnswer
         {
-            TelbeNorFormTests.Answering(() => Find<Button>(page, "buttonScan").PerformClick(), form =>
+            private readonly bool keep;
+
+            public ScanAnswer(bool keep)
+            {
+                this.keep = keep;
+            }
+
+            public bool Answer(Form form)
             {
                 if (form is DigitalRecorderSettingsForm)
                 {
@@ -77,7 +89,15 @@ namespace Tests
                 }
                 Find<Button>(form, keep ? "buttonOK" : "buttonCancel").PerformClick();
                 return true;
-            });
+            }
+        }
+
+        /// <summary>
+        /// The control's Scan button, the scan answered.
+        /// </summary>
+        private static void Scan(TabPage page, bool keep)
+        {
+            TelbeNorFormTests.Answering(Find<Button>(page, "buttonScan").PerformClick, new ScanAnswer(keep).Answer);
         }
 
         /// <summary>
@@ -90,9 +110,56 @@ namespace Tests
             {
                 Scan(page, true);
             }
-            list.SelectedItems.Cast<ListViewItem>().ToList().ForEach(item => item.Selected = false);
+            list.SelectedItems.Clear();
             list.Items[index].Selected = true;
             return list;
+        }
+
+        /// <summary>
+        /// A wait's condition: the newest live file in the folder is another than the one left.
+        /// </summary>
+        private class NewLiveFile
+        {
+            private readonly string folder;
+            private readonly string left;
+            private string file;
+
+            public NewLiveFile(string folder, string left)
+            {
+                this.folder = folder;
+                this.left = left;
+            }
+
+            public string Name
+            {
+                get { return file; }
+            }
+
+            public bool Found()
+            {
+                file = Directory.GetFiles(folder, "live-*.ts").OrderBy(File.GetLastWriteTimeUtc).LastOrDefault();
+                return file != null && file != left;
+            }
+        }
+
+        /// <summary>
+        /// A wait's condition: the file is there and larger than the size.
+        /// </summary>
+        private class Growing
+        {
+            private readonly string file;
+            private readonly long size;
+
+            public Growing(string file, long size)
+            {
+                this.file = file;
+                this.size = size;
+            }
+
+            public bool Grown()
+            {
+                return File.Exists(file) && new FileInfo(file).Length > size;
+            }
         }
 
         /// <summary>
@@ -100,11 +167,11 @@ namespace Tests
         /// </summary>
         private string GrowingLiveFile(string notThis)
         {
-            Func<string> newest = () => Directory.GetFiles(recordings, "live-*.ts").OrderBy(File.GetLastWriteTimeUtc).LastOrDefault();
-            TelbeNorFormTests.Pump(() => newest() != null && newest() != notThis, 30);
-            string file = newest();
+            NewLiveFile newest = new NewLiveFile(recordings, notThis);
+            TelbeNorFormTests.Pump(newest.Found, 30);
+            string file = newest.Name;
             long size = new FileInfo(file).Length;
-            TelbeNorFormTests.Pump(() => new FileInfo(file).Length > size, 30);
+            TelbeNorFormTests.Pump(new Growing(file, size).Grown, 30);
             Assert.True(new FileInfo(file).Length > size, file);
             return file;
         }
@@ -115,7 +182,7 @@ namespace Tests
         private static bool Plays(TelbeNorForm form)
         {
             Label info = Find<Label>(form, "labelStreamInfo");
-            TelbeNorFormTests.Pump(() => info.Text.Contains("x"), 30);
+            TelbeNorFormTests.Pump(new TelbeNorFormTests.Watch(info, "x").Shows, 30);
             return System.Text.RegularExpressions.Regex.IsMatch(info.Text, "[0-9]+x[0-9]+");
         }
 
@@ -154,11 +221,11 @@ namespace Tests
 
                     Find<Button>(form, "buttonRecord").PerformClick();
                     ScheduledRecording started = (ScheduledRecording)TelbeNorFormTests.Member(form, "recording");
-                    TelbeNorFormTests.Pump(() => File.Exists(started.Filename) && new FileInfo(started.Filename).Length > 100000, 30);
+                    TelbeNorFormTests.Pump(new Growing(started.Filename, 100000).Grown, 30);
                     Find<Button>(form, "buttonRecord").PerformClick();
                     Assert.Equal("Record", Find<Button>(form, "buttonRecord").Text);
 
-                    ScheduledRecording recorded = ScheduledRecording.LoadAll().Single(r => r.Filename == started.Filename);
+                    ScheduledRecording recorded = ScheduledRecording.LoadFromFileName(started.Filename);
                     Assert.Equal(recordings, Path.GetDirectoryName(recorded.Filename));
                     Assert.Equal(RecordingStatus.STATUS_COMPLETED, recorded.Status);
                     Assert.Equal(((CaptureSource)page.Tag).OID, recorded.CaptureSourceOID);
@@ -204,6 +271,39 @@ namespace Tests
             }
         }
 
+        private static List<string> Names(List<Channel> channels)
+        {
+            List<string> names = new List<string>();
+            foreach (Channel channel in channels)
+            {
+                names.Add(channel.Name);
+            }
+            return names;
+        }
+
+        /// <summary>
+        /// Each channel's OID and its tuning on the source.
+        /// </summary>
+        private static List<string> Tunings(List<Channel> channels, int source)
+        {
+            List<string> tunings = new List<string>();
+            foreach (Channel channel in channels)
+            {
+                tunings.Add(channel.OID + channel.GetChannelMapping(source).tuning);
+            }
+            return tunings;
+        }
+
+        private static bool Yes(Form box)
+        {
+            if (box.GetType().Name != "MessageBoxForm")
+            {
+                return false;
+            }
+            box.DialogResult = DialogResult.Yes;
+            return true;
+        }
+
         [Fact]
         public void AScanAddsTheTunersServicesAsChannelsAndASecondDigitalSourceCopiesThem()
         {
@@ -216,7 +316,7 @@ namespace Tests
                 Scan(hdhr, false);
                 Assert.Equal(before, Channels(hdhr).Count);
                 Scan(hdhr, true);
-                Assert.Equal(new[] { "Stand-in News", "Stand-in Movies", "Stand-in Sport HD" }, Channels(hdhr).Select(c => c.Name));
+                Assert.Equal(new[] { "Stand-in News", "Stand-in Movies", "Stand-in Sport HD" }, Names(Channels(hdhr)));
                 Assert.Equal(3, Find<ListView>(hdhr, "listViewChannels").Items.Count);
 
                 // Scanning again finds the same channels.
@@ -225,11 +325,12 @@ namespace Tests
                 Scan(dvbt, true);
                 first = (CaptureSource)dvbt.Tag;
                 List<Channel> found = Channels(dvbt);
-                Assert.Equal(new[] { "Stand-in One", "Stand-in Two", "Stand-in HD" }, found.Select(c => c.Name));
+                Assert.Equal(new[] { "Stand-in One", "Stand-in Two", "Stand-in HD" }, Names(found));
                 ChannelMapping one = found[0].GetChannelMapping(first.OID);
                 Assert.Equal("<tuning><type>DVB-T</type><locator><frequency>506000</frequency><bandwidth>8</bandwidth></locator>"
                     + "<service_id>4164</service_id><tsid>4164</tsid><onid>9018</onid><service_type>1</service_type></tuning>", one.tuning);
-                Assert.Equal(new[] { 1, 1, 25 }, found.Select(c => c.GetChannelMapping(first.OID).serviceType));
+                Assert.Equal(new[] { 1, 1, 25 }, new[] { one.serviceType, found[1].GetChannelMapping(first.OID).serviceType,
+                    found[2].GetChannelMapping(first.OID).serviceType });
                 form.Close();
             }
             ((DigitalRecorder)first.Recorder).IniFile = "UHF-8MHz.ini";
@@ -245,23 +346,16 @@ namespace Tests
             {
                 using (TelbeNorForm form = TelbeNorFormTests.ShowForm())
                 {
-                    TabPage page = Tab(form, p => ((CaptureSource)p.Tag).OID == second);
-                    List<string> told = TelbeNorFormTests.Answering(() => Find<Button>(page, "buttonScan").PerformClick(), box =>
-                    {
-                        if (box.GetType().Name != "MessageBoxForm")
-                        {
-                            return false;
-                        }
-                        box.DialogResult = DialogResult.Yes;
-                        return true;
-                    });
+                    TabPage page = Tab(form, second);
+                    List<string> told = TelbeNorFormTests.Answering(Find<Button>(page, "buttonScan").PerformClick, Yes);
                     Assert.Single(told);
-                    Assert.Equal(Channel.LoadForCaptureSource(first.OID).Select(c => c.OID + c.GetChannelMapping(first.OID).tuning),
-                        Channels(page).Select(c => c.OID + c.GetChannelMapping(second).tuning));
+                    Assert.Equal(Tunings(Channel.LoadForCaptureSource(first.OID), first.OID), Tunings(Channels(page), second));
                     Assert.Equal(3, Find<ListView>(page, "listViewChannels").Items.Count);
                     form.Close();
                 }
-                Assert.Equal("UHF-8MHz.ini", ((DigitalRecorder)CaptureSource.LoadAll().Single(s => s.OID == second).Recorder).IniFile);
+                List<CaptureSource> sources = CaptureSource.LoadAll();
+                Assert.Equal(second, sources[sources.Count - 1].OID);
+                Assert.Equal("UHF-8MHz.ini", ((DigitalRecorder)sources[sources.Count - 1].Recorder).IniFile);
             }
             finally
             {

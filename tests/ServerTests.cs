@@ -27,7 +27,7 @@ namespace Tests
         {
             UpdateManager.DoDatabaseUpdates();
             Directory.CreateDirectory(media);
-            File.WriteAllBytes(Path.Combine(media, "A clip.ts"), Enumerable.Range(0, 1000).Select(i => (byte)i).ToArray());
+            File.WriteAllBytes(Path.Combine(media, "A clip.ts"), Enumerable.Repeat(Enumerable.Range(0, 256), 4).SelectMany(Enumerable.AsEnumerable).Take(1000).Select<int, byte>(Convert.ToByte).ToArray());
             File.WriteAllBytes(Path.Combine(media, "B clip.ts"), new byte[10]);
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -69,7 +69,7 @@ namespace Tests
         public void LoginTakesThePinAndRefusesAWrongOne()
         {
             Assert.Null(Login("0000"));
-            WebException refused = Assert.Throws<WebException>(() => new WebClient().DownloadData(server + "/control?res=1920x1200&sid=none&key=31"));
+            WebException refused = Assert.Throws<WebException>(WebRequest.Create(server + "/control?res=1920x1200&sid=none&key=31").GetResponse);
             Assert.Equal(HttpStatusCode.Forbidden, ((HttpWebResponse)refused.Response).StatusCode);
 
             string sid = Login(Pin);
@@ -110,7 +110,7 @@ namespace Tests
                 response.GetResponseStream().CopyTo(body);
                 Assert.Equal(HttpStatusCode.PartialContent, response.StatusCode);
                 Assert.Equal("bytes 100-199/1000", response.Headers["Content-Range"]);
-                Assert.Equal(Enumerable.Range(100, 100).Select(i => (byte)i), body.ToArray());
+                Assert.Equal(Enumerable.Range(100, 100).Select<int, byte>(Convert.ToByte), body.ToArray());
             }
             // The activity went out once; while the video plays the screen is a hidden OSD.
             Assert.Equal("<activity/>", client.DownloadString(server + "/activity?res=1920x1200&sid=" + sid));

@@ -65,7 +65,14 @@ namespace Tests
 
         private static long Offset(string file, int ms)
         {
-            return long.Parse(File.ReadAllLines(file + ":timing.info").Single(l => l.StartsWith(ms + ",")).Split(',')[1]);
+            foreach (string line in File.ReadAllLines(file + ":timing.info"))
+            {
+                if (line.StartsWith(ms + ","))
+                {
+                    return long.Parse(line.Split(',')[1]);
+                }
+            }
+            throw new KeyNotFoundException(ms + " ms");
         }
 
         internal static T Find<T>(Control form, string name) where T : Control
@@ -84,6 +91,41 @@ namespace Tests
             form.Show();
             Application.DoEvents();
             return form;
+        }
+
+        /// <summary>
+        /// A wait's condition on a control: it shows the text, or (a track bar) it has moved.
+        /// </summary>
+        internal class Watch
+        {
+            private readonly Control control;
+            private readonly string text;
+
+            public Watch(Control control, string text)
+            {
+                this.control = control;
+                this.text = text;
+            }
+
+            public bool Shows()
+            {
+                return control.Text.Contains(text);
+            }
+
+            public bool Moved()
+            {
+                return ((TrackBar)control).Value > 0;
+            }
+        }
+
+        private static bool Never()
+        {
+            return false;
+        }
+
+        private static void PumpASecond()
+        {
+            Pump(Never, 1);
         }
 
         internal static void Pump(Func<bool> done, double seconds)
@@ -123,6 +165,26 @@ namespace Tests
             ((ContextMenuStrip)Member(list, "contextMenuStrip1")).Close();
         }
 
+        /// <summary>
+        /// An entry of the recordings list's menu, as a job: Menu clicks it.
+        /// </summary>
+        private class MenuEntry
+        {
+            private readonly CustomRecordingList list;
+            private readonly string item;
+
+            public MenuEntry(CustomRecordingList list, string item)
+            {
+                this.list = list;
+                this.item = item;
+            }
+
+            public void Click()
+            {
+                Menu(list, item);
+            }
+        }
+
         private static string MessageText(Form box)
         {
             FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -130,16 +192,22 @@ namespace Tests
         }
 
         /// <summary>
-        /// Runs the job; each window that opens meanwhile is handed to answer until it takes it
-        /// (closes it). Returns "caption: message" of the message boxes answered.
+        /// On each tick, hands each open window to answer until it takes it (closes it), and keeps
+        /// "caption: message" of the message boxes answered.
         /// </summary>
-        public static List<string> Answering(Action job, Func<Form, bool> answer)
+        private class Answerer
         {
-            List<string> messages = new List<string>();
-            List<Form> answered = new List<Form>();
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-            timer.Interval = 50;
-            timer.Tick += (sender, e) =>
+            private readonly List<Form> answered = new List<Form>();
+            private readonly Func<Form, bool> answer;
+            private readonly List<string> messages;
+
+            public Answerer(Func<Form, bool> answer, List<string> messages)
+            {
+                this.answer = answer;
+                this.messages = messages;
+            }
+
+            public void Tick(object sender, EventArgs e)
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                 {
@@ -152,7 +220,19 @@ namespace Tests
                         }
                     }
                 }
-            };
+            }
+        }
+
+        /// <summary>
+        /// Runs the job; each window that opens meanwhile is handed to answer until it takes it
+        /// (closes it). Returns "caption: message" of the message boxes answered.
+        /// </summary>
+        public static List<string> Answering(Action job, Func<Form, bool> answer)
+        {
+            List<string> messages = new List<string>();
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+            timer.Interval = 50;
+            timer.Tick += new EventHandler(new Answerer(answer, messages).Tick);
             timer.Start();
             try
             {
@@ -187,10 +267,10 @@ namespace Tests
                 Find<CheckBox>(form, "checkBoxMute").Checked = true;
                 Find<Button>(form, "buttonPlay").PerformClick();
                 Assert.Equal("Playing Play.ts", Find<Label>(form, "labelStatus").Text);
-                Pump(() => Find<TrackBar>(form, "trackBarPosition").Value > 0, 5);
+                Pump(new Watch(Find<TrackBar>(form, "trackBarPosition"), null).Moved, 5);
                 Assert.InRange(Find<TrackBar>(form, "trackBarPosition").Value, 1, 1000);
 
-                Pump(() => Find<Label>(form, "labelStatus").Text == "Playback ended", 10);
+                Pump(new Watch(Find<Label>(form, "labelStatus"), "Playback ended").Shows, 10);
                 Assert.Equal("Playback ended", Find<Label>(form, "labelStatus").Text);
                 Assert.Equal("Play", Find<Button>(form, "buttonPlay").Text);
                 form.Close();
@@ -223,15 +303,44 @@ namespace Tests
                 Assert.Equal(100, Find<ProgressBar>(form, "progressBarCutter").Value);
                 form.Close();
             }
-            List<ScheduledRecording> cuts = ScheduledRecording.LoadAll().Where(r => r.Name == "Cut").OrderBy(r => r.OID).ToList();
+            SortedDictionary<int, ScheduledRecording> cuts = new SortedDictionary<int, ScheduledRecording>();
+            foreach (ScheduledRecording each in ScheduledRecording.LoadAll())
+            {
+                if (each.Name == "Cut")
+                {
+                    cuts.Add(each.OID, each);
+                }
+            }
+            List<string> files = new List<string>();
+            List<long> lengths = new List<long>();
+            List<int> starts = new List<int>(), ends = new List<int>();
+            foreach (ScheduledRecording cut in cuts.Values)
+            {
+                files.Add(cut.Filename);
+                lengths.Add(new FileInfo(cut.Filename).Length);
+                starts.Add((int)(cut.StartTime - recording.StartTime).TotalSeconds);
+                ends.Add((int)(cut.EndTime - recording.StartTime).TotalSeconds);
+            }
             Assert.Equal(new[] { file, file.Replace(".ts", "-A.ts"), file.Replace(".ts", "-A2.ts"), file.Replace(".ts", "-A3.ts"), file.Replace(".ts", "-B.ts") },
-                cuts.Select(r => r.Filename));
-            Assert.Equal(new[] { length, length - second2, second2, second2, length - second2 }, cuts.Select(r => new FileInfo(r.Filename).Length));
-            Assert.Equal(new[] { 0, 1, 0, 0, 1 }, cuts.Select(r => (int)(r.StartTime - recording.StartTime).TotalSeconds));
-            Assert.Equal(new[] { 3, 3, 1, 1, 3 }, cuts.Select(r => (int)(r.EndTime - recording.StartTime).TotalSeconds));
+                files);
+            Assert.Equal(new[] { length, length - second2, second2, second2, length - second2 }, lengths);
+            Assert.Equal(new[] { 0, 1, 0, 0, 1 }, starts);
+            Assert.Equal(new[] { 3, 3, 1, 1, 3 }, ends);
             Assert.Equal("0,0\r\n1000," + (Offset(file, 3000) - second2) + "\r\n", File.ReadAllText(file.Replace(".ts", "-A.ts") + ":timing.info"));
             Assert.Equal("0,0\r\n", File.ReadAllText(file.Replace(".ts", "-A2.ts") + ":timing.info"));
             Assert.Equal(File.ReadAllBytes(file).Skip((int)second2), File.ReadAllBytes(file.Replace(".ts", "-B.ts")));
+        }
+
+        private static bool RenameToRenamed(Form dialog)
+        {
+            if (!(dialog is RenameForm))
+            {
+                return false;
+            }
+            Assert.Equal("Rename", Find<TextBox>(dialog, "textBoxName").Text);
+            Find<TextBox>(dialog, "textBoxName").Text = "Renamed";
+            Find<Button>(dialog, "buttonOK").PerformClick();
+            return true;
         }
 
         [Fact]
@@ -242,17 +351,7 @@ namespace Tests
             using (TelbeNorForm form = ShowForm())
             {
                 CustomRecordingList list = Select(form, recording.Filename);
-                Answering(() => Menu(list, "renameToolStripMenuItem"), dialog =>
-                {
-                    if (!(dialog is RenameForm))
-                    {
-                        return false;
-                    }
-                    Assert.Equal("Rename", Find<TextBox>(dialog, "textBoxName").Text);
-                    Find<TextBox>(dialog, "textBoxName").Text = "Renamed";
-                    Find<Button>(dialog, "buttonOK").PerformClick();
-                    return true;
-                });
+                Answering(new MenuEntry(list, "renameToolStripMenuItem").Click, RenameToRenamed);
                 Select(form, renamed);
                 form.Close();
             }
@@ -269,7 +368,12 @@ namespace Tests
             {
                 CustomRecordingList list = Select(form, recording.Filename);
                 Menu(list, "deleteRecordingToolStripMenuItem");
-                Assert.DoesNotContain(recording.Filename, ((List<ScheduledRecording>)Member(list, "recordings")).Select(r => r.Filename));
+                List<string> files = new List<string>();
+                foreach (ScheduledRecording shown in (List<ScheduledRecording>)Member(list, "recordings"))
+                {
+                    files.Add(shown.Filename);
+                }
+                Assert.DoesNotContain(recording.Filename, files);
                 form.Close();
             }
             Assert.False(File.Exists(recording.Filename));
@@ -286,17 +390,34 @@ namespace Tests
             return port;
         }
 
+        private static void RunServer(object args)
+        {
+            VersionServer.Program.Main((string[])args);
+        }
+
         /// <summary>
         /// The stand-in for the version and upload servers, on a free loopback port.
         /// </summary>
         private static string Server(string version, string uploads)
         {
             int port = FreePort();
-            Thread server = new Thread(() => VersionServer.Program.Main(new[] { port.ToString(), version, uploads }));
+            Thread server = new Thread(new ParameterizedThreadStart(RunServer));
             server.IsBackground = true;
-            server.Start();
+            server.Start(new[] { port.ToString(), version, uploads });
             string url = "http://127.0.0.1:" + port + "/";
-            Pump(() => { try { new WebClient().DownloadString(url); return true; } catch (WebException) { return false; } }, 10);
+            Stopwatch clock = Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < 10)
+            {
+                try
+                {
+                    new WebClient().DownloadString(url);
+                    break;
+                }
+                catch (WebException)
+                {
+                    Thread.Sleep(20);
+                }
+            }
             return url;
         }
 
@@ -318,13 +439,11 @@ namespace Tests
                 settings.SetSetting("/Settings/Version/LastNotifiedVersion", "1.0.0");
                 try
                 {
-                    List<string> told = Answering(() =>
-                    {
-                        checker.WebUpdaterThread();
-                        Pump(() => false, 1);
-                        checker.WebUpdaterThread();
-                        Pump(() => false, 1);
-                    }, ClickOK);
+                    Action job = checker.WebUpdaterThread;
+                    job += PumpASecond;
+                    job += checker.WebUpdaterThread;
+                    job += PumpASecond;
+                    List<string> told = Answering(job, ClickOK);
                     Assert.Equal(new[] { "New Version: Version 2.0.0 of TelbeNor is available." }, told);
                     Assert.Equal("2.0.0", settings.GetSetting("/Settings/Version/LastNotifiedVersion", ""));
                 }
@@ -340,6 +459,42 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// Takes the export dialog once it shows its result (or after a minute), and the Advanced
+        /// Options dialog; keeps the result and the folder that dialog names.
+        /// </summary>
+        private class Results
+        {
+            private readonly Stopwatch clock = Stopwatch.StartNew();
+            private readonly List<string> results;
+
+            public Results(List<string> results)
+            {
+                this.results = results;
+            }
+
+            public bool Export(Form dialog)
+            {
+                Label result = dialog is ExportForm ? Find<Label>(dialog, "labelResult") : null;
+                if (result == null || (result.Text == "" && clock.Elapsed.TotalSeconds < 60))
+                {
+                    return false;
+                }
+                results.Add(result.Text);
+                dialog.Close();
+                return true;
+            }
+
+            public bool Folder(Form dialog)
+            {
+                if (dialog is AdvancedOptionsForm)
+                {
+                    results.Add(Find<Label>(dialog, "labelFolder").Text);
+                }
+                return ClickOK(dialog);
+            }
+        }
+
         [Fact]
         public void ExportRemuxesIntoEachContainerWhenTheConverterIsFound()
         {
@@ -349,26 +504,17 @@ namespace Tests
             {
                 CustomRecordingList list = Select(form, recording.Filename);
                 List<string> results = new List<string>();
-                Stopwatch clock = Stopwatch.StartNew();
-                Func<Form, bool> finished = dialog =>
-                {
-                    Label result = dialog is ExportForm ? Find<Label>(dialog, "labelResult") : null;
-                    if (result == null || (result.Text == "" && clock.Elapsed.TotalSeconds < 60))
-                    {
-                        return false;
-                    }
-                    results.Add(result.Text);
-                    dialog.Close();
-                    return true;
-                };
-                Answering(() => Menu(list, "remuxTomp4ToolStripMenuItem"), finished);
-                Answering(() => Menu(list, "remuxTomkvToolStripMenuItem"), finished);
-                Answering(() => Menu(list, "exportm2tsFileToolStripMenuItem"), finished);
-                Assert.Equal(new[] { ".mp4", ".mkv", ".m2ts" }.Select(e => "Export complete: " + Path.ChangeExtension(recording.Filename, e)), results);
+                Results finished = new Results(results);
+                Answering(new MenuEntry(list, "remuxTomp4ToolStripMenuItem").Click, finished.Export);
+                Answering(new MenuEntry(list, "remuxTomkvToolStripMenuItem").Click, finished.Export);
+                Answering(new MenuEntry(list, "exportm2tsFileToolStripMenuItem").Click, finished.Export);
+                Assert.Equal(new[] { "Export complete: " + Path.ChangeExtension(recording.Filename, ".mp4"),
+                    "Export complete: " + Path.ChangeExtension(recording.Filename, ".mkv"),
+                    "Export complete: " + Path.ChangeExtension(recording.Filename, ".m2ts") }, results);
 
                 // A recording the converter cannot read: its message is shown.
                 File.WriteAllText(recording.Filename, "not a recording");
-                Answering(() => Menu(list, "remuxTomp4ToolStripMenuItem"), finished);
+                Answering(new MenuEntry(list, "remuxTomp4ToolStripMenuItem").Click, finished.Export);
                 Assert.StartsWith("Export failed: ", results[3]);
                 Assert.Contains("Invalid data found when processing input", results[3]);
 
@@ -376,13 +522,8 @@ namespace Tests
                 Directory.Move(thirdParty, thirdParty + "-away");
                 try
                 {
-                    bool told = false;
-                    Answering(() => Menu(list, "advancedOptionsToolStripMenuItem"), dialog =>
-                    {
-                        told = dialog is AdvancedOptionsForm && Find<Label>(dialog, "labelFolder").Text == thirdParty;
-                        return ClickOK(dialog);
-                    });
-                    Assert.True(told);
+                    Answering(new MenuEntry(list, "advancedOptionsToolStripMenuItem").Click, finished.Folder);
+                    Assert.Equal(thirdParty, results[4]);
                     Assert.False(((ToolStripItem)Member(list, "remuxTomp4ToolStripMenuItem")).Available);
                 }
                 finally
@@ -411,9 +552,10 @@ namespace Tests
             {
                 CustomRecordingList list = Select(form, recording.Filename);
                 settings.SetSetting("/Settings/YouTube/UploadURL", url + "upload");
-                List<string> told = Answering(() => Menu(list, "uploadToYouTubeToolStripMenuItem"), ClickOK);
+                MenuEntry upload = new MenuEntry(list, "uploadToYouTubeToolStripMenuItem");
+                List<string> told = Answering(upload.Click, ClickOK);
                 settings.SetSetting("/Settings/YouTube/UploadURL", url + "refused");
-                told.AddRange(Answering(() => Menu(list, "uploadToYouTubeToolStripMenuItem"), ClickOK));
+                told.AddRange(Answering(upload.Click, ClickOK));
                 settings.SetSetting("/Settings/YouTube/UploadURL", "");
                 Assert.Equal(new[] { "Upload To YouTube: Upload.ts was uploaded.",
                     "Upload To YouTube: Unable to upload Upload.ts: The remote server returned an error: (404) Not Found." }, told);
@@ -428,15 +570,26 @@ namespace Tests
         /// </summary>
         public class MainRun : MarshalByRefObject
         {
+            private MethodInfo main;
+            private string[] args;
+
+            private void Main()
+            {
+                main.Invoke(null, new object[] { args });
+            }
+
+            private static bool Yes(Form form)
+            {
+                form.DialogResult = DialogResult.Yes;
+                form.Close();
+                return true;
+            }
+
             public int RecordingsAfter(string exe, params string[] args)
             {
-                MethodInfo main = Assembly.LoadFrom(exe).GetType("TelbeNor.Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
-                List<string> told = Answering(() => main.Invoke(null, new object[] { args }), form =>
-                {
-                    form.DialogResult = DialogResult.Yes;
-                    form.Close();
-                    return true;
-                });
+                main = Assembly.LoadFrom(exe).GetType("TelbeNor.Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+                this.args = args;
+                List<string> told = Answering(Main, Yes);
                 Assert.Equal(args.Length == 0 ? new string[0] : new[] { "Info: Are you sure you want to empty the database?" }, told);
                 ScheduledRecording recording = new ScheduledRecording();
                 recording.Name = "Pending";
