@@ -203,6 +203,11 @@ namespace NUtility {
         /// </summary>
         public void Reload() {
             string configFilename = GetDataDirectory() + "config.xml";
+            // A data folder without the master (a client's own) takes the one beside the program.
+            string defaultConfigFilename = GetDataDirectory() + "Config-master-dont-edit.xml";
+            if (!System.IO.File.Exists(defaultConfigFilename)) {
+                defaultConfigFilename = GetInstallDirectory() + "Config-master-dont-edit.xml";
+            }
             try {
                 bool repaired = false;
                 if (System.IO.File.Exists(configFilename) && new FileInfo(configFilename).Length == 0) {
@@ -213,7 +218,6 @@ namespace NUtility {
                     // Any missing config, including one just deleted for being empty, marks this
                     // as a first run.
                     isFirstRun = true;
-                    string defaultConfigFilename = GetDataDirectory() + "Config-master-dont-edit.xml";
                     System.IO.File.Copy(defaultConfigFilename, configFilename);
                 }
                 doc = new XmlDocument();
@@ -224,7 +228,6 @@ namespace NUtility {
                     // File.Move throws if a "-broken.xml" file is already there; the outer catch
                     // then logs the error and leaves doc null.
                     System.IO.File.Move(configFilename, configFilename.Replace(".xml", "-broken.xml"));
-                    string defaultConfigFilename = GetDataDirectory() + "Config-master-dont-edit.xml";
                     System.IO.File.Copy(defaultConfigFilename, configFilename);
                     doc.Load(configFilename);
                 }

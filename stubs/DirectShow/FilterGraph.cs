@@ -318,6 +318,25 @@ namespace Native
         }
 
         /// <summary>
+        /// Subtitle packets and closed captions: the stand-in demultiplexes and decodes nothing,
+        /// so no subtitle PID is found, no PES packet arrives and no captions are drawn.
+        /// </summary>
+        public bool SelectSubtitlePid(int pid)
+        {
+            return false;
+        }
+
+        public byte[] TakeSubtitlePES()
+        {
+            return null;
+        }
+
+        public bool DrawCaptions(System.Drawing.Bitmap bitmap)
+        {
+            return false;
+        }
+
+        /// <summary>
         /// Takes the oldest queued event; 0 when there is none.
         /// </summary>
         public int GetEvent(out uint param1, out uint param2)

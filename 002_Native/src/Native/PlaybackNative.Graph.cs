@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using NUtility;
 
@@ -8,7 +9,7 @@ namespace Native
     /// <summary>
     /// Building and driving the playback graph (the DirectShow stand-in FilterGraph behind pGB).
     /// </summary>
-    public partial class PlaybackNative
+    public partial class PlaybackNative : IDVBSubtitleData, ICCSubtitleData
     {
         private unsafe FilterGraph Graph
         {
@@ -247,6 +248,30 @@ namespace Native
                 }
             }
             isMuted = mute;
+        }
+
+        public bool EnableDVBSubtitles(int pid)
+        {
+            FilterGraph graph = Graph;
+            return graph != null && graph.SelectSubtitlePid(pid);
+        }
+
+        /// <summary>
+        /// The next PES packet of the subtitle PID the demultiplexer collected, or null.
+        /// </summary>
+        public byte[] GetDVBSubtitlePES()
+        {
+            FilterGraph graph = Graph;
+            return graph == null ? null : graph.TakeSubtitlePES();
+        }
+
+        /// <summary>
+        /// Draws the decoder's closed captions into the bitmap; true when they changed.
+        /// </summary>
+        public bool UpdateCCBitmap(Bitmap bitmap)
+        {
+            FilterGraph graph = Graph;
+            return graph != null && graph.DrawCaptions(bitmap);
         }
 
         /// <summary>

@@ -355,6 +355,10 @@ namespace NLite
                     musicPlayer = new PlayerUrl(url, 0L, false, 0);
                     musicPlayer.Initialize(this, server);
                 }
+                else
+                {
+                    musicPlayer = null;
+                }
             }
             else
             {
@@ -931,7 +935,7 @@ namespace NLite
                         // in-progress recordings.
                         Environment.SetEnvironmentVariable("SUGGESTED_RANGE", suggestedRange.Replace("-", ""));
                     }
-                    if ((player is PlayerUrl) && (suggestedRange != null) && ((PlayerUrl)player).IsInProgressRecording())
+                    if ((player is PlayerUrl) && (suggestedRange != "") && ((PlayerUrl)player).IsInProgressRecording())
                     {
                         ((PlayerUrl)player).SeekWithRange(suggestedRange, skipTo);
                     }
@@ -947,8 +951,6 @@ namespace NLite
                 if (xmlDoc.SelectSingleNode("/activity/channel_id") != null)
                 {
                     // Any current video or music is stopped before a new channel replaces player.
-                    // musicPlayer keeps its stopped instance, so StopPlayback still takes the
-                    // music branch afterwards.
                     if (player != null)
                     {
                         player.Stop();
@@ -956,6 +958,7 @@ namespace NLite
                     if (musicPlayer != null)
                     {
                         musicPlayer.Stop();
+                        musicPlayer = null;
                     }
                     int channelID = int.Parse(xmlDoc.SelectSingleNode("/activity/channel_id").InnerText);
                     player = new PlayerLiveTV(channelID);
@@ -988,6 +991,7 @@ namespace NLite
                         if (musicPlayer != null)
                         {
                             musicPlayer.Stop();
+                            musicPlayer = null;
                         }
 
                         int recordingID = 0;
@@ -1434,8 +1438,9 @@ namespace NLite
                         }
                     }
 
-                    // Power Management
-                    if (this.lastPowerManagement.AddSeconds(30) < DateTime.Now)
+                    // Power Management (kernel32 exists only on Windows: elsewhere the call would
+                    // throw on every tick and the position below would never be reported)
+                    if (RuntimePlatform.IsWindows() && this.lastPowerManagement.AddSeconds(30) < DateTime.Now)
                     {
                         SetThreadExecutionState(
                             EXECUTION_STATE.ES_DISPLAY_REQUIRED |

@@ -21,7 +21,7 @@ namespace LandaRia.Subtitles
 		
 		public bool HasMoreData()
 		{
-			if (this.data.Length > this.index + 1)
+			if (this.data.Length > this.index)
 			{
 				return true;
 			}

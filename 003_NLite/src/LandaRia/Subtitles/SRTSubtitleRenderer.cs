@@ -267,9 +267,7 @@ namespace LandaRia.Subtitles
             {
                 return null;
             }
-            // The check is strictly greater than, so an index equal to Count still gets through
-            // and the indexing below throws.
-            if (lastSubtitleIndex > subtitles.Count)
+            if (lastSubtitleIndex >= subtitles.Count)
             {
                 lastSubtitleIndex = 0;
             }
@@ -292,9 +290,53 @@ namespace LandaRia.Subtitles
             return null;
         }
 
+        /// <summary>
+        /// The cue of the current position, drawn again only when it changes: its lines centred
+        /// at the foot of the picture, white with a black outline.
+        /// </summary>
         public override List<UiElement> GetRenderList()
         {
-            return new List<UiElement>();
+            Subtitle subtitle = GetSubtitleForTime(currentPosition);
+            string hash = subtitle == null ? "" : subtitle.hash;
+            if (hash != lastSubtitleHash)
+            {
+                lastSubtitleHash = hash;
+                using (SKCanvas canvas = new SKCanvas(uiElement.image))
+                {
+                    canvas.Clear(SKColors.Transparent);
+                    if (subtitle != null)
+                    {
+                        List<string> lines = new List<string>();
+                        foreach (string line in new string[] { subtitle.line1, subtitle.line2, subtitle.line3 })
+                        {
+                            if (line.Trim() != "")
+                            {
+                                lines.Add(line.Trim());
+                            }
+                        }
+                        using (SKPaint paint = new SKPaint())
+                        {
+                            paint.IsAntialias = true;
+                            paint.TextSize = 32;
+                            paint.TextAlign = SKTextAlign.Center;
+                            float y = uiElement.image.Height - 24 - (lines.Count - 1) * 40;
+                            foreach (string line in lines)
+                            {
+                                paint.Style = SKPaintStyle.Stroke;
+                                paint.StrokeWidth = 4;
+                                paint.Color = SKColors.Black;
+                                canvas.DrawText(line, uiElement.image.Width / 2, y, paint);
+                                paint.Style = SKPaintStyle.Fill;
+                                paint.Color = SKColors.White;
+                                canvas.DrawText(line, uiElement.image.Width / 2, y, paint);
+                                y += 40;
+                            }
+                        }
+                    }
+                }
+                uiElement.forceRefresh = true;
+            }
+            return new List<UiElement>(new UiElement[] { uiElement });
         }
     }
 }

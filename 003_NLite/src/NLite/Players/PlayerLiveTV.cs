@@ -1,17 +1,24 @@
+using NLite.Utility;
+
 namespace NLite.Players
 {
     /// <summary>
-    /// Placeholder for the live TV player: it does not play yet.
+    /// Plays a channel: the server's live stream of it, /live?channel_id=N, named as its
+    /// recordings are (/live?recording_id=N).
     /// </summary>
     public class PlayerLiveTV : PlayerBase
     {
+        private int channelId;
+
         public PlayerLiveTV(int channelId)
         {
+            this.channelId = channelId;
         }
 
         public override bool Initialize(MainForm form, string server)
         {
-            return false;
+            string url = server + "/live?channel_id=" + channelId + "&sid=" + Session.GetInstance().GetSid();
+            return Start(form, server, url, true);
         }
     }
 }

@@ -1,20 +1,27 @@
 namespace NLite.Players
 {
     /// <summary>
-    /// Placeholder for the player of server URLs (video, music, recordings): it does not play yet.
+    /// Plays a URL of the server: a video, a song or a recording (one still being recorded
+    /// included).
     /// </summary>
     public class PlayerUrl : PlayerBase
     {
+        private string url;
         private bool inProgress;
 
+        /// <summary>
+        /// The duration and recording id the server gives are not needed: the graph reads the
+        /// duration from the stream, and the URL already names the recording.
+        /// </summary>
         public PlayerUrl(string url, long duration, bool inProgress, int recordingId)
         {
+            this.url = url;
             this.inProgress = inProgress;
         }
 
         public override bool Initialize(MainForm form, string server)
         {
-            return false;
+            return Start(form, server, url, false);
         }
 
         public bool IsInProgressRecording()
@@ -22,9 +29,21 @@ namespace NLite.Players
             return inProgress;
         }
 
+        /// <summary>
+        /// A recording still being written is opened again, so that the graph takes in what was
+        /// recorded since it was first opened (a source reading SUGGESTED_RANGE, which MainForm
+        /// sets from the range, starts at that byte), then seeks to the time.
+        /// </summary>
         public void SeekWithRange(string range, int seconds)
         {
-            Seek(seconds);
+            if (playbackNative != null)
+            {
+                playbackNative.Stop();
+            }
+            if (Start(form, server, url, false))
+            {
+                Seek(seconds);
+            }
         }
     }
 }
