@@ -1,12 +1,22 @@
 extern alias nlite;
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
+using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
+using NShared.Visible;
+using NUtility;
 using SkiaSharp;
 using Xunit;
 using MainForm = nlite::NLite.MainForm;
+using PlayerBase = nlite::NLite.Players.PlayerBase;
+using PlayerLiveTV = nlite::NLite.Players.PlayerLiveTV;
 using Session = nlite::NLite.Utility.Session;
+using SubtitleRenderer = nlite::LandaRia.Subtitles.SubtitleRenderer;
+using UiElement = nlite::NUtility.UiElement;
 
 namespace Tests
 {
@@ -14,7 +24,8 @@ namespace Tests
     /// NLite's MainForm against the server stand-in on loopback. Form1_Load also broadcasts for
     /// servers, so it does not run here: the form is joined to the server as Form1_Load joins it
     /// (Session.Login, then the res and sid extras and the first redraw key), and its own key and
-    /// mouse handlers are driven.
+    /// mouse handlers are driven; what the stand-in's menu asks to play is fetched as NLite fetches
+    /// it (ProcessActivity) and played while the window's messages run.
     /// </summary>
     public class NLiteTests : IDisposable
     {
@@ -41,13 +52,45 @@ namespace Tests
             return typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
         }
 
+        /// <summary>
+        /// The players name the session of Session.GetInstance(): it gets the sid of this server.
+        /// </summary>
         private MainForm Connect()
         {
             MainForm form = new MainForm(new string[0]);
+            string sid = NewSession().Login(standIn.server, ServerTests.Pin);
+            typeof(Session).GetField("sid", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Session.GetInstance(), sid);
             Field("server").SetValue(form, standIn.server);
-            Field("extras").SetValue(form, "res=1920x1200&sid=" + NewSession().Login(standIn.server, ServerTests.Pin));
+            Field("extras").SetValue(form, "res=1920x1200&sid=" + sid);
             Call(form, "ProcessKey", 0x1F, false);
             return form;
+        }
+
+        private static PlayerBase Player(MainForm form, string name)
+        {
+            return (PlayerBase)Field(name).GetValue(form);
+        }
+
+        /// <summary>Runs the window's messages (the graph's events) until the condition holds or a minute has gone by.</summary>
+        private static bool Until(Func<bool> condition)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!condition() && clock.Elapsed.TotalSeconds < 60)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return condition();
+        }
+
+        /// <summary>A short MPEG-2 transport stream, as a capture writes one.</summary>
+        private static string Video(string name, int seconds)
+        {
+            string file = Path.Combine(TestData.Directory, name);
+            Process ffmpeg = Process.Start("ffmpeg", "-v error -y -f lavfi -i testsrc=duration=" + seconds + ":size=320x240:rate=25 -c:v mpeg2video \"" + file + "\"");
+            ffmpeg.WaitForExit();
+            Assert.Equal(0, ffmpeg.ExitCode);
+            return file;
         }
 
         private static byte[] Screen(MainForm form)
@@ -82,6 +125,125 @@ namespace Tests
                 Point item = new Point(form.ClientSize.Width * 60 / 100, form.ClientSize.Height * 20 / 100);
                 Call(form, "Form_MouseDoubleClick", form, new MouseEventArgs(MouseButtons.Left, 2, item.X, item.Y, 0));
                 Assert.True(form.PlaybackActive());
+            }
+        }
+
+        [Fact]
+        public void ARecordingPlaysReportsItsPositionAndStopsAtItsEnd()
+        {
+            ScheduledRecording recording = new ScheduledRecording();
+            recording.Name = "Played show";
+            recording.Filename = Video("played-show.ts", 2);
+            recording.Status = RecordingStatus.STATUS_COMPLETED;
+            recording.StartTime = DateTime.UtcNow.AddMinutes(-10);
+            recording.EndTime = recording.StartTime.AddSeconds(2);
+            recording.Save();
+            using (MainForm form = Connect())
+            {
+                standIn.host.PlayVideoFile(recording.Filename);
+                Call(form, "ProcessActivity");
+                Assert.True(Until(delegate { return Player(form, "player").Position > 0; }));
+                // Thirty seconds on, the power management call comes first (kernel32 on Windows only).
+                Field("lastPowerManagement").SetValue(form, DateTime.MinValue);
+                Call(form, "timer1_Tick", form, EventArgs.Empty);
+                Assert.True(standIn.host.GetPosition() > 0);
+
+                Assert.True(Until(delegate { return !form.PlaybackActive(); }));
+            }
+        }
+
+        [Fact]
+        public void AMusicPlaylistPlaysItsSongsInTurnThenEnds()
+        {
+            List<string> songs = new List<string>();
+            foreach (string name in new string[] { "first", "second" })
+            {
+                string file = Path.Combine(TestData.Directory, name + ".mp3");
+                Process.Start("ffmpeg", "-v error -y -f lavfi -i sine=duration=1 -c:a libmp3lame \"" + file + "\"").WaitForExit();
+                songs.Add(file);
+            }
+            using (MainForm form = Connect())
+            {
+                standIn.host.PlayMusicFiles(songs);
+                Call(form, "ProcessActivity");
+                PlayerBase first = Player(form, "musicPlayer");
+                Assert.NotNull(first);
+                Assert.False(form.PlaybackActive());
+                Assert.True(Until(delegate { return Player(form, "musicPlayer") != first; }));
+                Assert.NotNull(Player(form, "musicPlayer"));
+                // After the last song no music player is left to take a later video's end.
+                Assert.True(Until(delegate { return Player(form, "musicPlayer") == null; }));
+            }
+        }
+
+        [Fact]
+        public void AChannelStartsLiveTVAndOneNoSourceCarriesGivesTheReason()
+        {
+            Channel carried = new Channel();
+            carried.Name = "Carried";
+            foreach (CaptureSource source in CaptureSource.LoadAll())
+            {
+                if (source.SourceType == "DVB-T")
+                {
+                    carried.SetChannelMapping(source.OID, new ChannelMapping(source.OID, 1, "<tuning><type>DVB-T</type><service_id>1</service_id></tuning>", 1));
+                }
+            }
+            carried.Save();
+            Channel missing = new Channel();
+            missing.Name = "Nowhere";
+            missing.Save();
+            using (MainForm form = Connect())
+            {
+                standIn.host.PlayLiveTV(carried);
+                Call(form, "ProcessActivity");
+                Assert.IsType<PlayerLiveTV>(Player(form, "player"));
+                Assert.True(Until(delegate { return Player(form, "player").Position > 0; }));
+
+                standIn.host.PlayLiveTV(missing);
+                Call(form, "ProcessActivity");
+                Assert.False(form.PlaybackActive());
+            }
+        }
+
+        private static int Drawn(PlayerBase player)
+        {
+            int drawn = 0;
+            SubtitleRenderer renderer = (SubtitleRenderer)typeof(PlayerBase).GetField("subtitleRenderer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(player);
+            foreach (UiElement element in renderer.GetRenderList())
+            {
+                foreach (SKColor pixel in element.image.Pixels)
+                {
+                    if (pixel.Alpha != 0)
+                    {
+                        drawn++;
+                    }
+                }
+            }
+            return drawn;
+        }
+
+        [Fact]
+        public void AnSrtCueIsDrawnOverTheVideoAtItsTimeAndGoneAfterIt()
+        {
+            string video = Video("subtitled.ts", 4);
+            string subtitles = Path.Combine(TestData.Directory, "subtitled.srt");
+            File.WriteAllText(subtitles, "1\r\n00:00:00,500 --> 00:00:01,500\r\nA cue\r\n");
+            using (MainForm form = Connect())
+            {
+                standIn.host.PlayVideoFile(video);
+                Call(form, "ProcessActivity");
+                standIn.host.SetSubtitleStream(subtitles);
+                Call(form, "ProcessActivity");
+                PlayerBase player = Player(form, "player");
+                player.Pause();
+
+                player.Seek(1);
+                Call(form, "timerFast_Tick", form, EventArgs.Empty);
+                Assert.True(Drawn(player) > 100);
+                player.Seek(2);
+                Call(form, "timerFast_Tick", form, EventArgs.Empty);
+                Assert.Equal(0, Drawn(player));
+                form.StopPlayback();
             }
         }
     }

@@ -22,6 +22,7 @@ namespace Tests
         private readonly string media = Path.Combine(TestData.Directory, "media");
         internal readonly string server;
         private readonly HttpServer http;
+        internal readonly ClientHost host;
 
         public ServerTests()
         {
@@ -34,7 +35,8 @@ namespace Tests
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             server = "http://127.0.0.1:" + port;
-            http = new HttpServer("127.0.0.1", port, Pin, new ClientHost(new MediaMenu(media)));
+            host = new ClientHost(new MediaMenu(media));
+            http = new HttpServer("127.0.0.1", port, Pin, host);
             http.Start();
         }
 

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -226,11 +224,19 @@ namespace NLite.Players
                 SKColor transparentColor = new SKColor(playbackNative.GetTransparentColor());
                 if (type.InnerText == "srt")
                 {
-                    // The renderer reads a file: the server's copy is fetched to a temporary one.
+                    // The renderer reads a file: the server's copy is fetched to a temporary one. A
+                    // file that cannot be fetched leaves the video without subtitles.
                     string url = server + config.SelectSingleNode("/activity/url").InnerText;
                     string file = Path.GetTempFileName();
-                    new WebClient().DownloadFile(url + (url.Contains("?") ? "&" : "?") + "sid=" + Session.GetInstance().GetSid(), file);
-                    subtitleRenderer = new SRTSubtitleRenderer(file);
+                    try
+                    {
+                        new WebClient().DownloadFile(url + (url.Contains("?") ? "&" : "?") + "sid=" + Session.GetInstance().GetSid(), file);
+                        subtitleRenderer = new SRTSubtitleRenderer(file);
+                    }
+                    catch (WebException ex)
+                    {
+                        Logger.Error("Unable to fetch the subtitles " + url + ": " + ex.Message);
+                    }
                     File.Delete(file);
                 }
                 else if (type.InnerText == "dvb")
