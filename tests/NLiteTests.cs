@@ -71,6 +71,39 @@ namespace Tests
             return (PlayerBase)Field(name).GetValue(form);
         }
 
+        /// <summary>What a test waits for in the form's players.</summary>
+        private class Watch
+        {
+            private readonly MainForm form;
+            private readonly PlayerBase first;
+
+            public Watch(MainForm form)
+            {
+                this.form = form;
+                first = Player(form, "musicPlayer");
+            }
+
+            public bool Playing()
+            {
+                return Player(form, "player").Position > 0;
+            }
+
+            public bool Stopped()
+            {
+                return !form.PlaybackActive();
+            }
+
+            public bool NextSong()
+            {
+                return Player(form, "musicPlayer") != first;
+            }
+
+            public bool MusicEnded()
+            {
+                return Player(form, "musicPlayer") == null;
+            }
+        }
+
         /// <summary>Runs the window's messages (the graph's events) until the condition holds or a minute has gone by.</summary>
         private static bool Until(Func<bool> condition)
         {
@@ -142,13 +175,13 @@ namespace Tests
             {
                 standIn.host.PlayVideoFile(recording.Filename);
                 Call(form, "ProcessActivity");
-                Assert.True(Until(delegate { return Player(form, "player").Position > 0; }));
+                Assert.True(Until(new Watch(form).Playing));
                 // Thirty seconds on, the power management call comes first (kernel32 on Windows only).
                 Field("lastPowerManagement").SetValue(form, DateTime.MinValue);
                 Call(form, "timer1_Tick", form, EventArgs.Empty);
                 Assert.True(standIn.host.GetPosition() > 0);
 
-                Assert.True(Until(delegate { return !form.PlaybackActive(); }));
+                Assert.True(Until(new Watch(form).Stopped));
             }
         }
 
@@ -166,13 +199,13 @@ namespace Tests
             {
                 standIn.host.PlayMusicFiles(songs);
                 Call(form, "ProcessActivity");
-                PlayerBase first = Player(form, "musicPlayer");
-                Assert.NotNull(first);
+                Watch watch = new Watch(form);
+                Assert.NotNull(Player(form, "musicPlayer"));
                 Assert.False(form.PlaybackActive());
-                Assert.True(Until(delegate { return Player(form, "musicPlayer") != first; }));
+                Assert.True(Until(watch.NextSong));
                 Assert.NotNull(Player(form, "musicPlayer"));
                 // After the last song no music player is left to take a later video's end.
-                Assert.True(Until(delegate { return Player(form, "musicPlayer") == null; }));
+                Assert.True(Until(watch.MusicEnded));
             }
         }
 
@@ -185,23 +218,32 @@ namespace Tests
             {
                 if (source.SourceType == "DVB-T")
                 {
-                    carried.SetChannelMapping(source.OID, new ChannelMapping(source.OID, 1, "<tuning><type>DVB-T</type><service_id>1</service_id></tuning>", 1));
+                    carried.SetChannelMapping(source.OID, new ChannelMapping(source.OID, 1, "<tuning><type>DVB-T</type><locator><frequency>506000</frequency></locator><service_id>4164</service_id></tuning>", 1));
                 }
             }
             carried.Save();
             Channel missing = new Channel();
             missing.Name = "Nowhere";
             missing.Save();
-            using (MainForm form = Connect())
+            try
             {
-                standIn.host.PlayLiveTV(carried);
-                Call(form, "ProcessActivity");
-                Assert.IsType<PlayerLiveTV>(Player(form, "player"));
-                Assert.True(Until(delegate { return Player(form, "player").Position > 0; }));
+                using (MainForm form = Connect())
+                {
+                    standIn.host.PlayLiveTV(carried);
+                    Call(form, "ProcessActivity");
+                    Assert.IsType<PlayerLiveTV>(Player(form, "player"));
+                    Assert.True(Until(new Watch(form).Playing));
 
-                standIn.host.PlayLiveTV(missing);
-                Call(form, "ProcessActivity");
-                Assert.False(form.PlaybackActive());
+                    standIn.host.PlayLiveTV(missing);
+                    Call(form, "ProcessActivity");
+                    Assert.False(form.PlaybackActive());
+                }
+            }
+            finally
+            {
+                // The device tests scan these sources: they find only the channels they make.
+                carried.Delete();
+                missing.Delete();
             }
         }
 
