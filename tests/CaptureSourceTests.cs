@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Threading;
-using System.Windows.Forms;
 using Native;
 using NShared;
 using NShared.Visible;
 using NUtility;
-using TelbeNor;
 using Xunit;
 
 namespace Tests
@@ -25,8 +22,6 @@ namespace Tests
         {
             UpdateManager.DoDatabaseUpdates();
         }
-
-        private Exception failure;
 
         private static Type RecorderFor(string kind)
         {
@@ -48,13 +43,7 @@ namespace Tests
         /// </summary>
         private static bool Grows(string file)
         {
-            long size = new FileInfo(file).Length;
-            Stopwatch clock = Stopwatch.StartNew();
-            while (new FileInfo(file).Length == size && clock.Elapsed.TotalSeconds < 60)
-            {
-                Thread.Sleep(20);
-            }
-            return new FileInfo(file).Length > size;
+            return TelbeNorFormTests.Pump(new DeviceControlTests.Growing(file, new FileInfo(file).Length).Grown, 60);
         }
 
         /// <summary>
@@ -171,39 +160,6 @@ namespace Tests
             Assert.Equal("1.0", reloaded.DiSEqC);
             Assert.Equal(new[] { "", "", "", "9750,10600,11700" }, reloaded.LNBs);
             Assert.Equal("DVB-T", reloaded.DeviceStandard);
-        }
-
-        [Fact]
-        public void DeviceControlsAreBuiltOnTheSourcesFromLoadAll()
-        {
-            // An exception in a control's Load reaches the thread exception handler.
-            ThreadExceptionEventHandler handler = new ThreadExceptionEventHandler(OnThreadException);
-            Application.ThreadException += handler;
-            try
-            {
-                using (Form form = new Form())
-                {
-                    foreach (CaptureSource source in CaptureSource.LoadAll())
-                    {
-                        form.Controls.Add(source.Recorder is NShared.AnalogRecorder ? new DeviceSettingsAnalogControl(source)
-                            : source.Recorder is HDPVRRecorder ? new DeviceSettingsHDPVRControl(source)
-                            : source.Recorder is HDHomeRunRecorder ? (DeviceSettingsControl)new DeviceSettingsHDHomeRunControl(source)
-                            : new DeviceSettingsDigitalControl(source));
-                    }
-                    form.Show();
-                    Application.DoEvents();
-                    Assert.Null(failure);
-                }
-            }
-            finally
-            {
-                Application.ThreadException -= handler;
-            }
-        }
-
-        private void OnThreadException(object sender, ThreadExceptionEventArgs e)
-        {
-            failure = e.Exception;
         }
     }
 }

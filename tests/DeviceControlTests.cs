@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.Common;
 using System.IO;
 using System.Linq;
@@ -145,7 +146,7 @@ namespace Tests
         /// <summary>
         /// A wait's condition: the file is there and larger than the size.
         /// </summary>
-        private class Growing
+        internal class Growing
         {
             private readonly string file;
             private readonly long size;
@@ -271,6 +272,37 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void AnHDPVRInputSwitchWhilePreviewingWritesANewLiveFileAndDeletesTheOld()
+        {
+            using (TelbeNorForm form = TelbeNorFormTests.ShowForm())
+            {
+                TabPage page = Tab(form, "HDPVR");
+                Find<Button>(form, "buttonPreview").PerformClick();
+                string live = GrowingLiveFile(null);
+                Find<ComboBox>(page, "comboBoxVideoInput").SelectedIndex = 3;
+                Assert.NotEqual(live, GrowingLiveFile(live));
+                Assert.False(File.Exists(live), live);
+                Find<Button>(form, "buttonPreview").PerformClick();
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void AnAnalogChannelChangeWhilePreviewingRetunesToANewLiveFile()
+        {
+            using (TelbeNorForm form = TelbeNorFormTests.ShowForm())
+            {
+                TabPage page = Tab(form, "Analog");
+                Find<Button>(form, "buttonPreview").PerformClick();
+                string live = GrowingLiveFile(null);
+                Find<NumericUpDown>(page, "numericUpDownChannel").Value++;
+                Assert.NotEqual(live, GrowingLiveFile(live));
+                Find<Button>(form, "buttonPreview").PerformClick();
+                form.Close();
+            }
+        }
+
         private static List<string> Names(List<Channel> channels)
         {
             List<string> names = new List<string>();
@@ -302,6 +334,22 @@ namespace Tests
             }
             box.DialogResult = DialogResult.Yes;
             return true;
+        }
+
+        /// <summary>
+        /// Runs the SQL with the values as its parameters.
+        /// </summary>
+        private static void Run(DbConnection connection, string sql, params object[] values)
+        {
+            DatabaseHelper db = DatabaseHelper.GetInstance();
+            DbCommand command = db.CreateCommand(connection, sql);
+            foreach (object value in values)
+            {
+                DbParameter parameter = db.GetDatabaseParameter("@p" + command.Parameters.Count, value is int ? DbType.Int32 : DbType.String);
+                parameter.Value = value;
+                command.Parameters.Add(parameter);
+            }
+            command.ExecuteNonQuery();
         }
 
         [Fact]
@@ -339,8 +387,7 @@ namespace Tests
             // A second source of the same standard offers the first one's setup and channels.
             DatabaseHelper db = DatabaseHelper.GetInstance();
             DbConnection connection = db.GetConnection();
-            DbCommand insert = db.CreateCommand(connection, "insert into CAPTURE_SOURCE (name, source_type, recorder) values ('Second DVB-T Tuner', 'DVB-T', 'NShared.DigitalRecorder')");
-            insert.ExecuteNonQuery();
+            Run(connection, "insert into CAPTURE_SOURCE (name, source_type, recorder) values (?, ?, ?)", "Second DVB-T Tuner", "DVB-T", "NShared.DigitalRecorder");
             int second = Convert.ToInt32(db.GetNewIdentity(connection));
             try
             {
@@ -361,9 +408,9 @@ namespace Tests
             {
                 foreach (string table in new[] { "CHANNEL_MAPPING", "DIGITAL_RECORDER", "DIGITAL_RECORDER_LNB" })
                 {
-                    db.CreateCommand(connection, "delete from " + table + " where capture_source_oid=" + second).ExecuteNonQuery();
+                    Run(connection, "delete from " + table + " where capture_source_oid=?", second);
                 }
-                db.CreateCommand(connection, "delete from CAPTURE_SOURCE where oid=" + second).ExecuteNonQuery();
+                Run(connection, "delete from CAPTURE_SOURCE where oid=?", second);
                 db.FreeConnection(connection);
             }
         }

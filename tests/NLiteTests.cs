@@ -7,8 +7,10 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Native;
 using NShared.Visible;
 using NUtility;
+using NUtility.Base;
 using SkiaSharp;
 using Xunit;
 using MainForm = nlite::NLite.MainForm;
@@ -29,7 +31,7 @@ namespace Tests
     /// </summary>
     public class NLiteTests : IDisposable
     {
-        private readonly ServerTests standIn = new ServerTests();
+        private readonly StandInServer standIn = new StandInServer();
 
         public void Dispose()
         {
@@ -58,7 +60,7 @@ namespace Tests
         private MainForm Connect()
         {
             MainForm form = new MainForm(new string[0]);
-            string sid = NewSession().Login(standIn.server, ServerTests.Pin);
+            string sid = NewSession().Login(standIn.server, StandInServer.Pin);
             typeof(Session).GetField("sid", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Session.GetInstance(), sid);
             Field("server").SetValue(form, standIn.server);
             Field("extras").SetValue(form, "res=1920x1200&sid=" + sid);
@@ -104,20 +106,8 @@ namespace Tests
             }
         }
 
-        /// <summary>Runs the window's messages (the graph's events) until the condition holds or a minute has gone by.</summary>
-        private static bool Until(Func<bool> condition)
-        {
-            Stopwatch clock = Stopwatch.StartNew();
-            while (!condition() && clock.Elapsed.TotalSeconds < 60)
-            {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            return condition();
-        }
-
         /// <summary>A short MPEG-2 transport stream, as a capture writes one.</summary>
-        private static string Video(string name, int seconds)
+        internal static string Video(string name, int seconds)
         {
             string file = Path.Combine(TestData.Directory, name);
             Process ffmpeg = Process.Start("ffmpeg", "-v error -y -f lavfi -i testsrc=duration=" + seconds + ":size=320x240:rate=25 -c:v mpeg2video \"" + file + "\"");
@@ -135,7 +125,7 @@ namespace Tests
         public void LoginTakesTheServersPinAndRefusesAnother()
         {
             Assert.Null(NewSession().Login(standIn.server, "1111"));
-            Assert.NotNull(NewSession().Login(standIn.server, ServerTests.Pin));
+            Assert.NotNull(NewSession().Login(standIn.server, StandInServer.Pin));
         }
 
         [Fact]
@@ -157,7 +147,8 @@ namespace Tests
                 // The first list item ("A clip.ts") spans 31-95% across and 16-23% down.
                 Point item = new Point(form.ClientSize.Width * 60 / 100, form.ClientSize.Height * 20 / 100);
                 Call(form, "Form_MouseDoubleClick", form, new MouseEventArgs(MouseButtons.Left, 2, item.X, item.Y, 0));
-                Assert.True(form.PlaybackActive());
+                Assert.True(TelbeNorFormTests.Pump(new Watch(form).Playing, 60));
+                form.StopPlayback();
             }
         }
 
@@ -175,13 +166,13 @@ namespace Tests
             {
                 standIn.host.PlayVideoFile(recording.Filename);
                 Call(form, "ProcessActivity");
-                Assert.True(Until(new Watch(form).Playing));
+                Assert.True(TelbeNorFormTests.Pump(new Watch(form).Playing, 60));
                 // Thirty seconds on, the power management call comes first (kernel32 on Windows only).
                 Field("lastPowerManagement").SetValue(form, DateTime.MinValue);
                 Call(form, "timer1_Tick", form, EventArgs.Empty);
                 Assert.True(standIn.host.GetPosition() > 0);
 
-                Assert.True(Until(new Watch(form).Stopped));
+                Assert.True(TelbeNorFormTests.Pump(new Watch(form).Stopped, 60));
             }
         }
 
@@ -202,10 +193,10 @@ namespace Tests
                 Watch watch = new Watch(form);
                 Assert.NotNull(Player(form, "musicPlayer"));
                 Assert.False(form.PlaybackActive());
-                Assert.True(Until(watch.NextSong));
+                Assert.True(TelbeNorFormTests.Pump(watch.NextSong, 60));
                 Assert.NotNull(Player(form, "musicPlayer"));
                 // After the last song no music player is left to take a later video's end.
-                Assert.True(Until(watch.MusicEnded));
+                Assert.True(TelbeNorFormTests.Pump(watch.MusicEnded, 60));
             }
         }
 
@@ -232,11 +223,17 @@ namespace Tests
                     standIn.host.PlayLiveTV(carried);
                     Call(form, "ProcessActivity");
                     Assert.IsType<PlayerLiveTV>(Player(form, "player"));
-                    Assert.True(Until(new Watch(form).Playing));
+                    Assert.True(TelbeNorFormTests.Pump(new Watch(form).Playing, 60));
 
                     standIn.host.PlayLiveTV(missing);
                     Call(form, "ProcessActivity");
                     Assert.False(form.PlaybackActive());
+                    // The server shows the reason the graph gives for that stream.
+                    string reason;
+                    PlaybackNative graph = new PlaybackNative();
+                    graph.PlayLiveStream(IntPtr.Zero, standIn.server + "/live?channel_id=" + missing.OID + "&sid=" + Session.GetInstance().GetSid(), 0, out reason);
+                    graph.Stop();
+                    Assert.Equal(reason, ((SimplePopup)standIn.host.GetActivePopup()).Args["@message"]);
                 }
             }
             finally
@@ -244,6 +241,100 @@ namespace Tests
                 // The device tests scan these sources: they find only the channels they make.
                 carried.Delete();
                 missing.Delete();
+            }
+        }
+
+        [Fact]
+        public void AltEnterTogglesFullscreen()
+        {
+            using (MainForm form = Connect())
+            {
+                Rectangle windowed = form.Bounds;
+                Call(form, "Form_KeyDown", form, new KeyEventArgs(Keys.Alt | Keys.Enter));
+                Assert.Equal(FormBorderStyle.None, form.FormBorderStyle);
+                Assert.Equal(System.Windows.Forms.Screen.AllScreens[0].Bounds, form.Bounds);
+                Call(form, "Form_KeyDown", form, new KeyEventArgs(Keys.Alt | Keys.Enter));
+                Assert.Equal(FormBorderStyle.Sizable, form.FormBorderStyle);
+                Assert.Equal(windowed, form.Bounds);
+            }
+        }
+
+        [Fact]
+        public void WithImagesEachScreenTheServerSendsIsSaved()
+        {
+            using (MainForm form = Connect())
+            {
+                // As Form1_Load sets it for -images.
+                Field("saveScreens").SetValue(form, true);
+                for (int i = 1; i <= 2; i++)
+                {
+                    string saved = Path.Combine(Path.GetTempPath(), "screen-" + i + ".png");
+                    File.Delete(saved);
+                    Call(form, "Form_KeyDown", form, new KeyEventArgs(Keys.Down));
+                    SKBitmap shown = (SKBitmap)Field("compositeRendering").GetValue(form);
+                    Assert.Equal(shown.Bytes, SKBitmap.Decode(saved, shown.Info).Bytes);
+                    File.Delete(saved);
+                }
+            }
+        }
+
+        private static PlaybackNative Graph(MainForm form)
+        {
+            return (PlaybackNative)typeof(PlayerBase).GetField("playbackNative", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Player(form, "player"));
+        }
+
+        [Fact]
+        public void TheServersPlaybackActionsReachThePlayer()
+        {
+            string video = Video("actions.ts", 10);
+            using (MainForm form = Connect())
+            {
+                standIn.host.PlayVideoFile(video);
+                Call(form, "ProcessActivity");
+                PlaybackNative graph = Graph(form);
+                standIn.host.Pause();
+                Call(form, "ProcessActivity");
+                double paused = graph.GetPosition();
+                Thread.Sleep(300);
+                Assert.Equal(paused, graph.GetPosition());
+                standIn.host.Play();
+                Call(form, "ProcessActivity");
+                Thread.Sleep(300);
+                Assert.True(graph.GetPosition() > paused);
+                standIn.host.Mute();
+                Call(form, "ProcessActivity");
+                Assert.True(graph.IsMuted());
+                standIn.host.Unmute();
+                Call(form, "ProcessActivity");
+                Assert.False(graph.IsMuted());
+                standIn.host.SetPosition(5);
+                Call(form, "ProcessActivity");
+                Assert.InRange(graph.GetPosition(), 5, 6);
+                standIn.host.Stop();
+                Call(form, "ProcessActivity");
+                Assert.False(form.PlaybackActive());
+
+                // A recording still being written, given a range with the seek, is opened again.
+                ScheduledRecording recording = new ScheduledRecording();
+                recording.Name = "Actions";
+                recording.Filename = video;
+                recording.Status = RecordingStatus.STATUS_IN_PROGRESS;
+                recording.StartTime = DateTime.UtcNow.AddSeconds(-10);
+                recording.EndTime = recording.StartTime.AddHours(1);
+                recording.Save();
+                standIn.host.PlayVideoFile(video);
+                Call(form, "ProcessActivity");
+                graph = Graph(form);
+                standIn.host.SetPosition(5);
+                Call(form, "ProcessActivity");
+                Assert.NotSame(graph, Graph(form));
+                Assert.InRange(Graph(form).GetPosition(), 5, 6);
+                recording.Delete();
+
+                standIn.host.ActivateScreen(null);
+                Call(form, "ProcessActivity");
+                Assert.Null(Graph(form));
+                Assert.True(form.IsDisposed);
             }
         }
 

@@ -1,9 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using NUtility;
-using TelbeNor;
 using Xunit;
 
 namespace Tests
@@ -58,9 +55,9 @@ namespace Tests
         }
 
         /// <summary>
-        /// A data folder without config.xml or its master, with the shipped skin: loading settings
-        /// logs the failure (the logger must not load settings again while they are being loaded),
-        /// and the skin folder is the default one, where the skin ships.
+        /// A data folder, also the install folder, without config.xml or its master, with the shipped
+        /// skin: loading settings logs the failure (the logger must not load settings again while
+        /// they are being loaded), and the skin folder is the default one, where the skin ships.
         /// </summary>
         [Fact]
         public void WithoutConfigTheLogWorksAndTheSkinIsTheShippedDefault()
@@ -85,6 +82,7 @@ namespace Tests
         {
             SettingsHelper.DisableRegistryLookup();
             SettingsHelper.SetDataDirectory((string)AppDomain.CurrentDomain.GetData("dir"));
+            SettingsHelper.SetInstallDirectory((string)AppDomain.CurrentDomain.GetData("dir"));
             Logger.Error("no config here");
             SettingsHelper.GetInstance();
             string log = File.ReadAllText(Path.Combine((string)AppDomain.CurrentDomain.GetData("dir"), "logs", "NPVR.log"));

@@ -31,8 +31,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// A recording as the HD PVR makes one (3.5 s, timing lines at 0, 1, 2 and 3 s), copied
-        /// with its timing info for each test and saved as a completed recording.
+        /// A recording as the HD PVR makes one (timing lines at 0, 1, 2 and 3 s), copied with its
+        /// timing info for each test and saved as a completed recording.
         /// </summary>
         private ScheduledRecording Recording(string name)
         {
@@ -44,7 +44,7 @@ namespace Tests
                 Assert.True(recorder.Tune("<tuning><type>HDPVR</type></tuning>"));
                 Assert.True(recorder.Record("LIVE&" + Path.Combine(data, "live-form.ts")));
                 Assert.True(recorder.Record2(Path.Combine(data, "master.ts")));
-                Thread.Sleep(3500);
+                Assert.True(Pump(ThreeSecondsRecorded, 60));
                 recorder.StopRecord2();
                 recorder.Stop();
                 master = Path.Combine(data, "master.ts");
@@ -61,6 +61,19 @@ namespace Tests
             recording.EndTime = recording.StartTime.AddSeconds(3);
             recording.Save();
             return recording;
+        }
+
+        private static bool ThreeSecondsRecorded()
+        {
+            string timing = Path.Combine(TestData.Directory, "master.ts:timing.info");
+            if (!File.Exists(timing))
+            {
+                return false;
+            }
+            using (StreamReader reader = new StreamReader(new FileStream(timing, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            {
+                return reader.ReadToEnd().Contains("\n3000,");
+            }
         }
 
         private static long Offset(string file, int ms)
@@ -128,7 +141,11 @@ namespace Tests
             Pump(Never, 1);
         }
 
-        internal static void Pump(Func<bool> done, double seconds)
+        /// <summary>
+        /// Runs the window's messages until the condition holds or the seconds have gone by;
+        /// whether it holds.
+        /// </summary>
+        internal static bool Pump(Func<bool> done, double seconds)
         {
             Stopwatch clock = Stopwatch.StartNew();
             while (!done() && clock.Elapsed.TotalSeconds < seconds)
@@ -136,6 +153,7 @@ namespace Tests
                 Application.DoEvents();
                 Thread.Sleep(20);
             }
+            return done();
         }
 
         /// <summary>
@@ -267,6 +285,7 @@ namespace Tests
                 Find<CheckBox>(form, "checkBoxMute").Checked = true;
                 Find<Button>(form, "buttonPlay").PerformClick();
                 Assert.Equal("Playing Play.ts", Find<Label>(form, "labelStatus").Text);
+                Assert.True(((PlaybackNative)Member(Member(form, "videoPlayer"), "playbackNative")).IsMuted());
                 Pump(new Watch(Find<TrackBar>(form, "trackBarPosition"), null).Moved, 5);
                 Assert.InRange(Find<TrackBar>(form, "trackBarPosition").Value, 1, 1000);
 
@@ -381,7 +400,7 @@ namespace Tests
             Assert.Null(ScheduledRecording.LoadByOID(recording.OID));
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

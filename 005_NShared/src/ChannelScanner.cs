@@ -81,14 +81,14 @@ namespace NShared
         private Channel NewChannel(XmlDocument doc, Native.TunerService service)
         {
             XmlDocument tuning = (XmlDocument)doc.Clone();
-            AddElement(tuning, "service_id", service.ServiceId);
-            AddElement(tuning, "tsid", service.Tsid);
-            AddElement(tuning, "onid", service.Onid);
-            AddElement(tuning, "service_type", service.ServiceType);
+            AddElement(tuning, "service_id", service.serviceId);
+            AddElement(tuning, "tsid", service.tsid);
+            AddElement(tuning, "onid", service.onid);
+            AddElement(tuning, "service_type", service.serviceType);
             Channel channel = new Channel();
-            channel.Name = service.Name;
+            channel.Name = service.name;
             channel.Number = channels.Count + 1;
-            channel.SetChannelMapping(captureSourceOID, new ChannelMapping(captureSourceOID, channel.Number, tuning.OuterXml, service.ServiceType));
+            channel.SetChannelMapping(captureSourceOID, new ChannelMapping(captureSourceOID, channel.Number, tuning.OuterXml, service.serviceType));
             return channel;
         }
 

@@ -16,20 +16,6 @@ using NUtility;
 namespace Native
 {
     /// <summary>
-    /// A service a tuner receives: the frequency (kHz) of its multiplex, its ids, its DVB service
-    /// type and its name.
-    /// </summary>
-    public class TunerService
-    {
-        public int Frequency;
-        public int ServiceId;
-        public int Tsid;
-        public int Onid;
-        public int ServiceType;
-        public string Name;
-    }
-
-    /// <summary>
     /// A capture device the stand-in offers: its kind (Analog, HDPVR, HDHomeRun or a digital
     /// standard such as DVB-T), the filter name the recorders are built with, its picture size and,
     /// for a tuner, the services it receives.
@@ -71,12 +57,12 @@ namespace Native
                 {
                     string[] values = entry.Split(new char[] { ':' }, 6);
                     TunerService service = new TunerService();
-                    service.Frequency = int.Parse(values[0]);
-                    service.ServiceId = int.Parse(values[1]);
-                    service.Tsid = int.Parse(values[2]);
-                    service.Onid = int.Parse(values[3]);
-                    service.ServiceType = int.Parse(values[4]);
-                    service.Name = values[5];
+                    service.frequency = int.Parse(values[0]);
+                    service.serviceId = int.Parse(values[1]);
+                    service.tsid = int.Parse(values[2]);
+                    service.onid = int.Parse(values[3]);
+                    service.serviceType = int.Parse(values[4]);
+                    service.name = values[5];
                     device.Services.Add(service);
                 }
                 devices.Add(device);
@@ -148,7 +134,7 @@ namespace Native
             graph.service = null;
             foreach (TunerService service in Services(pGB))
             {
-                if (serviceId != null && service.ServiceId == int.Parse(serviceId.InnerText))
+                if (serviceId != null && service.serviceId == int.Parse(serviceId.InnerText))
                 {
                     graph.service = service;
                 }
@@ -169,7 +155,7 @@ namespace Native
             }
             foreach (TunerService service in graph.device.Services)
             {
-                if (service.Frequency == graph.frequency)
+                if (service.frequency == graph.frequency)
                 {
                     services.Add(service);
                 }
@@ -207,7 +193,7 @@ namespace Native
             try
             {
                 output = new Output(target.Replace("LIVE&", ""), new TransportStreamWriter(graph.device.Width, graph.device.Height,
-                    graph.service == null ? 1 : graph.service.ServiceId, graph.service == null ? 1 : graph.service.Tsid));
+                    graph.service == null ? 1 : graph.service.serviceId, graph.service == null ? 1 : graph.service.tsid));
             }
             catch (Exception e)
             {

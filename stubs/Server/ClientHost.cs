@@ -1,3 +1,6 @@
+// Part of the stand-in for NLite's media server (Program.cs): it stands in for the server's host
+// of its screens, the IPluginHelper and IPlaybackProxy a screen plugin calls, and turns what the
+// plugin asks for into the activity NLite fetches.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -246,6 +249,8 @@ namespace Server
             DateTime end = inProgress ? DateTime.UtcNow : recording.EndTime;
             StartPlaying(ProxyType.Video, filename, recording, (long)(end - recording.StartTime).TotalSeconds);
             List<string> fields = new List<string>();
+            // NLite reads the file element's ".ts</file>" and adds type=.ts to the URL, so the graph
+            // takes the recording as a transport stream.
             fields.AddRange(new string[] { "url", "/live?recording_id=" + recording.OID, "file", Path.GetFileName(filename), "recording_id", recording.OID.ToString(), "recording_duration", currentDuration.ToString() });
             if (inProgress)
             {

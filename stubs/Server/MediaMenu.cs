@@ -1,3 +1,5 @@
+// Part of the stand-in for NLite's media server (Program.cs): it stands in for the server's menus
+// with one screen plugin listing what the stand-in serves.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -31,8 +31,7 @@ namespace NLite.Players
 
         /// <summary>
         /// A recording still being written is opened again, so that the graph takes in what was
-        /// recorded since it was first opened (a source reading SUGGESTED_RANGE, which MainForm
-        /// sets from the range, starts at that byte), then seeks to the time.
+        /// recorded since it was first opened, then seeks to the time; the range goes unused.
         /// </summary>
         public void SeekWithRange(string range, int seconds)
         {
