@@ -214,6 +214,14 @@ namespace Tests
                     {
                         SelectChannel(page, 0);
                     }
+                    if (kind == "HDPVR")
+                    {
+                        // Recorded without a preview and stopped: the inputs can be switched again.
+                        Find<Button>(form, "buttonRecord").PerformClick();
+                        Assert.False(Find<ComboBox>(page, "comboBoxVideoInput").Enabled);
+                        Find<Button>(form, "buttonRecord").PerformClick();
+                        Assert.True(Find<ComboBox>(page, "comboBoxVideoInput").Enabled);
+                    }
                     Find<Button>(form, "buttonPreview").PerformClick();
                     Assert.True(form.PreviewRunning(), kind + ": " + Find<Label>(form, "labelStatus").Text);
                     GrowingLiveFile(null);

@@ -197,6 +197,10 @@ namespace Tests
             }
             using (MainForm form = Connect())
             {
+                // Chosen while a video plays: the video's player goes.
+                standIn.host.PlayVideoFile(Video("before-music.ts", 10));
+                Call(form, "ProcessActivity");
+                Assert.True(Until(new Watch(form).Playing));
                 standIn.host.PlayMusicFiles(songs);
                 Call(form, "ProcessActivity");
                 Watch watch = new Watch(form);

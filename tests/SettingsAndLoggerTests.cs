@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using NUtility;
 using TelbeNor;
@@ -16,13 +17,24 @@ namespace Tests
         public void SettingIsSavedToConfigXmlAndReadBack()
         {
             SettingsHelper settings = SettingsHelper.GetInstance();
+            // Loaded long ago: the program's own save is no outside edit, so what is set after it
+            // stays when the file is next checked.
+            Backdate(settings, "lastFileWriteTime");
             settings.SetSetting("/Settings/Analog/Bitrate", 4321000);
             settings.Save();
             Assert.Contains("<Bitrate>4321000</Bitrate>", File.ReadAllText(data + "config.xml"));
+            settings.SetSetting("/Settings/Analog/BitrateMode", "CBR");
+            Backdate(settings, "lastFileCheckTime");
+            Assert.Equal("CBR", settings.GetSetting("/Settings/Analog/BitrateMode", ""));
 
             settings.Reload();
             Assert.Equal(4321000, settings.GetSetting("/Settings/Analog/Bitrate", 0));
             Assert.Equal("Default", settings.GetSetting("/Settings/Skin", "none"));
+        }
+
+        private static void Backdate(SettingsHelper settings, string time)
+        {
+            typeof(SettingsHelper).GetField(time, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, DateTime.MinValue);
         }
 
         [Fact]

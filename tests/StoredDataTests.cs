@@ -393,18 +393,29 @@ namespace Tests
             Assert.Equal(new[] { "Beta Two", "Alpha One HD" }, Names(Channel.LoadForGroup("Saved favourites")));
         }
 
+        /// <summary>
+        /// Deleting a rule removes its future recordings and its waiting recording (a one-off whose
+        /// quality holds the rule's OID); other one-offs and its past recordings stay.
+        /// </summary>
         [Fact]
-        public void DeletingARecurringRuleKeepsOneOffRecordings()
+        public void DeletingARecurringRuleRemovesItsFutureAndWaitingRecordings()
         {
             RecurringRecording rule = new RecurringRecording();
             rule.Name = "Rule";
             rule.MatchRules = "<Rules><ChannelOID>0</ChannelOID></Rules>";
             rule.Save();
-            // A one-off recording whose quality has the number of the rule's OID.
+            ScheduledRecording future = SavedRecording("Rule future", RecordingStatus.STATUS_PENDING, rule.OID, "");
+            ScheduledRecording past = SavedRecording("Rule past", RecordingStatus.STATUS_COMPLETED, rule.OID, "");
+            past.StartTime = DateTime.UtcNow.AddDays(-1);
+            past.Save();
+            ScheduledRecording waiting = SavedRecording("Waiting", RecordingStatus.STATUS_PENDING, 0, "");
+            waiting.Quality = (RecordingQuality)rule.OID;
+            waiting.Save();
             ScheduledRecording oneOff = SavedRecording("One-off", RecordingStatus.STATUS_PENDING, 0, "");
-            oneOff.Quality = (RecordingQuality)rule.OID;
-            oneOff.Save();
             rule.Delete();
+            Assert.Null(ScheduledRecording.LoadByOID(future.OID));
+            Assert.Null(ScheduledRecording.LoadByOID(waiting.OID));
+            Assert.NotNull(ScheduledRecording.LoadByOID(past.OID));
             Assert.NotNull(ScheduledRecording.LoadByOID(oneOff.OID));
         }
 

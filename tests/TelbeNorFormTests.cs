@@ -267,6 +267,14 @@ namespace Tests
                 Find<CheckBox>(form, "checkBoxMute").Checked = true;
                 Find<Button>(form, "buttonPlay").PerformClick();
                 Assert.Equal("Playing Play.ts", Find<Label>(form, "labelStatus").Text);
+                // Paused, stopped and played again: the first Pause pauses.
+                Button play = Find<Button>(form, "buttonPlay");
+                play.PerformClick();
+                Find<Button>(form, "buttonStop").PerformClick();
+                play.PerformClick();
+                play.PerformClick();
+                Assert.Equal("Play", play.Text);
+                play.PerformClick();
                 Pump(new Watch(Find<TrackBar>(form, "trackBarPosition"), null).Moved, 5);
                 Assert.InRange(Find<TrackBar>(form, "trackBarPosition").Value, 1, 1000);
 
@@ -366,8 +374,13 @@ namespace Tests
             ScheduledRecording recording = Recording("Delete");
             using (TelbeNorForm form = ShowForm())
             {
+                // The playing recording, deleted after the list was loaded again, stops playing.
+                Select(form, recording.Filename);
+                Find<Button>(form, "buttonPlay").PerformClick();
+                form.GetType().GetMethod("LoadRecordings", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
                 CustomRecordingList list = Select(form, recording.Filename);
                 Menu(list, "deleteRecordingToolStripMenuItem");
+                Assert.False((bool)Member(form, "playingFile"));
                 List<string> files = new List<string>();
                 foreach (ScheduledRecording shown in (List<ScheduledRecording>)Member(list, "recordings"))
                 {

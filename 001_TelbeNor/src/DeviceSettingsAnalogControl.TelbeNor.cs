@@ -357,6 +357,8 @@ namespace TelbeNor
                 Logger.Debug("ERROR: " + reason);
                 return false;
             }
+            // The next retune writes a new file, as the HD PVR control does.
+            streamCount++;
 
             this.playbackNative = new PlaybackNative();
             if (!this.playbackNative.PlayLiveStream(this.window, output, serviceType, out reason))

@@ -307,7 +307,7 @@ namespace TelbeNor
             {
                 return;
             }
-            if (recording == videoPlayer.GetRecording())
+            if (videoPlayer.GetRecording() != null && recording.OID == videoPlayer.GetRecording().OID)
             {
                 PlaybackEnded();
             }

@@ -51,6 +51,7 @@ namespace TelbeNor
             this.recording = recording;
             String filename = recording.Filename;
             playbackNative = new PlaybackNative();
+            paused = false;
             // The native reason overwrites the empty one, but the result is always true.
             playbackNative.PlayVideoFile(videoWindow, filename, out reason);
             return true;

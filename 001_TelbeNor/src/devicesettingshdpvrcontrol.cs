@@ -749,10 +749,9 @@ namespace TelbeNor
 			{
 				Native.AnalogHDRecorder magic = (Native.AnalogHDRecorder)hdpvrRecorder.GetMagic();
 				magic.StopRecord2();
-
-				comboBoxVideoInput.Enabled = true;
-				comboBoxAudioInput.Enabled = true;
 			}
+			comboBoxVideoInput.Enabled = true;
+			comboBoxAudioInput.Enabled = true;
 		}
 
 		private void buttonAdvancedSettings_Click(object sender, EventArgs e)

@@ -1059,13 +1059,13 @@ namespace NUtility
                 Logger.Error("Unexpected error deleting RecurringRecording: " + e.ToString());
             }
 
-            // now delete the scheduled recordings of this recurring recording
+            // now delete the scheduled recordings associated with this recurring recording along with the waiting recording
             // note, there is also extra logic in the ScheduledRecording deletion to remove the recurring
             // recording in the case where it orphaned. we need to do this this way because we only want to delete
             // scheduled recordings that are in the future because we don't want to destroy historical value
             try
             {
-                DbCommand cmd = helper.CreateCommand(conn, "DELETE from SCHEDULED_RECORDING where recurrence_oid = " + oid + " and start_time > ?");
+                DbCommand cmd = helper.CreateCommand(conn, "DELETE from SCHEDULED_RECORDING where (recurrence_oid = " + oid + " or (recurrence_oid = 0 and quality = " + oid + ")) and start_time > ?");
                 cmd.Parameters.Add(helper.GetDatabaseParameter("@start_time", DbType.DateTime));
                 // Only recordings starting after the current UTC time are deleted, so past entries
                 // stay.

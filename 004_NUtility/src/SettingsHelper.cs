@@ -410,6 +410,7 @@ namespace NUtility {
                 }
                 System.IO.File.Move(configFilename, configFilename + ".old");
                 System.IO.File.Move(configFilename + ".new", configFilename);
+                lastFileWriteTime = new FileInfo(configFilename).LastWriteTimeUtc;
                 Thread.Sleep(10);
             }
             catch (Exception) { }

@@ -987,6 +987,7 @@ namespace NLite
                         if (player != null)
                         {
                             player.Stop();
+                            player = null;
                         }
                         if (musicPlayer != null)
                         {
