@@ -988,6 +988,8 @@ namespace NLite
                         {
                             player.Stop();
                             player = null;
+                            // The menu shows again; a video hides it once more below.
+                            skControl.Visible = true;
                         }
                         if (musicPlayer != null)
                         {
