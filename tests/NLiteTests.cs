@@ -102,6 +102,18 @@ namespace Tests
             {
                 return Player(form, "musicPlayer") == null;
             }
+
+            /// <summary>The form's fast timer has run and subtitles show.</summary>
+            public bool Subtitled()
+            {
+                Call(form, "timerFast_Tick", form, EventArgs.Empty);
+                return Drawn(Player(form, "player")) > 0;
+            }
+
+            public bool Unsubtitled()
+            {
+                return !Subtitled();
+            }
         }
 
         /// <summary>Runs the window's messages (the graph's events) until the condition holds or a minute has gone by.</summary>
@@ -285,6 +297,83 @@ namespace Tests
                 player.Seek(2);
                 Call(form, "timerFast_Tick", form, EventArgs.Empty);
                 Assert.Equal(0, Drawn(player));
+                form.StopPlayback();
+            }
+        }
+
+        [Fact]
+        public void ADvbSubtitleIsDrawnOverTheVideoAtItsTimeAndGoneAfterIt()
+        {
+            byte[] displaySet = {
+                0x20, 0x00,
+                // Page composition, page 1: time-out 10 s, mode change; region 1 at (100, 100).
+                0x0F, 0x10, 0x00, 0x01, 0x00, 0x08, 10, 0x08, 1, 0, 0, 100, 0, 100,
+                // Region composition: region 1, 64x16, 4 bits a pixel, CLUT 1; object 0 at (0, 0).
+                0x0F, 0x11, 0x00, 0x01, 0x00, 0x10, 1, 0x00, 0, 64, 0, 16, 0x48, 1, 0, 0, 0, 0, 0, 0, 0, 0,
+                // CLUT definition: CLUT 1, 4-bit entry 1 white (Y, Cr, Cb full range) and opaque.
+                0x0F, 0x12, 0x00, 0x01, 0x00, 0x08, 1, 0, 1, 0x5F, 235, 128, 128, 0,
+                // Object 0, pixels: four lines of a run of 40 pixels of entry 1 in the top field,
+                // which the bottom field repeats.
+                0x0F, 0x13, 0x00, 0x01, 0x00, 0x1F, 0, 0, 0x00, 0, 24, 0, 0,
+                0x11, 0x0F, 0x0F, 0x10, 0x00, 0xF0, 0x11, 0x0F, 0x0F, 0x10, 0x00, 0xF0,
+                0x11, 0x0F, 0x0F, 0x10, 0x00, 0xF0, 0x11, 0x0F, 0x0F, 0x10, 0x00, 0xF0,
+                // End of display set.
+                0x0F, 0x80, 0x00, 0x01, 0x00, 0x00, 0xFF };
+            // The next display set is empty: a page composition without regions and its end.
+            byte[] emptySet = { 0x20, 0x00, 0x0F, 0x10, 0x00, 0x01, 0x00, 0x02, 10, 0x00, 0x0F, 0x80, 0x00, 0x01, 0x00, 0x00, 0xFF };
+            // A subtitle-only transport stream: PAT, PMT (a DVB subtitle stream on PID 0x102) and
+            // each display set in a PES, three seconds apart, padded to a packet.
+            byte[][] units = {
+                new byte[] { 0, 0x00, 0xB0, 0x0D, 0x00, 0x01, 0xC1, 0x00, 0x00, 0x00, 0x01, 0xE1, 0x00, 0xE8, 0xF9, 0x5E, 0x7D },
+                new byte[] { 0, 0x02, 0xB0, 0x1C, 0x00, 0x01, 0xC1, 0x00, 0x00, 0xE1, 0x02, 0xF0, 0x00, 0x06, 0xE1, 0x02, 0xF0, 0x0A,
+                    0x59, 0x08, 0x65, 0x6E, 0x67, 0x10, 0x00, 0x01, 0x00, 0x01, 0x46, 0x61, 0x81, 0x3D },
+                displaySet, emptySet };
+            string subtitlesOnly = Path.Combine(TestData.Directory, "subtitles-only.ts");
+            using (FileStream ts = File.Create(subtitlesOnly))
+            {
+                for (int i = 0; i < units.Length; i++)
+                {
+                    byte[] packet = new byte[188];
+                    for (int b = 0; b < packet.Length; b++)
+                    {
+                        packet[b] = 0xFF;
+                    }
+                    int pid = new int[] { 0, 0x100, 0x102, 0x102 }[i];
+                    new byte[] { 0x47, (byte)(0x40 | (pid >> 8)), (byte)pid, (byte)(0x10 | i) }.CopyTo(packet, 0);
+                    int at = 4;
+                    if (i >= 2)
+                    {
+                        long pts = 90000 + 270000 * (i - 2);
+                        new byte[] { 0, 0, 1, 0xBD, 0, (byte)(8 + units[i].Length), 0x80, 0x80, 5, (byte)(0x21 | ((pts >> 29) & 0x0E)),
+                            (byte)(pts >> 22), (byte)((pts >> 14) | 1), (byte)(pts >> 7), (byte)((pts << 1) | 1) }.CopyTo(packet, at);
+                        at += 14;
+                    }
+                    units[i].CopyTo(packet, at);
+                    ts.Write(packet, 0, packet.Length);
+                }
+            }
+            // Beside a video, from two seconds in.
+            string video = Path.Combine(TestData.Directory, "dvb-subtitled.ts");
+            Process ffmpeg = Process.Start("ffmpeg", "-v error -y -f lavfi -i testsrc=duration=8:size=320x240:rate=25 -itsoffset 2 -i \"" + subtitlesOnly
+                + "\" -map 0 -map 1 -c:v mpeg2video -c:s copy \"" + video + "\"");
+            ffmpeg.WaitForExit();
+            Assert.Equal(0, ffmpeg.ExitCode);
+            using (MainForm form = Connect())
+            {
+                standIn.host.PlayVideoFile(video);
+                Call(form, "ProcessActivity");
+                // Playback, then Subtitles: the first subtitle stream the stand-in lists.
+                standIn.host.SetSubtitleStream(standIn.host.GetSubtitleStreamList()[0]);
+                Call(form, "ProcessActivity");
+                PlayerBase player = Player(form, "player");
+                Watch watch = new Watch(form);
+
+                Assert.True(Until(watch.Subtitled));
+                Assert.InRange(player.Position, 2, 3);
+                // Both fields' four lines of 40 pixels.
+                Assert.Equal(320, Drawn(player));
+                Assert.True(Until(watch.Unsubtitled));
+                Assert.InRange(player.Position, 5, 6);
                 form.StopPlayback();
             }
         }

@@ -5,7 +5,10 @@
 // sources) is read as the transport stream it is, its duration growing with its timestamps. The
 // graph keeps its state and a position clock and queues EC_COMPLETE at the end of a finished
 // source and the video size once it is known (from the demultiplexer, 0x8101, and the video
-// renderer, 0x8201), posting WM_GRAPH_NOTIFYEVENT to the window it was given for each. Nothing is decoded or rendered.
+// renderer, 0x8201), posting WM_GRAPH_NOTIFYEVENT to the window it was given for each. Of a
+// transport stream it hands on the PES packets of a subtitle PID that is selected, as playback
+// reaches them (the DVB subtitle renderer decodes them). Nothing is decoded or rendered: the video
+// stays black and no closed captions are drawn.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -42,6 +45,7 @@ namespace Native
         private long scannedLength;
         private bool sizeQueued;
         private bool completeQueued;
+        private PesReader subtitles;
 
         public TransportStreamInfo Info = new TransportStreamInfo();
         public double Volume = 100;
@@ -213,6 +217,10 @@ namespace Native
                     timer.Dispose();
                 }
                 timer = null;
+                if (subtitles != null)
+                {
+                    subtitles.Close();
+                }
             }
         }
 
@@ -266,6 +274,10 @@ namespace Native
                 {
                     startPosition = Math.Max(0, Math.Min(value, End));
                     completeQueued = false;
+                    if (subtitles != null)
+                    {
+                        subtitles.Seek(firstTimestamp + (long)(startPosition * 90000));
+                    }
                     if (clock.IsRunning)
                     {
                         clock.Restart();
@@ -315,23 +327,60 @@ namespace Native
                 {
                     clock.Restart();
                 }
+                if (subtitles != null)
+                {
+                    subtitles.Close();
+                    subtitles = new PesReader(path, subtitles.Pid);
+                }
             }
         }
 
         /// <summary>
-        /// Subtitle packets and closed captions: the stand-in demultiplexes and decodes nothing,
-        /// so no subtitle PID is found, no PES packet arrives and no captions are drawn.
+        /// Selects a PID the PMT at the start of the source lists: its PES packets are read from
+        /// where playback is.
         /// </summary>
         public bool SelectSubtitlePid(int pid)
         {
-            return false;
+            PesReader reader = new PesReader(file, pid);
+            byte[] buffer = new byte[ScanSize];
+            TransportStreamInfo info = new TransportStreamInfo();
+            try
+            {
+                long length;
+                info.Read(buffer, reader.ReadAt(0, buffer, out length));
+            }
+            catch (Exception e)
+            {
+                Logger.Debug("Unable to read the tables of " + file + ": " + e.Message);
+            }
+            if (!info.Pids.Contains(pid))
+            {
+                return false;
+            }
+            lock (sync)
+            {
+                if (subtitles != null)
+                {
+                    subtitles.Close();
+                }
+                subtitles = reader;
+                reader.Seek(firstTimestamp + (long)(Position * 90000));
+            }
+            return true;
         }
 
+        /// <summary>
+        /// The next PES packet of the subtitle PID that playback has reached, or null.
+        /// </summary>
         public byte[] TakeSubtitlePES()
         {
-            return null;
+            PesReader reader = subtitles;
+            return reader == null ? null : reader.Take();
         }
 
+        /// <summary>
+        /// Closed captions come from the video decoder, and nothing is decoded here.
+        /// </summary>
         public bool DrawCaptions(System.Drawing.Bitmap bitmap)
         {
             return false;
@@ -359,6 +408,8 @@ namespace Native
         private void Tick(object state)
         {
             int notify = 0;
+            long reached;
+            PesReader reader;
             lock (sync)
             {
                 if (timer == null)
@@ -388,10 +439,16 @@ namespace Native
                     sizeQueued = true;
                     notify += 2;
                 }
+                reached = firstTimestamp + (long)(Position * 90000);
+                reader = subtitles;
             }
             for (; notify > 0; notify--)
             {
                 PostNotify();
+            }
+            if (reader != null)
+            {
+                reader.ReadTo(reached);
             }
         }
 

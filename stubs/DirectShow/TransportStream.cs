@@ -1,11 +1,13 @@
-// Stand-in for the MPEG-2 transport stream multiplexer of the capture graphs and the timestamp
-// reading of the playback graph's demultiplexer. The stream holds one program (the tuned service's
-// number in a PAT of its transport stream id): PAT, PMT and an
-// MPEG-2 video PES per frame (the headers of a frame and zero stuffing; no picture is coded), with
-// a PTS in each PES and a PCR in its first packet.
+// Stand-in for the MPEG-2 transport stream multiplexer of the capture graphs and, of the playback
+// graph's demultiplexer, the timestamp reading and the output of one PID's PES packets. The
+// stream written holds one program (the tuned service's number in a PAT of its transport stream
+// id): PAT, PMT and an MPEG-2 video PES per frame (the headers of a frame and zero stuffing; no
+// picture is coded), with a PTS in each PES and a PCR in its first packet.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Threading;
 
 namespace Native
 {
@@ -142,12 +144,13 @@ namespace Native
     }
 
     /// <summary>
-    /// What the demultiplexer reads from a transport stream: the video PID and stream type from the
-    /// PAT and PMT, the picture size and aspect from the first MPEG-2 sequence header, and the
-    /// 90 kHz timestamps (PTS, or PCR where a packet starts no PES).
+    /// What the demultiplexer reads from a transport stream: the PIDs the PMT lists, the video PID
+    /// and stream type among them, the picture size and aspect from the first MPEG-2 sequence
+    /// header, and the 90 kHz timestamps (PTS, or PCR where a packet starts no PES).
     /// </summary>
     internal class TransportStreamInfo
     {
+        public List<int> Pids = new List<int>();
         public int VideoPid = -1;
         public int StreamType;
         public int Width;
@@ -181,7 +184,7 @@ namespace Native
                     int section = payload + 1 + data[payload];
                     pmtPid = ((data[section + 10] & 0x1F) << 8) | data[section + 11];
                 }
-                else if (pid == pmtPid && unitStart && VideoPid < 0)
+                else if (pid == pmtPid && unitStart && Pids.Count == 0)
                 {
                     int section = payload + 1 + data[payload];
                     int end = section + 3 + (((data[section + 1] & 0x0F) << 8) | data[section + 2]) - 4;
@@ -189,11 +192,11 @@ namespace Native
                     for (; stream + 5 <= end; stream += 5 + (((data[stream + 3] & 0x0F) << 8) | data[stream + 4]))
                     {
                         int type = data[stream];
-                        if (type == 0x01 || type == 0x02 || type == 0x1B || type == 0x24)
+                        Pids.Add(((data[stream + 1] & 0x1F) << 8) | data[stream + 2]);
+                        if (VideoPid < 0 && (type == 0x01 || type == 0x02 || type == 0x1B || type == 0x24))
                         {
                             StreamType = type;
-                            VideoPid = ((data[stream + 1] & 0x1F) << 8) | data[stream + 2];
-                            break;
+                            VideoPid = Pids[Pids.Count - 1];
                         }
                     }
                 }
@@ -251,12 +254,294 @@ namespace Native
                 return ((long)(data[payload + 9] & 0x0E) << 29) | ((long)data[payload + 10] << 22) | ((long)(data[payload + 11] & 0xFE) << 14)
                     | ((long)data[payload + 12] << 7) | ((long)data[payload + 13] >> 1);
             }
-            if (adaptation && data[offset + 4] >= 7 && (data[offset + 5] & 0x10) != 0)
+            return Pcr(data, offset);
+        }
+
+        /// <summary>
+        /// The PCR (its 90 kHz base) of the packet at offset, or -1 when it carries none.
+        /// </summary>
+        public static long Pcr(byte[] data, int offset)
+        {
+            if ((data[offset + 3] & 0x20) != 0 && data[offset + 4] >= 7 && (data[offset + 5] & 0x10) != 0)
             {
                 return ((long)data[offset + 6] << 25) | ((long)data[offset + 7] << 17) | ((long)data[offset + 8] << 9)
                     | ((long)data[offset + 9] << 1) | ((long)data[offset + 10] >> 7);
             }
             return -1;
+        }
+    }
+
+    /// <summary>
+    /// The demultiplexer's output of one PID of a file or http source: its PES packets, whole and
+    /// in stream order, read as the clock (90 kHz) reaches their place in the stream, that is the
+    /// last PCR before them; after a seek, from the new place on.
+    /// </summary>
+    internal class PesReader
+    {
+        private const int ProbeSize = 64 * 1024;
+
+        private readonly string source;
+        private readonly int pid;
+        private readonly Queue<byte[]> ready = new Queue<byte[]>();
+        private readonly byte[] packet = new byte[TransportStreamWriter.PacketSize];
+        private Stream stream;
+        private HttpWebRequest request;
+        private long offset;
+        private int filled;
+        private long arrival = -1;
+        private long seekTo = -1;
+        private MemoryStream pes;
+        private bool closed;
+
+        public PesReader(string source, int pid)
+        {
+            this.source = source;
+            this.pid = pid;
+        }
+
+        public int Pid
+        {
+            get { return pid; }
+        }
+
+        /// <summary>
+        /// The next whole PES packet read, or null.
+        /// </summary>
+        public byte[] Take()
+        {
+            lock (ready)
+            {
+                return ready.Count == 0 ? null : ready.Dequeue();
+            }
+        }
+
+        /// <summary>
+        /// Reading goes on from the place of the timestamp; what was read before is dropped.
+        /// </summary>
+        public void Seek(long timestamp)
+        {
+            Interlocked.Exchange(ref seekTo, timestamp);
+            lock (ready)
+            {
+                ready.Clear();
+            }
+        }
+
+        /// <summary>
+        /// Ends reading; a read in progress is cut short and closes the source itself.
+        /// </summary>
+        public void Close()
+        {
+            closed = true;
+            HttpWebRequest reading = request;
+            if (reading != null)
+            {
+                reading.Abort();
+            }
+            if (Monitor.TryEnter(packet))
+            {
+                CloseStream();
+                Monitor.Exit(packet);
+            }
+        }
+
+        /// <summary>
+        /// Reads on while the last PCR read is not past the clock; at the end of what the source
+        /// holds so far, the next call goes on from there. A call while one still reads returns.
+        /// </summary>
+        public void ReadTo(long clock)
+        {
+            if (!Monitor.TryEnter(packet))
+            {
+                return;
+            }
+            try
+            {
+                long target = Interlocked.Exchange(ref seekTo, -1);
+                if (target >= 0)
+                {
+                    CloseStream();
+                    offset = Find(target);
+                    arrival = -1;
+                    pes = null;
+                    // What a read still in progress at the seek took in is dropped too.
+                    lock (ready)
+                    {
+                        ready.Clear();
+                    }
+                }
+                if (stream == null && !closed)
+                {
+                    long length;
+                    stream = Open(offset, out length);
+                }
+                while (!closed && arrival <= clock)
+                {
+                    int count = stream.Read(packet, filled, packet.Length - filled);
+                    if (count <= 0)
+                    {
+                        break;
+                    }
+                    filled += count;
+                    if (filled == packet.Length)
+                    {
+                        filled = 0;
+                        offset += packet.Length;
+                        Demultiplex();
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                // The source is opened again at the last whole packet next time.
+                CloseStream();
+            }
+            finally
+            {
+                if (closed)
+                {
+                    CloseStream();
+                }
+                Monitor.Exit(packet);
+            }
+        }
+
+        private void Demultiplex()
+        {
+            long pcr = TransportStreamInfo.Pcr(packet, 0);
+            if (pcr >= 0)
+            {
+                arrival = pcr;
+            }
+            if (packet[0] != 0x47 || (((packet[1] & 0x1F) << 8) | packet[2]) != pid || (packet[3] & 0x10) == 0)
+            {
+                return;
+            }
+            int payload = 4 + ((packet[3] & 0x20) != 0 ? packet[4] + 1 : 0);
+            if ((packet[1] & 0x40) != 0)
+            {
+                // A PES packet of unbounded length ends where the next one starts.
+                Complete();
+                pes = new MemoryStream();
+            }
+            if (pes == null || payload >= packet.Length)
+            {
+                return;
+            }
+            pes.Write(packet, payload, packet.Length - payload);
+            byte[] data = pes.GetBuffer();
+            int length = pes.Length >= 6 ? (data[4] << 8) | data[5] : 0;
+            if (length > 0 && pes.Length >= 6 + length)
+            {
+                pes.SetLength(6 + length);
+                Complete();
+            }
+        }
+
+        private void Complete()
+        {
+            if (pes != null && pes.Length > 0)
+            {
+                lock (ready)
+                {
+                    ready.Enqueue(pes.ToArray());
+                }
+            }
+            pes = null;
+        }
+
+        /// <summary>
+        /// The packet boundary before the first PCR at or after the timestamp, found by halving
+        /// the source; the start when its length is not known.
+        /// </summary>
+        private long Find(long timestamp)
+        {
+            byte[] buffer = new byte[ProbeSize];
+            long length;
+            ReadAt(0, buffer, out length);
+            long low = 0;
+            long high = Math.Max(0, length / packet.Length);
+            while (!closed && high - low > 1)
+            {
+                long middle = (low + high) / 2;
+                long ignored;
+                int count = ReadAt(middle * packet.Length, buffer, out ignored);
+                long pcr = -1;
+                for (int at = 0; pcr < 0 && at + packet.Length <= count; at += packet.Length)
+                {
+                    pcr = TransportStreamInfo.Pcr(buffer, at);
+                }
+                if (pcr >= 0 && pcr < timestamp)
+                {
+                    low = middle;
+                }
+                else
+                {
+                    high = middle;
+                }
+            }
+            return low * packet.Length;
+        }
+
+        /// <summary>
+        /// Fills the buffer from the source at the offset as far as it can; length is the
+        /// source's, -1 when not known.
+        /// </summary>
+        public int ReadAt(long at, byte[] buffer, out long length)
+        {
+            try
+            {
+                Stream input = Open(at, out length);
+                int count = 0;
+                int read;
+                while (count < buffer.Length && (read = input.Read(buffer, count, buffer.Length - count)) > 0)
+                {
+                    count += read;
+                }
+                return count;
+            }
+            finally
+            {
+                CloseStream();
+            }
+        }
+
+        private Stream Open(long at, out long length)
+        {
+            if (!source.StartsWith("http"))
+            {
+                stream = new FileStream(source, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete);
+                length = stream.Length;
+                stream.Seek(at, SeekOrigin.Begin);
+                return stream;
+            }
+            request = (HttpWebRequest)WebRequest.Create(source);
+            if (at > 0)
+            {
+                request.AddRange(at);
+            }
+            WebResponse response = request.GetResponse();
+            length = response.ContentLength < 0 ? -1 : at + response.ContentLength;
+            stream = response.GetResponseStream();
+            return stream;
+        }
+
+        /// <summary>
+        /// An http request is aborted rather than read to its end.
+        /// </summary>
+        private void CloseStream()
+        {
+            if (request != null)
+            {
+                request.Abort();
+                request = null;
+            }
+            if (stream != null)
+            {
+                stream.Dispose();
+                stream = null;
+            }
+            filled = 0;
         }
     }
 }

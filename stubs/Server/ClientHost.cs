@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -425,20 +426,60 @@ namespace Server
         public List<string> GetAudioStreamList() { return new List<string>(); }
         public void SetAudioStream(string streamXML) { }
 
-        /// <summary>The SRT files beside the playing video whose names start with its name.</summary>
+        /// <summary>
+        /// The playing video's DVB subtitle stream, as "&lt;stream&gt;&lt;type&gt;dvb&lt;/type&gt;&lt;pid&gt;N&lt;/pid&gt;&lt;/stream&gt;",
+        /// then the SRT files beside it whose names start with its name.
+        /// </summary>
         public List<string> GetSubtitleStreamList()
         {
             List<string> subtitles = new List<string>();
             if (currentFile != null && File.Exists(currentFile))
             {
+                int pid = DvbSubtitlePid(currentFile);
+                if (pid >= 0)
+                {
+                    subtitles.Add("<stream><type>dvb</type><pid>" + pid + "</pid></stream>");
+                }
                 subtitles.AddRange(Directory.GetFiles(Path.GetDirectoryName(currentFile), Path.GetFileNameWithoutExtension(currentFile) + "*.srt"));
             }
             return subtitles;
         }
 
+        /// <summary>A DVB stream goes out by its PID, an SRT file by its URL.</summary>
         public void SetSubtitleStream(string streamXML)
         {
-            SetActivity("action", "subtitle", "type", "srt", "url", Serve(streamXML));
+            if (streamXML.StartsWith("<stream>"))
+            {
+                XmlDocument stream = new XmlDocument();
+                stream.LoadXml(streamXML);
+                SetActivity("action", "subtitle", "type", "dvb", "pid", stream.SelectSingleNode("/stream/pid").InnerText);
+            }
+            else
+            {
+                SetActivity("action", "subtitle", "type", "srt", "url", Serve(streamXML));
+            }
+        }
+
+        /// <summary>The PID ffprobe reports for the file's first DVB subtitle stream, or -1.</summary>
+        private static int DvbSubtitlePid(string file)
+        {
+            Process ffprobe = new Process();
+            ffprobe.StartInfo.FileName = "ffprobe";
+            ffprobe.StartInfo.Arguments = "-v error -select_streams s -show_entries stream=codec_name,id -of csv=p=0 \"" + file + "\"";
+            ffprobe.StartInfo.UseShellExecute = false;
+            ffprobe.StartInfo.RedirectStandardOutput = true;
+            ffprobe.Start();
+            string output = ffprobe.StandardOutput.ReadToEnd();
+            ffprobe.WaitForExit();
+            foreach (string line in output.Split('\n'))
+            {
+                string[] entry = line.Trim().Split(',');
+                if (entry[0] == "dvb_subtitle" && entry.Length > 1 && entry[1].StartsWith("0x"))
+                {
+                    return Convert.ToInt32(entry[1], 16);
+                }
+            }
+            return -1;
         }
 
         public List<string> GetAspectRatioModes() { return new List<string>(); }
