@@ -987,6 +987,9 @@ namespace NLite
                         if (player != null)
                         {
                             player.Stop();
+                            player = null;
+                            // The menu shows again; a video hides it once more below.
+                            skControl.Visible = true;
                         }
                         if (musicPlayer != null)
                         {
