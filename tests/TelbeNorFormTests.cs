@@ -300,8 +300,37 @@ namespace Tests
                 Pump(new Watch(Find<Label>(form, "labelStatus"), "Playback ended").Shows, 10);
                 Assert.Equal("Playback ended", Find<Label>(form, "labelStatus").Text);
                 Assert.Equal("Play", Find<Button>(form, "buttonPlay").Text);
+
+                // More recordings than the scroll track has pixels: the grab dragged to the bottom
+                // shows the last rows, the arrows scroll a row; an empty list's Play plays nothing.
+                CustomRecordingList list = Find<CustomRecordingList>(form, "customRecordingList1");
+                int height = Find<Control>(list, "panelScroll").Height;
+                list.SetRecordingList(Enumerable.Repeat(recording, height * 3).ToList());
+                int last = height * 3 - (int)Member(list, "visibleListItems");
+                OnScrollBar(list, "OnScrollMouseDown", 15);
+                OnScrollBar(list, "OnScrollMouseMove", height - 15);
+                OnScrollBar(list, "OnScrollMouseUp", 0);
+                Assert.Equal(new[] { last, height - 20 }, new[] { (int)Member(list, "visibleItemIndex"), (int)Member(list, "grabOffsetY") });
+                OnScrollBar(list, "OnScrollMouseMove", 5);
+                OnScrollBar(list, "OnScrollMouseDown", 5);
+                Assert.Equal(last - 1, (int)Member(list, "visibleItemIndex"));
+                OnScrollBar(list, "OnScrollMouseMove", height / 2);
+                OnScrollBar(list, "OnScrollMouseMove", height - 5);
+                OnScrollBar(list, "OnScrollMouseDown", height - 5);
+                OnScrollBar(list, "OnScrollMouseDown", height - 5);
+                Assert.Equal(new[] { last, height - 20 }, new[] { (int)Member(list, "visibleItemIndex"), (int)Member(list, "grabOffsetY") });
+                list.SetRecordingList(new List<ScheduledRecording>());
+                Assert.Equal(10, (int)Member(list, "grabOffsetY"));
+                Menu(list, "playToolStripMenuItem");
+                Assert.Equal("Playback ended", Find<Label>(form, "labelStatus").Text);
                 form.Close();
             }
+        }
+
+        private static void OnScrollBar(CustomRecordingList list, string handler, int y)
+        {
+            list.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(list, new object[] { list, new MouseEventArgs(MouseButtons.Left, 1, 7, y, 0) });
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace TelbeNor
         private int visibleListItems;
         private int visibleItemIndex;
 
-        private int selectedItemIndex = 5;
+        private int selectedItemIndex = -1;
         private int rowHeight = 32;
 
         private Dictionary<Rectangle, int> itemClickRects = new Dictionary<Rectangle, int>();
@@ -65,10 +65,11 @@ namespace TelbeNor
             // The list is kept by reference. List.Reverse reorders the caller's list in place.
             this.recordings = recordings;
             this.recordings.Reverse();
-            // Selection and scroll go back to the top, then OnResize sizes the grab for the new
-            // count.
-            this.selectedItemIndex = 0;
+            // Selection and scroll go back to the top (no selection in an empty list), then
+            // OnResize sizes the grab for the new count.
+            this.selectedItemIndex = recordings.Count > 0 ? 0 : -1;
             this.visibleItemIndex = 0;
+            this.grabOffsetY = 10;
             this.OnResize(null, null);
         }
 
@@ -196,22 +197,23 @@ namespace TelbeNor
                     {
                         // Subtracting the grab point keeps the grab under the cursor at the same
                         // spot where it was pressed, so it does not jump on the first move.
-                        int nextOffset = e.Y - 10 - grabPointOffsetY;
+                        int nextOffset = e.Y - grabPointOffsetY;
                         // A move that would push the grab past either arrow is ignored, which
                         // leaves the grab and the top row where they were.
-                        if (nextOffset >= 10 && nextOffset + grabHeight < panelScroll.Height - 10)
+                        if (nextOffset >= 10 && nextOffset + grabHeight <= panelScroll.Height - 10)
                         {
-                            // The multiplier is the number of track pixels per scroll step. The
-                            // track runs from y=10 to Height-10, less the grab's own height. With
-                            // Height 180, a 40 px grab and maxIndex 10, (180 - 20 - 40) / 10 = 12.
-                            int multiplier = (panelScroll.Height - 20 - grabHeight) / (maxIndex);
+                            // The track runs from y=10 to Height-10, less the grab's own height,
+                            // and is shared out over the maxIndex scroll steps. With Height 180, a
+                            // 40 px grab and maxIndex 10, each step is (180 - 20 - 40) / 10 = 12 px;
+                            // with several hundred recordings a step is less than a pixel.
+                            int track = panelScroll.Height - 20 - grabHeight;
                             grabOffsetY = nextOffset;
                             grabOffsetY -= 10;
                             // The offset is snapped to a whole step, so the grab only rests where
-                            // it lines up with a top row. With multiplier 12, a raw offset of 37
+                            // it lines up with a top row. With 12 px steps, a raw offset of 37
                             // becomes 36, the top row becomes 3, and the grab is drawn at 46.
-                            grabOffsetY = grabOffsetY / multiplier * multiplier;
-                            visibleItemIndex = grabOffsetY / multiplier;
+                            visibleItemIndex = grabOffsetY * maxIndex / track;
+                            grabOffsetY = visibleItemIndex * track / maxIndex;
 
                             grabOffsetY += 10;
                         }
@@ -267,16 +269,29 @@ namespace TelbeNor
             // grab.
             scrollGrabDown = false;
 
+            int maxIndex = recordings.Count - visibleListItems;
             if (scrollUpHover)
             {
+                // Clicking an arrow scrolls the list by one row and puts the grab at that row's
+                // step.
+                if (visibleItemIndex > 0 && maxIndex > 0)
+                {
+                    visibleItemIndex--;
+                    grabOffsetY = visibleItemIndex * (panelScroll.Height - 20 - grabHeight) / maxIndex + 10;
+                    panelScroll.Invalidate();
+                    panelList.Invalidate();
+                }
                 return;
             }
             if (scrollDownHover)
             {
-                // Clicking the down arrow moves the grab by one pixel and leaves the top row
-                // unchanged.
-                grabOffsetY++;
-                panelScroll.Invalidate();
+                if (visibleItemIndex < maxIndex)
+                {
+                    visibleItemIndex++;
+                    grabOffsetY = visibleItemIndex * (panelScroll.Height - 20 - grabHeight) / maxIndex + 10;
+                    panelScroll.Invalidate();
+                    panelList.Invalidate();
+                }
                 return;
             }
 
