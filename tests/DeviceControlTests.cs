@@ -445,6 +445,14 @@ namespace Tests
             Assert.Equal(1500000, settings.GetSetting("/Settings/Analog/Bitrate", 0));
             Assert.Equal(1600000, settings.GetSetting("/Settings/Analog/BitratePeak", 0));
             Assert.Equal("CBR", settings.GetSetting("/Settings/Analog/BitrateMode", ""));
+            // The saved mode is the one checked when the control loads again.
+            using (TelbeNorForm form = TelbeNorFormTests.ShowForm())
+            {
+                Assert.True(Find<RadioButton>(Tab(form, "Analog"), "radioButtonConstant").Checked);
+                form.Close();
+            }
+            settings.Reload();
+            Assert.Equal("CBR", settings.GetSetting("/Settings/Analog/BitrateMode", ""));
         }
     }
 }

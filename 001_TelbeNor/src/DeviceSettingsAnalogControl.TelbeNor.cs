@@ -178,7 +178,15 @@ namespace TelbeNor
             colorSliderPeakBitrate.Set100Step();
 
             labelPreviewRestartRequired.Visible = false;
-            radioButtonVariable.Checked = true;
+            // The saved mode is checked again; its handler saves it back unchanged.
+            if (SettingsHelper.GetInstance().GetSetting("/Settings/Analog/BitrateMode", "VBR") == "CBR")
+            {
+                radioButtonConstant.Checked = true;
+            }
+            else
+            {
+                radioButtonVariable.Checked = true;
+            }
 
             // Both handlers ignore their arguments. Calling them here fills in the value labels,
             // enforces peak >= bitrate, and writes both values back to the settings.
