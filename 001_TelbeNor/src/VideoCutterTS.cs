@@ -234,10 +234,15 @@ namespace TelbeNor
             String fileA = GetAvailableFilename(recording.Filename, "A");
             originalFile = File.OpenRead(recording.Filename);
 
-            String tsInfo = CutSecondsFromStartInternal(callback, recording.Filename, fileA, reportedDuration, cutSeconds);
-
-            originalFile.Close();
-            originalFile = null;
+            String tsInfo;
+            try
+            {
+                tsInfo = CutSecondsFromStartInternal(callback, recording.Filename, fileA, reportedDuration, cutSeconds);
+            }
+            finally
+            {
+                CloseFiles();
+            }
 
             ScheduledRecording newRecording = new ScheduledRecording();
             newRecording.CachedEventDetails = "";
@@ -400,10 +405,15 @@ namespace TelbeNor
 
             originalFile = File.OpenRead(recording.Filename);
 
-            String tsInfo = CutSecondsFromEndInternal(callback, recording.Filename, fileA, reportedDuration, cutSeconds);
-
-            originalFile.Close();
-            originalFile = null;
+            String tsInfo;
+            try
+            {
+                tsInfo = CutSecondsFromEndInternal(callback, recording.Filename, fileA, reportedDuration, cutSeconds);
+            }
+            finally
+            {
+                CloseFiles();
+            }
 
             ScheduledRecording newRecording = new ScheduledRecording();
             newRecording.CachedEventDetails = "";
@@ -419,6 +429,23 @@ namespace TelbeNor
 
             callback.CutterProgress(100.0, true);
             return newRecording;
+        }
+
+        /// <summary>
+        /// Closes the source and the destination when a failed copy left it open.
+        /// </summary>
+        private void CloseFiles()
+        {
+            if (newFile != null)
+            {
+                newFile.Close();
+                newFile = null;
+            }
+            if (originalFile != null)
+            {
+                originalFile.Close();
+                originalFile = null;
+            }
         }
 
         /// <summary>
@@ -452,7 +479,8 @@ namespace TelbeNor
                 byte[] tsInfoBuffer = System.Text.UTF8Encoding.UTF8.GetBytes(timingInfo);
                 uint bytesWritten = 0;
                 WriteFile(hFile, tsInfoBuffer, (uint)tsInfoBuffer.Length, ref bytesWritten, IntPtr.Zero);
-                CloseHandle(hFile);
+                // The SafeFileHandle owns the handle, so it closes it, and only once.
+                hFile.Close();
             }
         
 
@@ -487,6 +515,7 @@ namespace TelbeNor
             }
             catch (Exception e)
             {
+                CloseFiles();
                 MessageBox.Show("Error cutting files: " + e.ToString());
                 return recording;
             }
