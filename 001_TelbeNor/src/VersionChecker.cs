@@ -87,12 +87,17 @@ namespace TelbeNor
             String serialNumbers = "";
             try
             {
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PhysicalMedia");
-
-                foreach (ManagementObject wmi_HD in searcher.Get())
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PhysicalMedia"))
+                using (ManagementObjectCollection drives = searcher.Get())
                 {
-                    if (wmi_HD["SerialNumber"] != null)
-                        serialNumbers = wmi_HD["SerialNumber"].ToString();
+                    foreach (ManagementObject wmi_HD in drives)
+                    {
+                        if (wmi_HD["SerialNumber"] != null)
+                        {
+                            serialNumbers = wmi_HD["SerialNumber"].ToString();
+                        }
+                        wmi_HD.Dispose();
+                    }
                 }
             }
             catch (Exception ex)
