@@ -34,6 +34,13 @@ namespace Tests
             protected override string[] GetButtonList() { return new[] { "Main Menu", "Refresh" }; }
             protected override void PopulateList() { uiList.SetListObjects(Items("One", "Two", "Three"), 0); }
             public override void ActivateItem(UiList.ListObject item) { Activated.Add((string)item["@name"]); }
+            public UiButtonList Buttons { get { return uiButtonList; } }
+        }
+
+        /// <summary>A list screen with the pop-up button bar; ListAlpha is its list's alpha.</summary>
+        private class StripMenu : NewStyleButtonListPlugin
+        {
+            public uint ListAlpha { get { return uiList.Alpha; } }
         }
 
         [Fact]
@@ -49,11 +56,14 @@ namespace Tests
 
             // Right gives the list focus; the third Down is at the end of the list.
             Press(menu.OnKeyDown, Keys.Right, Keys.Down, Keys.Down, Keys.Down, Keys.Up, Keys.Enter);
+            Assert.True(menu.NeedsRendering());
             Assert.Equal("Two", Selected(menu.GetRenderList()));
             Assert.Equal(new[] { "Two" }, menu.Activated);
 
             // Left hands focus back to the buttons, so Up no longer moves the list.
             Press(menu.OnKeyDown, Keys.Left, Keys.Up);
+            // The button moves on the next render poll; until then none is selected.
+            Assert.Equal(-1, menu.Buttons.GetSelectedButtonIndex());
             elements = menu.GetRenderList();
             Assert.Equal("Two", Selected(elements));
 
@@ -156,6 +166,12 @@ namespace Tests
             Assert.Equal(new[] { "ButtonListHidden" }, Names(screen.GetRenderList()));
             Press(screen.OnKeyDown, Keys.Escape);
             Assert.Equal("ActivateScreen(null)", host.Calls.Last());
+
+            // The list dims while the strip is open and is bright again once Escape closes it.
+            StripMenu menu = new StripMenu();
+            menu.Activate();
+            Press(menu.OnKeyDown, Keys.Home, Keys.Escape);
+            Assert.Equal(255u, menu.ListAlpha);
         }
 
         private static List<UiList.ListObject> Items(params string[] names)

@@ -157,7 +157,7 @@ namespace NUtility.Base
             uiButtonStrip.Selected = false;
             uiButtonStrip.VisibleUntil = System.DateTime.MinValue;
             uiList.Selected = true;
-
+            uiList.Alpha = 255;
           }
           else
           {

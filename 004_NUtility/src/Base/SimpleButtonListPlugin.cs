@@ -42,6 +42,15 @@ namespace NUtility.Base
 
         #region IScreenPlugin Members
 
+        /// <summary>
+        /// Both parts are asked on every poll, so each finishes its pending move, and a change in
+        /// either one redraws the screen.
+        /// </summary>
+        public override Boolean NeedsRendering()
+        {
+            return base.NeedsRendering() | uiList.NeedsRendering();
+        }
+
         public override List<UiElement> GetRenderList()
         {
             // The list goes into the render list before the buttons.
@@ -107,6 +116,12 @@ namespace NUtility.Base
             }
 
             return false;
+        }
+
+        public override void Dispose()
+        {
+            uiList.Dispose();
+            base.Dispose();
         }
         #endregion
 

@@ -160,8 +160,9 @@ namespace NUtility.Base
         {
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
+            uiButtonList.Dispose();
         }
 
         #endregion

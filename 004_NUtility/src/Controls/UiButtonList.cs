@@ -98,7 +98,7 @@ namespace NUtility.Controls
                     buttonIndex++;
                 }
             }
-            return buttonIndex;
+            return -1;
         }
 
         public override Boolean OnClick(PointF point)
@@ -223,6 +223,13 @@ namespace NUtility.Controls
                 }
                 else
                 {
+                    // A move still waiting for the render poll is saved as the selected button, so
+                    // it does not light up while unfocused and focus returns to it.
+                    if (nextButtonIndex != -1)
+                    {
+                        lastSelectedIndex = nextButtonIndex;
+                        nextButtonIndex = -1;
+                    }
                     for (int i = 0; i < buttonList.Count; i++)
                     {
                         // Focus leaving saves the selected index and clears every button; focus

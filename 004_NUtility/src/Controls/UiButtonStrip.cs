@@ -290,6 +290,10 @@ namespace NUtility.Controls
     public override void Dispose()
     {
       uiStatic.Dispose();
+      if (uiStaticHidden != null)
+      {
+        uiStaticHidden.Dispose();
+      }
     }
   }
 }
