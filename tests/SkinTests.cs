@@ -125,6 +125,10 @@ namespace Tests
                 Assert.Equal(backgrounds[(int)mode], elements[0].name);
                 Assert.Equal(4, ListItems(elements));
                 Assert.Equal("C", Selected(elements));
+
+                // Enter on an emptied list does nothing.
+                list.SetListObjects(Items(), 0);
+                Press(list.OnKeyDown, Keys.Enter);
             }
         }
 

@@ -181,7 +181,10 @@ namespace NUtility.Controls.ListRenderers
 						}
 						break;
 					case Keys.Enter:
-						callback.ActivateItem(listObjects[selectedItemIndex]);
+						if (listObjects.Count > 0)
+						{
+							callback.ActivateItem(listObjects[selectedItemIndex]);
+						}
 						break;
 
 					default:

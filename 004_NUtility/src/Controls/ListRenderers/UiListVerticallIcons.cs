@@ -259,8 +259,8 @@ namespace NUtility.Controls.ListRenderers
 
           if (!animating)
           {
-            // Right stops at the last column and does not wrap.
-            if (selectedItemIndex % columns < columns - 1)
+            // Right stops at the last column or the last item and does not wrap.
+            if (selectedItemIndex % columns < columns - 1 && selectedItemIndex < listObjects.Count - 1)
             {
               nextSelectedItemIndex = selectedItemIndex;
               nextSelectedItemIndex++;
@@ -291,8 +291,10 @@ namespace NUtility.Controls.ListRenderers
           }
           break;
         case Keys.Enter:
-          // Enter on an empty list throws an index exception.
-          callback.ActivateItem(listObjects[selectedItemIndex]);
+          if (listObjects.Count > 0)
+          {
+            callback.ActivateItem(listObjects[selectedItemIndex]);
+          }
           break;
         default:
           result = false;
