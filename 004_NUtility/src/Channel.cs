@@ -916,10 +916,9 @@ namespace NUtility
                     Logger.Debug("Looking for: " + imageFile + ext);
                     if (File.Exists(imageFile + ext))
                     {
-                        FileStream s = new FileStream(imageFile + ext, FileMode.Open, FileAccess.Read);
-                        image = Image.FromStream(s);
-                        s.Close();
-                        s.Dispose();
+                        // The image reads a copy of the file, which stays open for as long as the
+                        // image needs it.
+                        image = Image.FromStream(new MemoryStream(File.ReadAllBytes(imageFile + ext)));
                         Logger.Debug("Loaded icon");
                         break;
                     }
@@ -950,10 +949,7 @@ namespace NUtility
                         Logger.Debug("Looking for: " + imageFile + ext);
                         if (File.Exists(imageFile + ext))
                         {
-                            FileStream s = new FileStream(imageFile + ext, FileMode.Open, FileAccess.Read);
-                            image = Image.FromStream(s);
-                            s.Close();
-                            s.Dispose();
+                            image = Image.FromStream(new MemoryStream(File.ReadAllBytes(imageFile + ext)));
                             Logger.Debug("Loaded icon");
                             break;
                         }

@@ -275,12 +275,9 @@ namespace NUtility
 
                 if (System.IO.File.Exists(filename))
                 {
-                    // Locking is bad.
-                    FileStream f = new FileStream(filename, FileMode.Open,
-                                                FileAccess.Read);
-                    img = Image.FromStream(f, false);
-                    f.Close();
-                    f.Dispose();
+                    // Locking is bad, so the image reads a copy of the file, which stays open
+                    // for as long as the image needs it.
+                    img = Image.FromStream(new MemoryStream(File.ReadAllBytes(filename)), false);
                 }
             }
             catch (Exception ex)

@@ -757,7 +757,8 @@ namespace NUtility
             {
                 // A name that exists under the skin directory is taken from there first; otherwise
                 // it is treated as an absolute or working-directory path. A missing file or a
-                // decode error returns null rather than throwing.
+                // decode error returns null rather than throwing. The image reads a copy of the
+                // file, which stays open for as long as the image needs it.
                 if (File.Exists(resourceDirectory + filename))
                 {
                     filename = resourceDirectory + filename;
@@ -765,10 +766,7 @@ namespace NUtility
 
                 if (File.Exists(filename))
                 {
-                    FileStream stream = new FileStream(filename, FileMode.Open, FileAccess.Read);
-                    image = Image.FromStream(stream, false);
-                    stream.Close();
-                    stream.Dispose();
+                    image = Image.FromStream(new MemoryStream(File.ReadAllBytes(filename)), false);
                 }
             }
             catch (Exception exception)
