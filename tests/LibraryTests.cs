@@ -57,6 +57,20 @@ namespace Tests
             foreach (string thumb in thumbs)
                 File.Delete(thumb);
             Assert.False(cache.PreloadImage(file, 20, 40, false, true));
+
+            // 200 later thumbnails push one out of memory, so it is loaded again from disk.
+            Image first = cache.GetImage(file, 1, 1, false, false);
+            for (int width = 2; width <= 202; width++)
+                cache.GetImage(file, width, 1, false, false);
+            Assert.NotSame(first, cache.GetImage(file, 1, 1, false, false));
+
+            // "source;name" preloads the source under the name.
+            Assert.True(cache.PreloadImage(file + ";copy", 20, 40, false, true));
+
+            // Names that differ only in non-ASCII letters keep their own thumbnails.
+            File.Copy(file, Path.Combine(data, "\u00C4.jpg"));
+            File.Copy(file, Path.Combine(data, "\u00D6.jpg"));
+            Assert.NotSame(cache.GetImage(Path.Combine(data, "\u00C4.jpg"), 20, 40, false, true), cache.GetImage(Path.Combine(data, "\u00D6.jpg"), 20, 40, false, true));
         }
 
         [Fact]

@@ -141,8 +141,9 @@ namespace NUtility
             // Temp counter
             int iCounter;
 
-            // Object used to get Array of Bytes from passed value
-            System.Text.ASCIIEncoding enc = new System.Text.ASCIIEncoding();
+            // Object used to get Array of Bytes from passed value; UTF-8 keeps non-ASCII names
+            // apart and gives ASCII names the same bytes as ASCII does.
+            System.Text.UTF8Encoding enc = new System.Text.UTF8Encoding();
 
             // Get a array of bytes from string
             Byte[] bValue = enc.GetBytes(sDataToHash);
@@ -170,8 +171,9 @@ namespace NUtility
                                     bool fixedAspectRatio)
         {
             // The key covers size and aspect mode, so the same file at another size is a separate
-            // entry. Example: "C:\p.jpg:200,100:True".
-            string sizeContext = sourceFile + ":" +
+            // entry. Example: "C:\p.jpg:200,100:True". A "source;name" is keyed on the name, as in
+            // GetImage.
+            string sizeContext = sourceFile.Substring(sourceFile.IndexOf(';') + 1) + ":" +
              width + "," + height + ":" + fixedAspectRatio;
             string hashcode = GenerateHash(sizeContext);
 
@@ -229,7 +231,8 @@ namespace NUtility
                 bool fixedAspectRatio, bool requiresAutoRotation, 
 				string cacheAsName)
         {
-            string sizeContext = sourceFile + ":" +
+            // A "source;name" is keyed on the name and loaded from the source, as in GetImage.
+            string sizeContext = sourceFile.Substring(sourceFile.IndexOf(';') + 1) + ":" +
              width + "," + height + ":" + fixedAspectRatio;
             string hashcode = GenerateHash(sizeContext);
 
@@ -243,7 +246,7 @@ namespace NUtility
             if (!System.IO.File.Exists(dataDirectory +
                                     "Thumbs" + Path.DirectorySeparatorChar + hashcode + ".jpg"))
             {
-                if (System.IO.File.Exists(sourceFile))
+                if (System.IO.File.Exists(sourceFile.Split(';')[0]))
                 {
                     Image img = GetImage(sourceFile, width, height, 
 							fixedAspectRatio, requiresAutoRotation,
@@ -346,25 +349,29 @@ namespace NUtility
                                                  hashcode + ".jpg");
                         }
 
-                        // Both queues are filled together, so each dequeued image lines up with
-                        // its own key.
-                        thumbnailCache[hashcode] = img;
-                        thumbnailDisposeQueue.Enqueue(img);
-                        thumbnailDisposeKeynamQueue.Enqueue(hashcode);
+                        // An unreadable cache file is rebuilt from the source below.
+                        if (img != null)
+                        {
+                            // Both queues are filled together, so each dequeued image lines up with
+                            // its own key.
+                            thumbnailCache[hashcode] = img;
+                            thumbnailDisposeQueue.Enqueue(img);
+                            thumbnailDisposeKeynamQueue.Enqueue(hashcode);
 
-						// At most 200 disk-loaded thumbnails stay in memory. The oldest are
-						// disposed on eviction, so callers must not keep using an image after many
-						// later loads.
-						while (thumbnailDisposeQueue.Count > 200)
-						{
-							((Image)thumbnailDisposeQueue.Dequeue()).Dispose();
-							string key = ((string)
-											thumbnailDisposeKeynamQueue.
-											Dequeue());
-							thumbnailCache.Remove(key);
-						}
+							// At most 200 thumbnails stay in memory. The oldest are
+							// disposed on eviction, so callers must not keep using an image after many
+							// later loads.
+							while (thumbnailDisposeQueue.Count > 200)
+							{
+								((Image)thumbnailDisposeQueue.Dequeue()).Dispose();
+								string key = ((string)
+												thumbnailDisposeKeynamQueue.
+												Dequeue());
+								thumbnailCache.Remove(key);
+							}
 
-						return img;
+							return img;
+                        }
 					
 					}
 				}
@@ -413,7 +420,11 @@ namespace NUtility
 						}
 					}
                     
-					if (fixedAspectRatio)
+					if (unsizedImg == null)
+					{
+						cacheToDisk = false;
+					}
+					else if (fixedAspectRatio)
 					{
 						/* Figure original aspect ratio */
 						float ar = ((float) 
@@ -452,14 +463,25 @@ namespace NUtility
 					{
 						g.DrawImage(unsizedImg, 0, 0, width, height);
 					}
-					unsizedImg.Dispose();
+					if (unsizedImg != null)
+					{
+						unsizedImg.Dispose();
+					}
 				}
-				// If the source file is missing, a blank bitmap of the requested size is still
-				// cached in memory and returned, but is never written to disk.
+				// If the source file is missing or cannot be decoded, a blank bitmap of the
+				// requested size is still cached in memory and returned, but is never written to
+				// disk.
 				g.Dispose();
 
-				// Save to cache
+				// Save to cache; rendered thumbnails are evicted with the disk-loaded ones.
 				thumbnailCache[hashcode] = thumbnail;
+				thumbnailDisposeQueue.Enqueue(thumbnail);
+				thumbnailDisposeKeynamQueue.Enqueue(hashcode);
+				while (thumbnailDisposeQueue.Count > 200)
+				{
+					((Image)thumbnailDisposeQueue.Dequeue()).Dispose();
+					thumbnailCache.Remove((string)thumbnailDisposeKeynamQueue.Dequeue());
+				}
 				
 				Logger.Debug("Loading disk file: " + sizeContext + 
 					" (and cached to " + dataDirectory + 
