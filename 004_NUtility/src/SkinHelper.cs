@@ -1504,7 +1504,7 @@ namespace NUtility
                     // this name, and later calls stay transparent too.
                     if (rect.Width == 0)
                     {
-                        fontBrushCache[name] = Brushes.Transparent;
+                        fontBrushCache[name] = new SolidBrush(Color.Transparent);
                     }
                     else
                     {
