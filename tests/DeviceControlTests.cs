@@ -217,9 +217,13 @@ namespace Tests
                     }
                     if (kind == "HDPVR")
                     {
-                        // Recorded without a preview and stopped: the inputs can be switched again.
+                        // Recorded without a preview and stopped: the recording ends and the inputs
+                        // can be switched again.
                         Find<Button>(form, "buttonRecord").PerformClick();
                         Assert.False(Find<ComboBox>(page, "comboBoxVideoInput").Enabled);
+                        string alone = ((ScheduledRecording)TelbeNorFormTests.Member(form, "recording")).Filename;
+                        ((DeviceSettingsControl)page.Controls[0]).StopRecording();
+                        Assert.False(TelbeNorFormTests.Pump(new Growing(alone, new FileInfo(alone).Length).Grown, 1), alone);
                         Find<Button>(form, "buttonRecord").PerformClick();
                         Assert.True(Find<ComboBox>(page, "comboBoxVideoInput").Enabled);
                     }
@@ -227,6 +231,15 @@ namespace Tests
                     Assert.True(form.PreviewRunning(), kind + ": " + Find<Label>(form, "labelStatus").Text);
                     GrowingLiveFile(null);
                     Assert.True(Plays(form), kind);
+                    if (kind != "Analog")
+                    {
+                        // A recording folder that is not there: the recording fails and says so.
+                        SettingsHelper.GetInstance().SetSetting("/Settings/Recording/RecordingDirectory", Path.Combine(recordings, "missing"));
+                        Find<Button>(form, "buttonRecord").PerformClick();
+                        SettingsHelper.GetInstance().SetSetting("/Settings/Recording/RecordingDirectory", recordings);
+                        Assert.Equal("Record", Find<Button>(form, "buttonRecord").Text);
+                        Assert.Contains("missing", Find<Label>(form, "labelStatus").Text);
+                    }
 
                     Find<Button>(form, "buttonRecord").PerformClick();
                     ScheduledRecording started = (ScheduledRecording)TelbeNorFormTests.Member(form, "recording");

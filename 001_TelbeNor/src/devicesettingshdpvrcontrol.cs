@@ -730,7 +730,16 @@ namespace TelbeNor
 			if (streamHandle != 0)
 			{
 				Native.AnalogHDRecorder magic = (Native.AnalogHDRecorder)hdpvrRecorder.GetMagic();
-				magic.Record2(filename);
+				if (!magic.Record2(filename))
+				{
+					// A device started only for this recording stops again.
+					if (playbackNative == null)
+					{
+						StopPreview();
+					}
+					reason = "Unable to record to " + filename;
+					return false;
+				}
 
 				// Input switching is locked while recording, because changing inputs would retune
 				// the device.
@@ -745,7 +754,7 @@ namespace TelbeNor
 
 		public override void StopRecording()
 		{
-			if (playbackNative != null)
+			if (streamHandle != 0)
 			{
 				Native.AnalogHDRecorder magic = (Native.AnalogHDRecorder)hdpvrRecorder.GetMagic();
 				magic.StopRecord2();
