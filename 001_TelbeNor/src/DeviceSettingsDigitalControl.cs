@@ -133,6 +133,7 @@ namespace TelbeNor
 				source.Save();
 				this.LoadChannels();
 			}
+			dialog.Dispose();
 		}
 
         public override void StopPreview()
@@ -282,8 +283,6 @@ namespace TelbeNor
                 this.recordingStreamHandle = 0;
                 this.listViewChannels.Enabled = true;
             }
-
-            this.targetFile = null;
         }
 
         public override void HandleDirectshowEvent()
@@ -347,21 +346,7 @@ namespace TelbeNor
                     this.playbackNative = null;
                 }
 
-                // The old live file is deleted only after the player has stopped or been moved
-                // away from it.
                 source.Recorder.StopStream(oldStreamHandle);
-
-                try
-                {
-                    if (System.IO.File.Exists(oldTargetFile))
-                    {
-                        System.IO.File.Delete(oldTargetFile);
-                    }
-                    temp = null;
-                }
-                catch (Exception)
-                {
-                }
 
                 try
                 {
@@ -383,9 +368,12 @@ namespace TelbeNor
                 if (this.playbackNative == null)
                 {
                     this.playbackNative = new Native.PlaybackNative();
-                    // The result of PlayLiveStream is ignored here, so a failed restart still
-                    // leaves the control on the new channel.
-                    this.playbackNative.PlayLiveStream(this.window, filename, mapping.serviceType, out reason);
+                    // A failed restart is reported, and the control still stays on the new
+                    // channel.
+                    if (!this.playbackNative.PlayLiveStream(this.window, filename, mapping.serviceType, out reason))
+                    {
+                        appControl.SetStatusInfo(reason);
+                    }
                 }
                 else
                 {
@@ -393,6 +381,20 @@ namespace TelbeNor
                     // recorder expects is removed here.
                     string fname = filename.Replace("LIVE&", "");
                     this.playbackNative.SwitchToStream(fname);
+                }
+
+                // The old live file is deleted only after the player has stopped or been moved
+                // away from it.
+                try
+                {
+                    if (System.IO.File.Exists(oldTargetFile))
+                    {
+                        System.IO.File.Delete(oldTargetFile);
+                    }
+                    temp = null;
+                }
+                catch (Exception)
+                {
                 }
 
                 this.currentChannel = channel;

@@ -59,6 +59,7 @@ namespace TelbeNor
 
         LoadChannels();
       }
+      settingsForm.Dispose();
     }
 
     public override void StopPreview()
@@ -191,7 +192,6 @@ namespace TelbeNor
         recordingStreamHandle = 0;
         listViewChannels.Enabled = true;
       }
-      targetFile = null;
     }
     
     public override void HandleDirectshowEvent()
@@ -250,16 +250,6 @@ namespace TelbeNor
 
         try
         {
-          if (File.Exists( oldTarget ))
-          {
-            File.Delete( oldTarget );
-          }
-          recordingFilename = null;
-        }
-        catch (Exception) { }
-
-        try
-        {
           try
           {
             FloatingPointControl.FixFPU();
@@ -273,6 +263,7 @@ namespace TelbeNor
         if (playbackNative == null) {
           playbackNative = new PlaybackNative();
           if (!playbackNative.PlayLiveStream( window, targetURI, toMap.serviceType, out reason )) {
+            appControl.SetStatusInfo( reason );
           }
         }
         else {
@@ -280,6 +271,17 @@ namespace TelbeNor
           string newFile = targetURI.Replace( "LIVE&", "" );
           playbackNative.SwitchToStream( newFile );
         }
+
+        // The old temp file is deleted once the player has stopped or moved to the new one.
+        try
+        {
+          if (File.Exists( oldTarget ))
+          {
+            File.Delete( oldTarget );
+          }
+          recordingFilename = null;
+        }
+        catch (Exception) { }
 
         currentChannel = selectedChannel;
         streamCount++;
