@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using NUtility;
 using Xunit;
 
@@ -64,6 +65,29 @@ namespace Tests
                 Assert.Contains("a line for the log file", log);
                 Assert.DoesNotContain("a verbose line", log);
             }
+
+            // Four threads logging at once: every line arrives whole.
+            Thread[] threads = new Thread[4];
+            for (int i = 0; i < threads.Length; i++)
+            {
+                threads[i] = new Thread(LogLines);
+                threads[i].Start();
+            }
+            foreach (Thread thread in threads)
+                thread.Join();
+            string[] lines = File.ReadAllLines(Path.Combine(data, "logs", "tests.log"));
+            Assert.Equal(4000, Array.FindAll(lines, IsThreadLine).Length);
+        }
+
+        private static void LogLines()
+        {
+            for (int i = 0; i < 1000; i++)
+                Logger.Info("a line from one of four threads");
+        }
+
+        private static bool IsThreadLine(string line)
+        {
+            return line.Contains("\t[INFO][") && line.EndsWith("]\ta line from one of four threads");
         }
 
         /// <summary>

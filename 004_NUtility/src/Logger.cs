@@ -29,10 +29,9 @@ namespace NUtility
         /// </summary>
         private static int loggingLevel = 0; //0=DEBUG|1=INFO|2=WARN|3=ERROR 
         /// <summary>
-        /// Interned string literal used as the lock, so any code locking on the same literal shares
-        /// this lock.
+        /// Guards the writer, logLength and the initialisation flags.
         /// </summary>
-        private static String locker = "lock"; //lock object
+        private static readonly object locker = new object(); //lock object
 
         private Logger()
         {
@@ -55,6 +54,7 @@ namespace NUtility
                         try { writer.Close(); }
                         catch (Exception) { /* ignore exception */ }
                         writer = null;
+                        logLength = 0;
                         initialised = false;
                     }
                 }
@@ -115,11 +115,12 @@ namespace NUtility
 
             try
             {
-                // Checked outside the lock, so two threads can both enter; the second one re-reads
-                // settings and rotates the files again.
-                if (!initialised)
+                // Initialising, writing and rolling over all run under the lock, so only the first
+                // message reads settings and rotates the files, and no line is written while another
+                // thread replaces the writer.
+                lock (locker)
                 {
-                    lock (locker)
+                    if (!initialised)
                     {
                         if (initialising)
                         {
@@ -176,39 +177,39 @@ namespace NUtility
                         }
                         catch (Exception) { /* ignore exception */ }
                     }
-                }
-                if (writer != null)
-                {
-                    DateTime dt = DateTime.Now;
-                    String x = dt.ToString("yyyy-MM-dd HH:mm:ss") + "." + dt.Millisecond.ToString("000") + "\t[" + level + "][" + Thread.CurrentThread.ManagedThreadId + "]\t" + message;
-                    // The +2 counts the CRLF that WriteLine appends.
-                    logLength += x.Length + 2;
-
-                    //If we have reached the maximum size of the file then close and open a new file
-                    if (logLength > maxLogLength)
+                    if (writer != null)
                     {
-                        // The writer must be closed before the current file can be moved to .1.
-                        writer.Close();
-                        String fqpn = SettingsHelper.GetInstance().GetDataDirectory() + logFileName;
-                        try { File.Delete(fqpn + ".3"); }
-                        catch (Exception) { /* ignore exception */ }
-                        try { File.Move(fqpn + ".2", fqpn + ".3"); }
-                        catch (Exception) { /* ignore exception */ }
-                        try { File.Move(fqpn + ".1", fqpn + ".2"); }
-                        catch (Exception) { /* ignore exception */ }
-                        try { File.Move(fqpn, fqpn + ".1"); }
-                        catch (Exception) { /* ignore exception */ }
-                        writer = File.CreateText(fqpn);
-                        writer.WriteLine("[...rollover]");
-                        // The rollover marker line is not counted in logLength.
-                        logLength = 0;
-                    }
+                        DateTime dt = DateTime.Now;
+                        String x = dt.ToString("yyyy-MM-dd HH:mm:ss") + "." + dt.Millisecond.ToString("000") + "\t[" + level + "][" + Thread.CurrentThread.ManagedThreadId + "]\t" + message;
+                        // The +2 counts the CRLF that WriteLine appends.
+                        logLength += x.Length + 2;
 
-                    //write the log message
-                    writer.WriteLine(x);
-                    // Flushing after every line keeps the log complete if the process dies, at the
-                    // cost of throughput.
-                    writer.Flush();
+                        //If we have reached the maximum size of the file then close and open a new file
+                        if (logLength > maxLogLength)
+                        {
+                            // The writer must be closed before the current file can be moved to .1.
+                            writer.Close();
+                            String fqpn = SettingsHelper.GetInstance().GetDataDirectory() + logFileName;
+                            try { File.Delete(fqpn + ".3"); }
+                            catch (Exception) { /* ignore exception */ }
+                            try { File.Move(fqpn + ".2", fqpn + ".3"); }
+                            catch (Exception) { /* ignore exception */ }
+                            try { File.Move(fqpn + ".1", fqpn + ".2"); }
+                            catch (Exception) { /* ignore exception */ }
+                            try { File.Move(fqpn, fqpn + ".1"); }
+                            catch (Exception) { /* ignore exception */ }
+                            writer = File.CreateText(fqpn);
+                            writer.WriteLine("[...rollover]");
+                            // The rollover marker line is not counted in logLength.
+                            logLength = 0;
+                        }
+
+                        //write the log message
+                        writer.WriteLine(x);
+                        // Flushing after every line keeps the log complete if the process dies, at the
+                        // cost of throughput.
+                        writer.Flush();
+                    }
                 }
 
                 // The console echo still runs when no log file could be opened.
