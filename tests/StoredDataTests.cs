@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
 using NShared;
 using NUtility;
 using Xunit;
@@ -306,6 +308,26 @@ namespace Tests
             Assert.Contains("deleted-1", RecentlyDeleted.GetRecentlyDeleted());
         }
 
+        [DllImport("libc")]
+        private static extern int readlink(string path, byte[] buffer, int size);
+
+        /// <summary>
+        /// The descriptors this process holds on the database files: a connection freed while its
+        /// reader is open stays open.
+        /// </summary>
+        private int OpenDatabaseFiles()
+        {
+            int count = 0;
+            byte[] target = new byte[4096];
+            foreach (string fd in Directory.GetFiles("/proc/self/fd"))
+            {
+                int length = readlink(fd, target, target.Length);
+                if (length > 0 && Encoding.UTF8.GetString(target, 0, length).StartsWith(data + "capture.db3"))
+                    count++;
+            }
+            return count;
+        }
+
         [Fact]
         public void VODEntriesAreReplacedPerSourceAndLoaded()
         {
@@ -323,6 +345,10 @@ namespace Tests
             Assert.Equal("Film A", films[0].Name);
             Assert.Equal("Film B", films[1].Name);
             Assert.Equal("a.ts", VOD.Load(films[0].OID).URL);
+            // Reading the list leaves no connection to the database open behind it.
+            int open = OpenDatabaseFiles();
+            VOD.LoadAll("vod-films");
+            Assert.True(OpenDatabaseFiles() <= open);
 
             VOD.SaveAll("vod-a", new List<VOD>());
             List<string> left = new List<string>();

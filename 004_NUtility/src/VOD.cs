@@ -157,31 +157,31 @@ namespace NUtility
       try
       {
         // oid is an int, so joining it into the SQL text cannot add extra SQL.
-        DbCommand cmdVOD = dbh.CreateCommand(connection, "select * from VOD where oid=" + oid);
-        DbDataReader dataReader = cmdVOD.ExecuteReader();
-
-        // Returns null when no row has this oid or when the query throws.
-        if (dataReader.Read())
+        using (DbCommand cmdVOD = dbh.CreateCommand(connection, "select * from VOD where oid=" + oid))
+        using (DbDataReader dataReader = cmdVOD.ExecuteReader())
         {
-          vod = new VOD();
-          vod.oid = dataReader.GetInt32(dataReader.GetOrdinal("oid"));
-          // Every column read with GetString except description must be non-null; a null there
-          // throws and the entry is logged and dropped.
-          vod.source = dataReader.GetString(dataReader.GetOrdinal("source"));
-          vod.name = dataReader.GetString(dataReader.GetOrdinal("name"));
-          vod.artworkUrl = dataReader.GetString(dataReader.GetOrdinal("artwork"));
-          vod.groupName = dataReader.GetString(dataReader.GetOrdinal("group_name"));
-          vod.url = dataReader.GetString(dataReader.GetOrdinal("url"));
-          vod.command = dataReader.GetString(dataReader.GetOrdinal("command"));
-          vod.args = dataReader.GetString(dataReader.GetOrdinal("args"));
-
-          // Description may be null in the table and then stays an empty string.
-          if (!dataReader.IsDBNull(dataReader.GetOrdinal("description")))
+          // Returns null when no row has this oid or when the query throws.
+          if (dataReader.Read())
           {
-            vod.description = dataReader.GetString(dataReader.GetOrdinal("description"));
+            vod = new VOD();
+            vod.oid = dataReader.GetInt32(dataReader.GetOrdinal("oid"));
+            // Every column read with GetString except description must be non-null; a null there
+            // throws and the entry is logged and dropped.
+            vod.source = dataReader.GetString(dataReader.GetOrdinal("source"));
+            vod.name = dataReader.GetString(dataReader.GetOrdinal("name"));
+            vod.artworkUrl = dataReader.GetString(dataReader.GetOrdinal("artwork"));
+            vod.groupName = dataReader.GetString(dataReader.GetOrdinal("group_name"));
+            vod.url = dataReader.GetString(dataReader.GetOrdinal("url"));
+            vod.command = dataReader.GetString(dataReader.GetOrdinal("command"));
+            vod.args = dataReader.GetString(dataReader.GetOrdinal("args"));
+
+            // Description may be null in the table and then stays an empty string.
+            if (!dataReader.IsDBNull(dataReader.GetOrdinal("description")))
+            {
+              vod.description = dataReader.GetString(dataReader.GetOrdinal("description"));
+            }
           }
         }
-        dataReader.Close();
       }
       catch (Exception e)
       {
@@ -228,26 +228,28 @@ namespace NUtility
         }
 
         // A failure partway through returns whatever rows were read before it.
-        DbDataReader dataReader = cmdVOD.ExecuteReader();
-
-        while (dataReader.Read())
+        using (cmdVOD)
+        using (DbDataReader dataReader = cmdVOD.ExecuteReader())
         {
-          var vod = new VOD();
-          vod.oid = dataReader.GetInt32(dataReader.GetOrdinal("oid"));
-          vod.source = dataReader.GetString(dataReader.GetOrdinal("source"));
-          vod.name = dataReader.GetString(dataReader.GetOrdinal("name"));
-          vod.artworkUrl = dataReader.GetString(dataReader.GetOrdinal("artwork"));
-          vod.groupName = dataReader.GetString(dataReader.GetOrdinal("group_name"));
-          vod.url = dataReader.GetString(dataReader.GetOrdinal("url"));
-          vod.command = dataReader.GetString(dataReader.GetOrdinal("command"));
-          vod.args = dataReader.GetString(dataReader.GetOrdinal("args"));
-
-          if (!dataReader.IsDBNull(dataReader.GetOrdinal("description")))
+          while (dataReader.Read())
           {
-            vod.description = dataReader.GetString(dataReader.GetOrdinal("description"));
-          }
+            var vod = new VOD();
+            vod.oid = dataReader.GetInt32(dataReader.GetOrdinal("oid"));
+            vod.source = dataReader.GetString(dataReader.GetOrdinal("source"));
+            vod.name = dataReader.GetString(dataReader.GetOrdinal("name"));
+            vod.artworkUrl = dataReader.GetString(dataReader.GetOrdinal("artwork"));
+            vod.groupName = dataReader.GetString(dataReader.GetOrdinal("group_name"));
+            vod.url = dataReader.GetString(dataReader.GetOrdinal("url"));
+            vod.command = dataReader.GetString(dataReader.GetOrdinal("command"));
+            vod.args = dataReader.GetString(dataReader.GetOrdinal("args"));
 
-          vodList.Add(vod);
+            if (!dataReader.IsDBNull(dataReader.GetOrdinal("description")))
+            {
+              vod.description = dataReader.GetString(dataReader.GetOrdinal("description"));
+            }
+
+            vodList.Add(vod);
+          }
         }
       }
       catch (Exception e)
