@@ -148,6 +148,9 @@ namespace Tests
 
             PluginRegistry.GetInstance().LoadPlugins();
             Assert.Equal("Sample", PluginRegistry.GetInstance().GetScreenPlugin("sample").GetName());
+            // A dependency asked for by its simple name is found in Plugins/common too.
+            Compile(Path.Combine(plugins, "common", "SampleExtra.dll"), "public class SampleExtra { }");
+            Assert.Equal("SampleExtra", System.Reflection.Assembly.Load("SampleExtra").GetName().Name);
             EventBus.GetInstance().Notify("PLUGIN_TEST");
             Assert.Equal("PLUGIN_TEST", AppDomain.CurrentDomain.GetData("plugin-event"));
         }

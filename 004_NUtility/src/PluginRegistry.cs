@@ -404,9 +404,8 @@ namespace NUtility
 
         public void RegisterPlugin(IMetadataPlugin plugin)
         {
-            // This key keeps the name's case, while discovered plugins are keyed in lowercase. The
-            // same plugin can therefore end up under two keys.
-            this.metadataPlugins[plugin.GetName()] = plugin;
+            // Keyed in lowercase, as discovered plugins are.
+            this.metadataPlugins[plugin.GetName().ToLower()] = plugin;
             this.orderedMetadataPlugins.Add(plugin);
         }
 
@@ -439,6 +438,16 @@ namespace NUtility
         private Assembly PluginResolveEventHandler(object sender, ResolveEventArgs args)
         {
             Logger.Debug("PluginResolveEventHandler: " + args);
+
+            // A dependency already loaded from bytes is handed out again, so every plugin shares
+            // one copy of its types.
+            foreach (Assembly loaded in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (loaded.FullName == args.Name)
+                {
+                    return loaded;
+                }
+            }
 
             Assembly missingAssembly = null;
 
@@ -480,15 +489,13 @@ namespace NUtility
                     foundPluginDir += Path.DirectorySeparatorChar;
                 }
 
-                filename = foundPluginDir + args.Name.Substring(0, args.Name.IndexOf(",")) + ".dll";
+                filename = foundPluginDir + new AssemblyName(args.Name).Name + ".dll";
 
                 Logger.Debug("Looking for missing assembly(1): " + filename);
 
                 if (File.Exists(filename))
                 {
                     byte[] dllBytes = LoadToByteArray(filename);
-                    // A dependency found here is loaded as a fresh copy on every resolve request.
-                    // Nothing caches it, so repeated misses can load duplicates.
                     missingAssembly = AppDomain.CurrentDomain.Load(dllBytes);
                 }
             }
@@ -501,7 +508,7 @@ namespace NUtility
 
                 //for dependant DLLs from common, see if they exist in the main Nova tree
                 String basePath = SettingsHelper.GetInstance().GetDataDirectory() + Path.Combine("Plugins", "common") + Path.DirectorySeparatorChar;
-                filename = basePath + args.Name.Substring(0, args.Name.IndexOf(",")) + ".dll";
+                filename = basePath + new AssemblyName(args.Name).Name + ".dll";
 
                 Logger.Debug("Looking for assembly in (2) " + filename);
 
@@ -513,7 +520,7 @@ namespace NUtility
                 else
                 {
                     basePath = SettingsHelper.GetInstance().GetInstallDirectory() + Path.Combine("Plugins", "common") + Path.DirectorySeparatorChar;
-                    filename = basePath + args.Name.Substring(0, args.Name.IndexOf(",")) + ".dll";
+                    filename = basePath + new AssemblyName(args.Name).Name + ".dll";
 
                     Logger.Debug("Looking for assembly in (3) " + filename);
 
