@@ -323,7 +323,9 @@ namespace Tests
             {
                 int length = readlink(fd, target, target.Length);
                 if (length > 0 && Encoding.UTF8.GetString(target, 0, length).StartsWith(data + "capture.db3"))
+                {
                     count++;
+                }
             }
             return count;
         }

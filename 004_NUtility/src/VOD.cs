@@ -233,7 +233,7 @@ namespace NUtility
         {
           while (dataReader.Read())
           {
-            var vod = new VOD();
+            VOD vod = new VOD();
             vod.oid = dataReader.GetInt32(dataReader.GetOrdinal("oid"));
             vod.source = dataReader.GetString(dataReader.GetOrdinal("source"));
             vod.name = dataReader.GetString(dataReader.GetOrdinal("name"));
