@@ -17,6 +17,10 @@ namespace NUtility
     /// </summary>
     static Dictionary<int, string> threadClientIdentifier = new Dictionary<int, string>();
     static Dictionary<string, string> clientStoreFileKey = new Dictionary<string, string>();
+    /// <summary>
+    /// Guards both dictionaries, which every client's thread reads and writes.
+    /// </summary>
+    private static readonly object clientLock = new object();
 
     /// <summary>
     /// A clientName, when given, replaces the client id in the preference file name from then on;
@@ -24,10 +28,13 @@ namespace NUtility
     /// </summary>
     public static void SetClient(string client, string clientName = null)
     {
-      threadClientIdentifier[Thread.CurrentThread.ManagedThreadId] = client;
-      if (clientName != null)
+      lock (clientLock)
       {
-        clientStoreFileKey[client] = clientName;
+        threadClientIdentifier[Thread.CurrentThread.ManagedThreadId] = client;
+        if (clientName != null)
+        {
+          clientStoreFileKey[client] = clientName;
+        }
       }
     }
 
@@ -38,8 +45,13 @@ namespace NUtility
     public static string GetClient()
     {
       int threadId = Thread.CurrentThread.ManagedThreadId;
-      if (threadClientIdentifier.ContainsKey(threadId))
-        return threadClientIdentifier[threadId];
+      lock (clientLock)
+      {
+        if (threadClientIdentifier.ContainsKey(threadId))
+        {
+          return threadClientIdentifier[threadId];
+        }
+      }
 
       //default to "local"
       return "local";
@@ -51,9 +63,12 @@ namespace NUtility
     static string GetClientStoreFileKey()
     {
       string clientId = GetClient();
-      if (clientStoreFileKey.ContainsKey(clientId))
+      lock (clientLock)
       {
-        return clientStoreFileKey[clientId];
+        if (clientStoreFileKey.ContainsKey(clientId))
+        {
+          return clientStoreFileKey[clientId];
+        }
       }
       return clientId;
     }
