@@ -290,6 +290,18 @@ namespace Tests
             Assert.Equal(evt.StartTime, loaded.StartTime);
             Assert.Equal(rule.OID, loaded.Priority);
             Assert.True(loaded.IsValid(ScheduledRecording.LoadByOID(episode.OID)));
+            loaded.StartTime = evt.StartTime.AddHours(1);
+            Assert.Equal(evt.StartTime.AddHours(1), loaded.StartTime);
+            loaded.AdvancedRules = "title like 'Rule & Show'";
+            loaded.OnlyNewEpisodes = true;
+            Assert.Equal("title like 'Rule & Show'", loaded.AdvancedRules);
+
+            // A rule the database refuses (no name) says so in the log.
+            Logger.SetLogFileName(Path.Combine("logs", "rules.log"));
+            RecurringRecording unnamed = new RecurringRecording();
+            unnamed.Save();
+            Assert.Equal(0, unnamed.OID);
+            Assert.Contains("Unexpected error saving RecurringRecording", File.ReadAllText(Path.Combine(data, "logs", "rules.log")));
 
             loaded.Delete();
             Assert.Null(RecurringRecording.LoadByOID(rule.OID));

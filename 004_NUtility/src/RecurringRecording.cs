@@ -292,8 +292,8 @@ namespace NUtility
             newXml += "<Rules>\r\n";
             if (MatchRulesDoc.SelectSingleNode("/Rules/EPGTitle") != null)
             {
-                // Title and channel name are free text, so they are escaped. The other values are
-                // numbers, times or day names.
+                // Title, channel name and advanced rules are free text, so they are escaped. The
+                // other values are numbers, times or day names.
                 newXml += "  <EPGTitle>" + SecurityElement.Escape(MatchRulesDoc.SelectSingleNode("/Rules/EPGTitle").InnerText) + "</EPGTitle>\r\n";
             }
 
@@ -340,7 +340,7 @@ namespace NUtility
 
             if (MatchRulesDoc.SelectSingleNode("/Rules/AdvancedRules") != null)
             {
-                newXml += "  <AdvancedRules>" + MatchRulesDoc.SelectSingleNode("/Rules/AdvancedRules").InnerText + "</AdvancedRules>\r\n";
+                newXml += "  <AdvancedRules>" + SecurityElement.Escape(MatchRulesDoc.SelectSingleNode("/Rules/AdvancedRules").InnerText) + "</AdvancedRules>\r\n";
             }
             
             newXml += "</Rules>\r\n";
@@ -569,7 +569,7 @@ namespace NUtility
 
                 if (MatchRulesDoc.SelectSingleNode("/Rules/AdvancedRules") != null)
                 {
-                    newXml += "  <AdvancedRules>" + MatchRulesDoc.SelectSingleNode("/Rules/AdvancedRules").InnerText + "</AdvancedRules>\r\n";
+                    newXml += "  <AdvancedRules>" + SecurityElement.Escape(MatchRulesDoc.SelectSingleNode("/Rules/AdvancedRules").InnerText) + "</AdvancedRules>\r\n";
                 }
 
                 if (MatchRulesDoc.SelectSingleNode("/Rules/RecordingDirectoryID") != null)
@@ -970,8 +970,9 @@ namespace NUtility
             {
                 if (MatchRulesDoc.SelectSingleNode("/Rules/StartTime") != null)
                 {
-                    // The setter updates the XML only; the cached startTime field is not touched.
+                    // The cached startTime is cleared, so the next read parses the new value.
                     MatchRulesDoc.SelectSingleNode("/Rules/StartTime").InnerText = value.ToString("o");
+                    startTime = DateTime.MinValue;
 
                     StringWriter stringWriter = new StringWriter();
                     XmlTextWriter writer = new XmlTextWriter(stringWriter);
@@ -1006,6 +1007,7 @@ namespace NUtility
                 if (MatchRulesDoc.SelectSingleNode("/Rules/EndTime") != null)
                 {
                     MatchRulesDoc.SelectSingleNode("/Rules/EndTime").InnerText = value.ToString("o");
+                    endTime = DateTime.MinValue;
 
                     StringWriter stringWriter = new StringWriter();
                     XmlTextWriter writer = new XmlTextWriter(stringWriter);
@@ -1135,8 +1137,9 @@ namespace NUtility
                 }
                 conn.Close();
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Logger.Error("Unexpected error saving RecurringRecording: " + e.ToString());
                 conn.Close();
             }
         }
@@ -1214,55 +1217,57 @@ namespace NUtility
                     query += " order by priority";
                 }
 
-                DbCommand cmd = helper.CreateCommand(conn, query);
-                DbDataReader reader = cmd.ExecuteReader();
-                while (reader.Read())
+                using (DbCommand cmd = helper.CreateCommand(conn, query))
+                using (DbDataReader reader = cmd.ExecuteReader())
                 {
-                    RecurringRecording recurring = new RecurringRecording();
-                    recurring.OID = reader.GetInt32(reader.GetOrdinal("oid"));
-                    recurring.Name = reader.GetString(reader.GetOrdinal("name"));
-                    recurring.Priority = reader.GetInt32(reader.GetOrdinal("priority"));
+                    while (reader.Read())
+                    {
+                        RecurringRecording recurring = new RecurringRecording();
+                        recurring.OID = reader.GetInt32(reader.GetOrdinal("oid"));
+                        recurring.Name = reader.GetString(reader.GetOrdinal("name"));
+                        recurring.Priority = reader.GetInt32(reader.GetOrdinal("priority"));
 
-                    // get the match rules
-                    string theMatchRules = reader.GetString(reader.GetOrdinal("match_rules"));
-                    try
-                    {
-                        // Older stored rules hold time values without a trailing "Z". Those values
-                        // are UTC, so "Z" is appended to every time node before the rules are
-                        // used. Only the StartTime text is checked to decide whether the rule
-                        // needs this.
-                        if (theMatchRules.Contains("</StartTime>") &&
-                            !theMatchRules.Contains("Z</StartTime>"))
+                        // get the match rules
+                        string theMatchRules = reader.GetString(reader.GetOrdinal("match_rules"));
+                        try
                         {
-                            XmlDocument temp = new XmlDocument();
-                            temp.LoadXml(theMatchRules);
-                            string[] nodeNames = new string[] { "StartTime", "EndTime", "TimeslotStart", "TimeslotEnd" };
-                            foreach (string nodeName in nodeNames)
+                            // Older stored rules hold time values without a trailing "Z". Those values
+                            // are UTC, so "Z" is appended to every time node before the rules are
+                            // used. Only the StartTime text is checked to decide whether the rule
+                            // needs this.
+                            if (theMatchRules.Contains("</StartTime>") &&
+                                !theMatchRules.Contains("Z</StartTime>"))
                             {
-                                if (temp.SelectSingleNode("/Rules/" + nodeName) != null)
+                                XmlDocument temp = new XmlDocument();
+                                temp.LoadXml(theMatchRules);
+                                string[] nodeNames = new string[] { "StartTime", "EndTime", "TimeslotStart", "TimeslotEnd" };
+                                foreach (string nodeName in nodeNames)
                                 {
-                                    string oldValue = temp.SelectSingleNode("/Rules/" + nodeName).InnerText;
-                                    temp.SelectSingleNode("/Rules/" + nodeName).InnerText = oldValue + "Z";
+                                    if (temp.SelectSingleNode("/Rules/" + nodeName) != null)
+                                    {
+                                        string oldValue = temp.SelectSingleNode("/Rules/" + nodeName).InnerText;
+                                        temp.SelectSingleNode("/Rules/" + nodeName).InnerText = oldValue + "Z";
+                                    }
                                 }
+                                StringWriter stringWriter = new StringWriter();
+                                XmlTextWriter writer = new XmlTextWriter(stringWriter);
+                                temp.WriteTo(writer);
+                                theMatchRules = stringWriter.ToString();
+                                // The rewritten rules are only queued here. They are saved after the
+                                // reader's connection is freed, because Save opens and closes a
+                                // connection of its own.
+                                toResave.Add(recurring);
                             }
-                            StringWriter stringWriter = new StringWriter();
-                            XmlTextWriter writer = new XmlTextWriter(stringWriter);
-                            temp.WriteTo(writer);
-                            theMatchRules = stringWriter.ToString();
-                            // The rewritten rules are only queued here. They are saved after the
-                            // reader's connection is freed, because Save opens and closes a
-                            // connection of its own.
-                            toResave.Add(recurring);
                         }
+                        catch (Exception e)
+                        {
+                            // If the rewrite fails, the original text is still assigned below, so the
+                            // rule loads without the fix.
+                            Logger.Error("Unexpected error trying to fix recurring recording timezone: " + e.ToString());
+                        }
+                        recurring.matchRules = theMatchRules;
+                        recordings.Add(recurring);
                     }
-                    catch (Exception e)
-                    {
-                        // If the rewrite fails, the original text is still assigned below, so the
-                        // rule loads without the fix.
-                        Logger.Error("Unexpected error trying to fix recurring recording timezone: " + e.ToString());
-                    }
-                    recurring.matchRules = theMatchRules;
-                    recordings.Add(recurring);
                 }
             }
             catch (Exception e)
