@@ -46,20 +46,19 @@ namespace NUtility
                 DbCommand cmd = dbConnection.CreateCommand();
                 cmd.CommandText = "select * from RECENTLY_DELETED";
 
-                DbDataReader reader = cmd.ExecuteReader();
-
-                int uniqueIDOrd = reader.GetOrdinal("unique_identifier");
-                int createDateOrd = reader.GetOrdinal("create_date");
-
-                while (reader.Read())
+                using (cmd)
+                using (DbDataReader reader = cmd.ExecuteReader())
                 {
-                    String uniqueID = reader.GetString(uniqueIDOrd);
+                    int uniqueIDOrd = reader.GetOrdinal("unique_identifier");
+                    int createDateOrd = reader.GetOrdinal("create_date");
 
-                    delList.Add(uniqueID);
+                    while (reader.Read())
+                    {
+                        String uniqueID = reader.GetString(uniqueIDOrd);
+
+                        delList.Add(uniqueID);
+                    }
                 }
-
-                reader.Close();
-                cmd.Dispose();
             }
             catch (Exception e)
             {
