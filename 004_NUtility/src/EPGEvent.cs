@@ -604,10 +604,12 @@ namespace NUtility
 
       DatabaseHelper dh = DatabaseHelper.GetInstance();
       DbConnection dbConn = dh.GetConnection();
+      DbCommand dbCommand = null;
+      DbDataReader reader = null;
       try
       {
 
-        DbCommand dbCommand = dbConn.CreateCommand();
+        dbCommand = dbConn.CreateCommand();
         dbCommand.CommandText =
                 "select * from EPG_EVENT where " +
                 " channel_oid = " + channel.OID +
@@ -625,7 +627,7 @@ namespace NUtility
         dbCommand.Parameters[1].Value = startTime;
         dbCommand.Parameters[1].DbType = DbType.DateTime;
 
-        DbDataReader reader = dbCommand.ExecuteReader();
+        reader = dbCommand.ExecuteReader();
         // The ordinals are looked up once per query rather than once per row. The channel_oid
         // lookup only checks that the column exists.
         int oidOrdinal = reader.GetOrdinal("oid");
@@ -717,13 +719,22 @@ namespace NUtility
 
           programs.Add(evt);
         }
-        reader.Close();
-        dbCommand.Dispose();
 
       }
       catch (Exception ex)
       {
         Logger.Error("Unexpected error in EPGEvent.LoadByOID(): " + ex.ToString());
+      }
+      finally
+      {
+        if (reader != null)
+        {
+          reader.Close();
+        }
+        if (dbCommand != null)
+        {
+          dbCommand.Dispose();
+        }
       }
       dh.FreeConnection(dbConn);
 
@@ -741,6 +752,8 @@ namespace NUtility
 
       DatabaseHelper dh = DatabaseHelper.GetInstance();
       DbConnection dbConn = dh.GetConnection();
+      DbCommand dbCommand = null;
+      DbDataReader reader = null;
       try
       {
         // make sure tvGuide contains all channels (even if no currently listed programs)
@@ -754,7 +767,7 @@ namespace NUtility
           channelOIDMap[channel.OID] = channel;
         }
 
-        DbCommand dbCommand = dbConn.CreateCommand();
+        dbCommand = dbConn.CreateCommand();
         dbCommand.CommandText =
                 "select * from " + 
                 " EPG_EVENT where " +
@@ -772,7 +785,7 @@ namespace NUtility
         dbCommand.Parameters[1].DbType = DbType.DateTime;
 
         Channel currChannel = null; 
-        DbDataReader reader = dbCommand.ExecuteReader();
+        reader = dbCommand.ExecuteReader();
         int oidOrdinal = reader.GetOrdinal("oid");
         int channelOrdinal = reader.GetOrdinal("channel_oid");
         int titleOrdinal = reader.GetOrdinal("title");
@@ -872,13 +885,22 @@ namespace NUtility
 
           tvGuide[currChannel].Add(evt);
         }
-        reader.Close();
-        dbCommand.Dispose();
 
       }
       catch (Exception ex)
       {
         Logger.Error("Unexpected error in EPGEvent.LoadByOID(): " + ex.ToString());
+      }
+      finally
+      {
+        if (reader != null)
+        {
+          reader.Close();
+        }
+        if (dbCommand != null)
+        {
+          dbCommand.Dispose();
+        }
       }
       // FreeConnection runs after the catch, so the connection goes back to the helper whether or
       // not the query failed. Any exception is logged and swallowed, and the caller gets whatever
@@ -898,9 +920,11 @@ namespace NUtility
 
       DatabaseHelper dh = DatabaseHelper.GetInstance();
       DbConnection dbConn = dh.GetConnection();
+      DbCommand dbCommand = null;
+      DbDataReader reader = null;
       try
       {
-        DbCommand dbCommand = dbConn.CreateCommand();
+        dbCommand = dbConn.CreateCommand();
         dbCommand.CommandText =
           "select * " +
           "from EPG_EVENT where " +
@@ -916,18 +940,27 @@ namespace NUtility
         dbCommand.Parameters[2].Value = windowEndTime;
         dbCommand.Parameters[2].DbType = DbType.DateTime;
 
-        DbDataReader reader = dbCommand.ExecuteReader();
+        reader = dbCommand.ExecuteReader();
         if (reader.Read())
         {
           evt = FromDbReaderRow(reader);
         }
-        reader.Close();
-        dbCommand.Dispose();
 
       }
       catch (Exception ex)
       {
         Logger.Error("Unexpected error in EPGEvent.LoadByOID(): " + ex.ToString());
+      }
+      finally
+      {
+        if (reader != null)
+        {
+          reader.Close();
+        }
+        if (dbCommand != null)
+        {
+          dbCommand.Dispose();
+        }
       }
       dh.FreeConnection(dbConn);
 
@@ -943,13 +976,15 @@ namespace NUtility
 
       DatabaseHelper dh = DatabaseHelper.GetInstance();
       DbConnection dbConn = dh.GetConnection();
+      DbCommand dbCommand = null;
+      DbDataReader reader = null;
       try
       {
         // A title without any "%" is wrapped to match anywhere, so "news" becomes "%news%". If the
         // caller supplies a "%", the pattern is used as given. A null title throws here, and the
         // exception is logged.
         if (!title.Contains("%")) title = "%" + title + "%";
-        DbCommand dbCommand = dbConn.CreateCommand();
+        dbCommand = dbConn.CreateCommand();
         dbCommand.CommandText =
           "select * " +
           "from EPG_EVENT where " +
@@ -965,20 +1000,29 @@ namespace NUtility
         dbCommand.Parameters[1].Value = now.ToUniversalTime();
         dbCommand.Parameters[1].DbType = DbType.DateTime;
 
-        DbDataReader reader = dbCommand.ExecuteReader();
+        reader = dbCommand.ExecuteReader();
         while (reader.Read())
         {
           EPGEvent evt = FromDbReaderRow(reader);
 
           events.Add(evt);
         }
-        reader.Close();
-        dbCommand.Dispose();
 
       }
       catch (Exception ex)
       {
         Logger.Error("Unexpected error in EPGEvent.LoadByOID(): " + ex.ToString());
+      }
+      finally
+      {
+        if (reader != null)
+        {
+          reader.Close();
+        }
+        if (dbCommand != null)
+        {
+          dbCommand.Dispose();
+        }
       }
       dh.FreeConnection(dbConn);
 
@@ -994,10 +1038,12 @@ namespace NUtility
 
       DatabaseHelper dh = DatabaseHelper.GetInstance();
       DbConnection dbConn = dh.GetConnection();
+      DbCommand dbCommand = null;
+      DbDataReader reader = null;
       try
       {
         
-        DbCommand dbCommand = dbConn.CreateCommand();
+        dbCommand = dbConn.CreateCommand();
         dbCommand.CommandText =
           "select * " +
           "from EPG_EVENT where " +
@@ -1011,20 +1057,29 @@ namespace NUtility
         dbCommand.Parameters[1].Value = now.ToUniversalTime();
         dbCommand.Parameters[1].DbType = DbType.DateTime;
 
-        DbDataReader reader = dbCommand.ExecuteReader();
+        reader = dbCommand.ExecuteReader();
         while (reader.Read())
         {
           EPGEvent evt = FromDbReaderRow(reader);
 
           events.Add(evt);
         }
-        reader.Close();
-        dbCommand.Dispose();
 
       }
       catch (Exception ex)
       {
         Logger.Error("Unexpected error in EPGEvent.LoadByOID(): " + ex.ToString());
+      }
+      finally
+      {
+        if (reader != null)
+        {
+          reader.Close();
+        }
+        if (dbCommand != null)
+        {
+          dbCommand.Dispose();
+        }
       }
       dh.FreeConnection(dbConn);
 
@@ -1039,9 +1094,11 @@ namespace NUtility
 
       DatabaseHelper dh = DatabaseHelper.GetInstance();
       DbConnection dbConn = dh.GetConnection();
+      DbCommand dbCommand = null;
+      DbDataReader reader = null;
       try
       {
-        DbCommand dbCommand = dbConn.CreateCommand();
+        dbCommand = dbConn.CreateCommand();
         dbCommand.CommandText =
           "select * " +
           "from EPG_EVENT where " +
@@ -1050,20 +1107,29 @@ namespace NUtility
         dbCommand.Parameters[0].Value = id;
         dbCommand.Parameters[0].DbType = DbType.String;
 
-        DbDataReader reader = dbCommand.ExecuteReader();
+        reader = dbCommand.ExecuteReader();
         // Only the first row is used, so if the unique_id is duplicated an arbitrary match is
         // returned.
         if (reader.Read())
         {
           evt = FromDbReaderRow(reader);
         }
-        reader.Close();
-        dbCommand.Dispose();
 
       }
       catch (Exception ex)
       {
         Logger.Error("Unexpected error in EPGEvent.LoadByOID(): " + ex.ToString());
+      }
+      finally
+      {
+        if (reader != null)
+        {
+          reader.Close();
+        }
+        if (dbCommand != null)
+        {
+          dbCommand.Dispose();
+        }
       }
       dh.FreeConnection(dbConn);
 
@@ -1079,28 +1145,39 @@ namespace NUtility
 
       DatabaseHelper dh = DatabaseHelper.GetInstance();
       DbConnection dbConn = dh.GetConnection();
+      DbCommand dbCommand = null;
+      DbDataReader reader = null;
       try
       {
-        DbCommand dbCommand = dbConn.CreateCommand();
+        dbCommand = dbConn.CreateCommand();
         // oid is an int, so concatenating it into the SQL yields only a number literal.
         dbCommand.CommandText =
           "select * " +
           "from EPG_EVENT where oid=" + oid;
 
-        DbDataReader reader = dbCommand.ExecuteReader();
+        reader = dbCommand.ExecuteReader();
         if (reader.Read())
         {
           evt = FromDbReaderRow(reader);
         }
-        reader.Close();
-        // The reader is closed and the command disposed only on success. If a step throws, the
-        // catch logs the error and the method still returns the event it built, or null.
-        dbCommand.Dispose();
+        // If a step throws, the catch logs the error and the method still returns the event it
+        // built, or null.
 
       }
       catch (Exception ex)
       {
         Logger.Error("Unexpected error in EPGEvent.LoadByOID(): " + ex.ToString());
+      }
+      finally
+      {
+        if (reader != null)
+        {
+          reader.Close();
+        }
+        if (dbCommand != null)
+        {
+          dbCommand.Dispose();
+        }
       }
       dh.FreeConnection(dbConn);
 
