@@ -287,6 +287,8 @@ namespace NUtility
 
       DatabaseHelper databaseHelper = DatabaseHelper.GetInstance();
       System.Data.Common.DbConnection connection = databaseHelper.GetConnection();
+      System.Data.Common.DbCommand command = null;
+      System.Data.Common.DbDataReader reader = null;
       try
       {
         Channel channel = new Channel();
@@ -310,8 +312,8 @@ namespace NUtility
         List<ScheduledRecording> markForWotchedRecordingsDeletion = new List<ScheduledRecording>();
         List<ScheduledRecording> renameRecordings = new List<ScheduledRecording>();
 
-        System.Data.Common.DbCommand command = databaseHelper.CreateCommand(connection, sql);
-        System.Data.Common.DbDataReader reader = command.ExecuteReader();
+        command = databaseHelper.CreateCommand(connection, sql);
+        reader = command.ExecuteReader();
         while (reader.Read())
         {
           ScheduledRecording recording = new ScheduledRecording();
@@ -481,14 +483,26 @@ namespace NUtility
       {
         Logger.Error("Unexpected error loading scheduled recording list: " + e.ToString());
       }
+      finally
+      {
+        // Closes the reader when reading a row failed; closing it again does nothing.
+        if (reader != null)
+        {
+          reader.Close();
+        }
+        if (command != null)
+        {
+          command.Dispose();
+        }
+      }
       // The connection is freed after the try block, so this runs even when loading fails.
       DatabaseHelper.GetInstance().FreeConnection(connection);
       return slist;
     }
 
     /// <summary>
-    /// Deletes the row. A database error is swallowed, and the recently-deleted step still runs
-    /// after it.
+    /// Deletes the row. A database error is thrown on to the caller, and the recently-deleted step
+    /// then does not run.
     /// </summary>
     public void Delete()
     {
@@ -504,6 +518,7 @@ namespace NUtility
       catch (Exception)
       {
         connection.Close();
+        throw;
       }
 
       // Add entry to recently_deleted if programme had an ID
