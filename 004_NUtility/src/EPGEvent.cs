@@ -388,15 +388,28 @@ namespace NUtility
         val += "  <Season>" + season + "</Season>\r\n";
         val += "  <Episode>" + episode + "</Episode>\r\n";
       }
-      // Rating, StarRating, Audio, Aspect and Quality are not escaped, so a value containing '<'
-      // or '&' produces XML that Parse rejects.
-      if (rating != null && rating != "") val += "  <Rating>" + rating + "</Rating>\r\n";
-      if (starRating != null && starRating != "") val += "  <StarRating>" + starRating + "</StarRating>\r\n";
+      if (rating != null && rating != "")
+      {
+        val += "  <Rating>" + SecurityElement.Escape(rating) + "</Rating>\r\n";
+      }
+      if (starRating != null && starRating != "")
+      {
+        val += "  <StarRating>" + SecurityElement.Escape(starRating) + "</StarRating>\r\n";
+      }
       // audio, aspect and quality are compared with "" without a null check. A null value is
       // written as an empty element rather than being left out.
-      if (audio != "") val += "  <Audio>" + audio + "</Audio>\r\n";
-      if (aspect != "") val += "  <Aspect>" + aspect + "</Aspect>\r\n";
-      if (quality != "") val += "  <Quality>" + quality + "</Quality>\r\n";
+      if (audio != "")
+      {
+        val += "  <Audio>" + SecurityElement.Escape(audio) + "</Audio>\r\n";
+      }
+      if (aspect != "")
+      {
+        val += "  <Aspect>" + SecurityElement.Escape(aspect) + "</Aspect>\r\n";
+      }
+      if (quality != "")
+      {
+        val += "  <Quality>" + SecurityElement.Escape(quality) + "</Quality>\r\n";
+      }
       if (dvbServiceEventID != 0) val += "  <DVBServiceEventID>" + dvbServiceEventID + "</DVBServiceEventID>\r\n";
       if (dvbTableVersion != 65535) val += "  <DVBTableVersion>" + dvbTableVersion + "</DVBTableVersion>\r\n";
       if (genres.Count > 0)
