@@ -68,6 +68,12 @@ namespace NUtility
             {
                 try
                 {
+                    // The instance this one replaces stops logging and lets go of the file.
+                    if (singleton != null && singleton.writer != null)
+                    {
+                        singleton.writer.Close();
+                        singleton.writer = null;
+                    }
                     // CreateText truncates, so each new instance restarts the log file.
                     this.writer = File.CreateText(settings.GetDataDirectory() +
                         Path.Combine("languages", "translations.txt"));
