@@ -396,7 +396,7 @@ namespace NUtility {
         /// <summary>
         /// Writes config.xml.new first, then swaps it in and keeps the previous file as
         /// config.xml.old, so a failed write leaves the live file untouched. Every error is
-        /// swallowed, and with no existing config.xml the first Move throws and nothing is saved.
+        /// logged, and with no existing config.xml the first Move throws and nothing is saved.
         /// </summary>
         public void Save() {
             try {
@@ -413,7 +413,9 @@ namespace NUtility {
                 lastFileWriteTime = new FileInfo(configFilename).LastWriteTimeUtc;
                 Thread.Sleep(10);
             }
-            catch (Exception) { }
+            catch (Exception ex) {
+                Logger.Error("Unexpected error saving settings: " + ex.ToString());
+            }
         }
 
         /// <summary>
