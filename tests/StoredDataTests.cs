@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
 using NShared;
 using NUtility;
 using Xunit;
@@ -288,6 +290,18 @@ namespace Tests
             Assert.Equal(evt.StartTime, loaded.StartTime);
             Assert.Equal(rule.OID, loaded.Priority);
             Assert.True(loaded.IsValid(ScheduledRecording.LoadByOID(episode.OID)));
+            loaded.StartTime = evt.StartTime.AddHours(1);
+            Assert.Equal(evt.StartTime.AddHours(1), loaded.StartTime);
+            loaded.AdvancedRules = "title like 'Rule & Show'";
+            loaded.OnlyNewEpisodes = true;
+            Assert.Equal("title like 'Rule & Show'", loaded.AdvancedRules);
+
+            // A rule the database refuses (no name) says so in the log.
+            Logger.SetLogFileName(Path.Combine("logs", "rules.log"));
+            RecurringRecording unnamed = new RecurringRecording();
+            unnamed.Save();
+            Assert.Equal(0, unnamed.OID);
+            Assert.Contains("Unexpected error saving RecurringRecording", File.ReadAllText(Path.Combine(data, "logs", "rules.log")));
 
             loaded.Delete();
             Assert.Null(RecurringRecording.LoadByOID(rule.OID));
@@ -304,6 +318,28 @@ namespace Tests
 
             RecentlyDeleted.PurgeOldDeletes();
             Assert.Contains("deleted-1", RecentlyDeleted.GetRecentlyDeleted());
+        }
+
+        [DllImport("libc")]
+        private static extern int readlink(string path, byte[] buffer, int size);
+
+        /// <summary>
+        /// The descriptors this process holds on the database files: a connection freed while its
+        /// reader is open stays open.
+        /// </summary>
+        private int OpenDatabaseFiles()
+        {
+            int count = 0;
+            byte[] target = new byte[4096];
+            foreach (string fd in Directory.GetFiles("/proc/self/fd"))
+            {
+                int length = readlink(fd, target, target.Length);
+                if (length > 0 && Encoding.UTF8.GetString(target, 0, length).StartsWith(data + "capture.db3"))
+                {
+                    count++;
+                }
+            }
+            return count;
         }
 
         [Fact]
@@ -323,6 +359,10 @@ namespace Tests
             Assert.Equal("Film A", films[0].Name);
             Assert.Equal("Film B", films[1].Name);
             Assert.Equal("a.ts", VOD.Load(films[0].OID).URL);
+            // Reading the list leaves no connection to the database open behind it.
+            int open = OpenDatabaseFiles();
+            VOD.LoadAll("vod-films");
+            Assert.True(OpenDatabaseFiles() <= open);
 
             VOD.SaveAll("vod-a", new List<VOD>());
             List<string> left = new List<string>();
