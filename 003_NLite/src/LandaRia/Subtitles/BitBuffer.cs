@@ -6,6 +6,7 @@ namespace LandaRia.Subtitles
 		private int nibble_offset = 0;
 		private int index = 0;
 		private bool byteAligned = true;
+		private int bit_offset = 0;
 		
 		public BitBuffer(byte[] data)
 		{
@@ -16,7 +17,7 @@ namespace LandaRia.Subtitles
 		
 		public bool IsByteAligned()
 		{
-			return this.byteAligned;
+			return this.byteAligned && this.bit_offset == 0;
 		}
 		
 		public bool HasMoreData()
@@ -58,6 +59,26 @@ namespace LandaRia.Subtitles
 				this.byteAligned = true;
 			}		
 			return nibbleBeingread;
+		}
+		
+		/// <summary>
+		/// Reads count bits, the most significant first, as the 2-bit/pixel code strings need.
+		/// </summary>
+		public int GetBits(int count)
+		{
+			int value = 0;
+			for (int i = 0; i < count; i++)
+			{
+				int shift = (this.byteAligned ? 7 : 3) - this.bit_offset;
+				value = (value << 1) | ((this.data[this.index] >> shift) & 1);
+				this.bit_offset++;
+				if (this.bit_offset == 4)
+				{
+					this.bit_offset = 0;
+					GetNibble();
+				}
+			}
+			return value;
 		}
 	}
 }

@@ -226,6 +226,7 @@ namespace LandaRia.Subtitles
             }
 
             BitBuffer bitBuffer = new BitBuffer(buffer);
+            int lastPosition = bufferPos;
             while (bitBuffer.HasMoreData())
             {
                 bool done = false;
@@ -234,14 +235,58 @@ namespace LandaRia.Subtitles
 				
                 int data_type = bitBuffer.GetByte();
 				
-                int lastPosition = bufferPos;
-                int pixelCount = regionObject.object_horizontal_position;
+                int pixelCount = bufferPos - lastPosition;
                 int maxPixels = region.region_width - regionObject.object_horizontal_position;
                 while (bitBuffer.HasMoreData() && !done)
                 {
                     if (data_type == 0x10)
                     {
-                    	
+                        int pixelcode = 0;
+                        int run_length = 0;
+                        int bits = bitBuffer.GetBits(2);
+                        if (bits != 0)
+                        {
+                            pixelcode = bits;
+                            run_length = 1;
+                        }
+                        else if (bitBuffer.GetBits(1) == 1)
+                        {
+                            run_length = bitBuffer.GetBits(3) + 3;
+                            pixelcode = bitBuffer.GetBits(2);
+                        }
+                        else if (bitBuffer.GetBits(1) == 1)
+                        {
+                            run_length = 1;
+                        }
+                        else
+                        {
+                            bits = bitBuffer.GetBits(2);
+                            if (bits == 0)
+                            {
+                                while (!bitBuffer.IsByteAligned())
+                                {
+                                    bitBuffer.GetBits(2);
+                                }
+                                done = true;
+                            }
+                            else if (bits == 1)
+                            {
+                                run_length = 2;
+                            }
+                            else
+                            {
+                                run_length = bits == 2 ? bitBuffer.GetBits(4) + 12 : bitBuffer.GetBits(8) + 29;
+                                pixelcode = bitBuffer.GetBits(2);
+                            }
+                        }
+
+                        for (int i = 0; i < run_length; i++)
+                        {
+                            if (bufferPos < pixelBuffer.Length)
+                            {
+                                pixelBuffer[bufferPos++] = (byte)pixelcode;
+                            }
+                        }
                     }
                     else if (data_type == 0x11)
                     {
@@ -330,7 +375,7 @@ namespace LandaRia.Subtitles
                         int bits = bitBuffer.GetByte();
                         if (bits != 0)
                         {
-                            pixelcode = bitBuffer.GetByte();
+                            pixelcode = bits;
                             if (pixelCount++ < maxPixels)
                             {
                                 pixelBuffer[bufferPos++] = (byte)pixelcode;
@@ -338,7 +383,6 @@ namespace LandaRia.Subtitles
                         }
                         else
                         {
-                            int tmp = bitBuffer.GetByte();
                             bits = bitBuffer.GetByte();
                             if ((bits & 0x80) == 0)
                             {
@@ -352,13 +396,12 @@ namespace LandaRia.Subtitles
                                 }
                                 else
                                 {
-                                    tmp = bitBuffer.GetByte();
                                     done = true;
                                 }
                             }
                             else
                             {
-                                run_length = bitBuffer.GetByte() & 0x7F;
+                                run_length = bits & 0x7F;
                                 pixelcode = bitBuffer.GetByte();
                                 for (int i = 0; i < run_length; i++)
                                 {
@@ -369,14 +412,21 @@ namespace LandaRia.Subtitles
                     }
                     else if (data_type == 0x22)
                     {
-                                	
+                        // The 4_to_8-bit map table: sixteen 8-bit entries.
+                        for (int i = 0; i < 16; i++) { bitBuffer.GetByte(); }
+                        done = true;
                     }
                     else if (data_type == 0x20)
                     {
+                        // The 2_to_4-bit map table: four 4-bit entries.
+                        for (int i = 0; i < 2; i++) { bitBuffer.GetByte(); }
+                        done = true;
                     }
                     else if (data_type == 0x21)
                     {
-                        
+                        // The 2_to_8-bit map table: four 8-bit entries.
+                        for (int i = 0; i < 4; i++) { bitBuffer.GetByte(); }
+                        done = true;
                     }
                     else if(data_type == 0xF0)
                     {
@@ -388,7 +438,12 @@ namespace LandaRia.Subtitles
 						return k;
 					}
 				}
-                bufferPos = lastPosition + region.region_width;
+                if (data_type == 0xF0)
+                {
+                    // An object line is a line of its field: the next one starts two rows down.
+                    lastPosition += 2 * region.region_width;
+                    bufferPos = lastPosition;
+                }
 				if (bufferPos >= pixelBuffer.Length)
                 {
                     return k;
@@ -414,8 +469,8 @@ namespace LandaRia.Subtitles
 	                  {
 	                      firstPTS = ptsValue;
 	                  }
-					  NUtility.Logger.Debug("PTS: " + ((ptsValue - firstPTS) / 90d).ToString());
-	                  relativeTime = (ptsValue - firstPTS) / 90d;
+					  NUtility.Logger.Debug("PTS: " + (((long)ptsValue - (long)firstPTS) / 90d).ToString());
+	                  relativeTime = ((long)ptsValue - (long)firstPTS) / 90d;
 	                  
 					  if (firstPosition == 0)
 					  {
@@ -473,6 +528,10 @@ namespace LandaRia.Subtitles
                                     objects.Clear();
                                 }
 
+                                // Only the regions listed here are shown; a region listed again
+                                // keeps what it holds.
+                                Hashtable previousRegions = pageCompositionSegment.page_regions;
+                                pageCompositionSegment.page_regions = new Hashtable();
                                 while (position < offset + segment_length)
                                 {
 
@@ -480,16 +539,16 @@ namespace LandaRia.Subtitles
                                     position++;
 
                                     RegionSegment region = null;
-                                    if (pageCompositionSegment.page_regions.ContainsKey(region_id))
+                                    if (previousRegions.ContainsKey(region_id))
                                     {
-                                        region = (RegionSegment)pageCompositionSegment.page_regions[region_id];
+                                        region = (RegionSegment)previousRegions[region_id];
                                     }
                                     else
                                     {
                                         region = new RegionSegment();
                                         region.region_id = region_id;
-                                        pageCompositionSegment.page_regions[region_id] = region;
                                     }
+                                    pageCompositionSegment.page_regions[region_id] = region;
 
                                     region.region_horizontal_address = (data[position] << 8 | data[position + 1]);
                                     position += 2;
@@ -638,10 +697,12 @@ namespace LandaRia.Subtitles
 	                                    }
 	                                    else
 	                                    {
-	                                        int Y_value2 = (data[position] & 0xFc) >> 2;
-	                                        int Cr_value2 = ((data[position] & 0x03) << 2) | ((data[position + 1] & 0xC0) >> 6);
-	                                        int Cb_value2 = ((data[position + 1] & 0x3C) >> 2);
-	                                        byte T_value = (byte)(255 - data[position++]);
+	                                        // Reduced range: the most significant 6, 4, 4 and 2 bits
+	                                        // of Y, Cr, Cb and T in two bytes.
+	                                        int Y_value2 = data[position] & 0xFC;
+	                                        int Cr_value2 = ((data[position] & 0x03) << 6) | ((data[position + 1] & 0xC0) >> 2);
+	                                        int Cb_value2 = (data[position + 1] & 0x3C) << 2;
+	                                        byte T_value = (byte)(255 - ((data[position + 1] & 0x03) << 6));
 	                                        position += 2;
 	                                        byte R_value = (byte)(Y_value2 + (1.402 * (Cr_value2 - 128)));
 	                                        byte G_value = (byte)(Y_value2 - (0.34414 * (Cb_value2 - 128)) - (0.71414 * (Cr_value2 - 128)));
@@ -845,9 +906,9 @@ namespace LandaRia.Subtitles
 							ulong pts3 = (ulong)(((data[10] & (252)) >> 2) | ((data[9] & (6)) << 5));
 							ulong pts4 = (ulong)((data[9] & (8)) >> 3);
 							ulong ptsValue = (ulong)pts0 | pts1 << 8 | pts2 << 16 | pts3 << 24 | pts4 << 32;
-							relativeTime = (ptsValue - firstPTS) / 90d;
+							relativeTime = ((long)ptsValue - (long)firstPTS) / 90d;
 							
-							ulong pesTime = currentPosition - firstPosition;
+							long pesTime = (long)currentPosition - (long)firstPosition;
 							
 							NUtility.Logger.Debug("PTS:" + relativeTime.ToString() + ", Position:" + pesTime.ToString());
 							
