@@ -228,11 +228,18 @@ namespace LandaRia.Subtitles
                                         subtitle.line3 = subtitle.line3 + " " + ReadSRTLine();
                                     }
                                     content = ReadSRTLine();
+                                    // Further lines join the third, one a line, up to the blank
+                                    // line that ends the cue.
+                                    while (content != null && content.Trim() != "")
+                                    {
+                                        subtitle.line3 = subtitle.line3 + "\n" + content;
+                                        content = ReadSRTLine();
+                                    }
                                 }
                             }
                         }
-                        // The hash is the three lines joined, so cues with the same text share a
-                        // hash whatever their times.
+                        // The hash is the lines joined, so cues with the same text share a hash
+                        // whatever their times.
                         subtitle.hash = subtitle.line1 + subtitle.line2 + subtitle.line3;
                         subtitles.Add(subtitle);
                     }
@@ -307,7 +314,7 @@ namespace LandaRia.Subtitles
                     if (subtitle != null)
                     {
                         List<string> lines = new List<string>();
-                        foreach (string line in new string[] { subtitle.line1, subtitle.line2, subtitle.line3 })
+                        foreach (string line in (subtitle.line1 + "\n" + subtitle.line2 + "\n" + subtitle.line3).Split('\n'))
                         {
                             if (line.Trim() != "")
                             {
