@@ -502,7 +502,7 @@ namespace NLite
             else if (m.Msg == WM_MOUSEHWHEEL)
             {
                 // MCE Remote scroll left/right
-                int delta = (int)m.WParam >> 16;
+                int delta = (int)(long)m.WParam >> 16;
                 this.OnMouseHorizontalWheel(delta);
             }
 

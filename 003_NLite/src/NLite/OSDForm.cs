@@ -82,7 +82,7 @@ namespace NLite
             {
                 // The signed high word of WParam is the horizontal wheel delta, so a shift keeps
                 // the sign, e.g. -120 for one notch left.
-                int xDelta = (int)m.WParam >> 16;
+                int xDelta = (int)(long)m.WParam >> 16;
                 MainForm.GetInstance().OnMouseHorizontalWheel(xDelta);
                 return;
             }
