@@ -47,10 +47,10 @@ namespace NLite
             string userDir;
             if (RuntimePlatform.IsWindows())
             {
-                var pd = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments));
-                // The parent of the common documents folder is the shared ProgramData root, giving a
-                // path such as ProgramData\Nlite\.
-                userDir = Path.Combine(pd.Parent.FullName, @"Nlite\");
+                DirectoryInfo pd = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData));
+                // The common application data folder is the shared ProgramData root, giving a path
+                // such as ProgramData\Nlite\.
+                userDir = Path.Combine(pd.FullName, @"Nlite\");
             }
             else
             {
