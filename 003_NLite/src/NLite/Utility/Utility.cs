@@ -68,6 +68,7 @@ namespace NLite.Utility
                 client.Headers["user-agent"] = "NLite-DShow";
 
                 string response = client.DownloadString(server + "/service?method=session.logout" + "&sid=" + sid);
+                sid = null;
             }
         }
 
