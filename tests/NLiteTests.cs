@@ -18,7 +18,6 @@ using PlayerBase = nlite::NLite.Players.PlayerBase;
 using PlayerLiveTV = nlite::NLite.Players.PlayerLiveTV;
 using Session = nlite::NLite.Utility.Session;
 using SubtitleRenderer = nlite::LandaRia.Subtitles.SubtitleRenderer;
-using UiElement = nlite::NUtility.UiElement;
 
 namespace Tests
 {
@@ -115,6 +114,21 @@ namespace Tests
             public bool Unsubtitled()
             {
                 return !Subtitled();
+            }
+
+            private int pixels;
+
+            /// <summary>The form's fast timer has run and this many subtitle pixels show.</summary>
+            public Func<bool> Showing(int count)
+            {
+                pixels = count;
+                return Shows;
+            }
+
+            private bool Shows()
+            {
+                Call(form, "timerFast_Tick", form, EventArgs.Empty);
+                return Drawn(Player(form, "player")) == pixels;
             }
         }
 
@@ -354,18 +368,22 @@ namespace Tests
             }
         }
 
-        private static int Drawn(PlayerBase player)
+        private static SKBitmap Shown(PlayerBase player)
+        {
+            SubtitleRenderer renderer = (SubtitleRenderer)typeof(PlayerBase).GetField("subtitleRenderer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(player);
+            return renderer.GetRenderList()[0].image;
+        }
+
+        /// <summary>The subtitle pixels drawn, in the top rows only when given.</summary>
+        private static int Drawn(PlayerBase player, int rows = 576)
         {
             int drawn = 0;
-            SubtitleRenderer renderer = (SubtitleRenderer)typeof(PlayerBase).GetField("subtitleRenderer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(player);
-            foreach (UiElement element in renderer.GetRenderList())
+            SKColor[] pixels = Shown(player).Pixels;
+            for (int i = 0; i < pixels.Length && i < rows * 720; i++)
             {
-                foreach (SKColor pixel in element.image.Pixels)
+                if (pixels[i].Alpha != 0)
                 {
-                    if (pixel.Alpha != 0)
-                    {
-                        drawn++;
-                    }
+                    drawn++;
                 }
             }
             return drawn;
@@ -376,7 +394,8 @@ namespace Tests
         {
             string video = Video("subtitled.ts", 4);
             string subtitles = Path.Combine(TestData.Directory, "subtitled.srt");
-            File.WriteAllText(subtitles, "1\r\n00:00:00,500 --> 00:00:01,500\r\nA cue\r\n");
+            // Five lines, then a cue after it.
+            File.WriteAllText(subtitles, "1\r\n00:00:00,500 --> 00:00:01,500\r\nA cue\r\nB\r\nC\r\nD\r\nE\r\n\r\n2\r\n00:00:02,500 --> 00:00:03,500\r\nNext\r\n");
             using (MainForm form = Connect())
             {
                 standIn.host.PlayVideoFile(video);
@@ -389,9 +408,14 @@ namespace Tests
                 player.Seek(1);
                 Call(form, "timerFast_Tick", form, EventArgs.Empty);
                 Assert.True(Drawn(player) > 100);
+                // The top one of five lines is drawn higher than the third line from the foot.
+                Assert.True(Drawn(player, 400) > 0);
                 player.Seek(2);
                 Call(form, "timerFast_Tick", form, EventArgs.Empty);
                 Assert.Equal(0, Drawn(player));
+                player.Seek(3);
+                Call(form, "timerFast_Tick", form, EventArgs.Empty);
+                Assert.True(Drawn(player) > 100);
                 form.StopPlayback();
             }
         }
@@ -401,28 +425,40 @@ namespace Tests
         {
             byte[] displaySet = {
                 0x20, 0x00,
-                // Page composition, page 1: time-out 10 s, mode change; region 1 at (100, 100).
-                0x0F, 0x10, 0x00, 0x01, 0x00, 0x08, 10, 0x08, 1, 0, 0, 100, 0, 100,
+                // Page composition, page 1: time-out 10 s, mode change; region 1 at (100, 100), 2 at (100, 150).
+                0x0F, 0x10, 0x00, 0x01, 0x00, 0x0E, 10, 0x08, 1, 0, 0, 100, 0, 100, 2, 0, 0, 100, 0, 150,
                 // Region composition: region 1, 64x16, 4 bits a pixel, CLUT 1; object 0 at (0, 0).
                 0x0F, 0x11, 0x00, 0x01, 0x00, 0x10, 1, 0x00, 0, 64, 0, 16, 0x48, 1, 0, 0, 0, 0, 0, 0, 0, 0,
-                // CLUT definition: CLUT 1, 4-bit entry 1 white (Y, Cr, Cb full range) and opaque.
-                0x0F, 0x12, 0x00, 0x01, 0x00, 0x08, 1, 0, 1, 0x5F, 235, 128, 128, 0,
-                // Object 0, pixels: four lines of a run of 40 pixels of entry 1 in the top field,
-                // which the bottom field repeats.
-                0x0F, 0x13, 0x00, 0x01, 0x00, 0x1F, 0, 0, 0x00, 0, 24, 0, 0,
-                0x11, 0x0F, 0x0F, 0x10, 0x00, 0xF0, 0x11, 0x0F, 0x0F, 0x10, 0x00, 0xF0,
-                0x11, 0x0F, 0x0F, 0x10, 0x00, 0xF0, 0x11, 0x0F, 0x0F, 0x10, 0x00, 0xF0,
+                // Region 2, 64x2, 2 bits a pixel, CLUT 1; object 1 at (0, 0).
+                0x0F, 0x11, 0x00, 0x01, 0x00, 0x10, 2, 0x00, 0, 64, 0, 2, 0x24, 1, 0, 0, 0, 1, 0, 0, 0, 0,
+                // CLUT definition: CLUT 1, 2-bit entry 2 grey and a quarter transparent (Y, Cr, Cb, T
+                // reduced range: 32, 8, 8, 1), 4-bit entry 1 white (Y, Cr, Cb full range) and opaque.
+                0x0F, 0x12, 0x00, 0x01, 0x00, 0x0C, 1, 0, 2, 0x9E, 0x82, 0x21, 1, 0x5F, 235, 128, 128, 0,
+                // Object 0: in the top field a 2-to-4-bit map table and a run of 40 pixels of entry 1,
+                // a blank line, the run again; in the bottom field a run of 20.
+                0x0F, 0x13, 0x00, 0x01, 0x00, 0x1C, 0, 0, 0x00, 0, 16, 0, 5,
+                0x20, 0x07, 0x8F, 0x11, 0x0F, 0x0F, 0x10, 0x00, 0xF0, 0xF0, 0x11, 0x0F, 0x0F, 0x10, 0x00, 0xF0,
+                0x11, 0x0E, 0xB1, 0x00, 0xF0,
+                // Object 1, 2-bit codes in both fields: entry 2 10 times, once, 0, once, 0 twice, 2 12 and 29 times.
+                0x0F, 0x13, 0x00, 0x01, 0x00, 0x10, 0, 1, 0x00, 0, 9, 0, 0, 0x10, 0x3E, 0x86, 0x04, 0x20, 0x83, 0x00, 0x80, 0xF0,
                 // End of display set.
+                0x0F, 0x80, 0x00, 0x01, 0x00, 0x00, 0xFF };
+            // A page update with region 3 alone: 64x2, 8 bits a pixel, 8-bit entry 1 white, object 2
+            // at (40, 0) in both fields: entry 1 once, 0 five times, 1 ten times.
+            byte[] update = { 0x20, 0x00, 0x0F, 0x10, 0x00, 0x01, 0x00, 0x08, 10, 0x10, 3, 0, 0, 100, 0, 200,
+                0x0F, 0x11, 0x00, 0x01, 0x00, 0x10, 3, 0x00, 0, 64, 0, 2, 0x6C, 1, 0, 0, 0, 2, 0, 40, 0, 0,
+                0x0F, 0x12, 0x00, 0x01, 0x00, 0x08, 1, 0x10, 1, 0x3F, 235, 128, 128, 0,
+                0x0F, 0x13, 0x00, 0x01, 0x00, 0x11, 0, 2, 0x00, 0, 10, 0, 0, 0x12, 0x01, 0x00, 0x05, 0x00, 0x8A, 0x01, 0x00, 0x00, 0xF0,
                 0x0F, 0x80, 0x00, 0x01, 0x00, 0x00, 0xFF };
             // The next display set is empty: a page composition without regions and its end.
             byte[] emptySet = { 0x20, 0x00, 0x0F, 0x10, 0x00, 0x01, 0x00, 0x02, 10, 0x00, 0x0F, 0x80, 0x00, 0x01, 0x00, 0x00, 0xFF };
             // A subtitle-only transport stream: PAT, PMT (a DVB subtitle stream on PID 0x102) and
-            // each display set in a PES, three seconds apart, padded to a packet.
+            // each display set in a PES, 1.5 seconds apart, padded to a packet.
             byte[][] units = {
                 new byte[] { 0, 0x00, 0xB0, 0x0D, 0x00, 0x01, 0xC1, 0x00, 0x00, 0x00, 0x01, 0xE1, 0x00, 0xE8, 0xF9, 0x5E, 0x7D },
                 new byte[] { 0, 0x02, 0xB0, 0x1C, 0x00, 0x01, 0xC1, 0x00, 0x00, 0xE1, 0x02, 0xF0, 0x00, 0x06, 0xE1, 0x02, 0xF0, 0x0A,
                     0x59, 0x08, 0x65, 0x6E, 0x67, 0x10, 0x00, 0x01, 0x00, 0x01, 0x46, 0x61, 0x81, 0x3D },
-                displaySet, emptySet };
+                displaySet, update, emptySet };
             string subtitlesOnly = Path.Combine(TestData.Directory, "subtitles-only.ts");
             using (FileStream ts = File.Create(subtitlesOnly))
             {
@@ -433,12 +469,12 @@ namespace Tests
                     {
                         packet[b] = 0xFF;
                     }
-                    int pid = new int[] { 0, 0x100, 0x102, 0x102 }[i];
+                    int pid = new int[] { 0, 0x100, 0x102, 0x102, 0x102 }[i];
                     new byte[] { 0x47, (byte)(0x40 | (pid >> 8)), (byte)pid, (byte)(0x10 | i) }.CopyTo(packet, 0);
                     int at = 4;
                     if (i >= 2)
                     {
-                        long pts = 90000 + 270000 * (i - 2);
+                        long pts = 90000 + 135000 * (i - 2);
                         new byte[] { 0, 0, 1, 0xBD, 0, (byte)(8 + units[i].Length), 0x80, 0x80, 5, (byte)(0x21 | ((pts >> 29) & 0x0E)),
                             (byte)(pts >> 22), (byte)((pts >> 14) | 1), (byte)(pts >> 7), (byte)((pts << 1) | 1) }.CopyTo(packet, at);
                         at += 14;
@@ -449,7 +485,7 @@ namespace Tests
             }
             // Beside a video, from two seconds in.
             string video = Path.Combine(TestData.Directory, "dvb-subtitled.ts");
-            Process ffmpeg = Process.Start("ffmpeg", "-v error -y -f lavfi -i testsrc=duration=8:size=320x240:rate=25 -itsoffset 2 -i \"" + subtitlesOnly
+            Process ffmpeg = Process.Start("ffmpeg", "-v error -y -f lavfi -i testsrc=duration=8:size=320x240:rate=25 -itsoffset 2 -f mpegts -i \"" + subtitlesOnly
                 + "\" -map 0 -map 1 -c:v mpeg2video -c:s copy \"" + video + "\"");
             ffmpeg.WaitForExit();
             Assert.Equal(0, ffmpeg.ExitCode);
@@ -457,16 +493,23 @@ namespace Tests
             {
                 standIn.host.PlayVideoFile(video);
                 Call(form, "ProcessActivity");
+                PlayerBase player = Player(form, "player");
+                player.Seek(2);
                 // Playback, then Subtitles: the first subtitle stream the stand-in lists.
                 standIn.host.SetSubtitleStream(standIn.host.GetSubtitleStreamList()[0]);
                 Call(form, "ProcessActivity");
-                PlayerBase player = Player(form, "player");
                 Watch watch = new Watch(form);
 
-                Assert.True(TelbeNorFormTests.Pump(watch.Subtitled, 60));
+                // From two seconds in, the update comes first: its 8-bit lines of 11 pixels.
+                Assert.True(TelbeNorFormTests.Pump(watch.Showing(22), 60));
+                // Back to the display set, earlier than that first one: region 1's three lines of 40
+                // and 20 pixels and region 2's two of 53.
+                player.Seek(1);
+                Assert.True(TelbeNorFormTests.Pump(watch.Showing(206), 60));
                 Assert.InRange(player.Position, 2, 3);
-                // Both fields' four lines of 40 pixels.
-                Assert.Equal(320, Drawn(player));
+                Assert.Equal(new SKColor(128, 128, 128, 191), Shown(player).GetPixel(100, 150));
+                // The update shows region 3 alone.
+                Assert.True(TelbeNorFormTests.Pump(watch.Showing(22), 60));
                 Assert.True(TelbeNorFormTests.Pump(watch.Unsubtitled, 60));
                 Assert.InRange(player.Position, 5, 6);
                 form.StopPlayback();
