@@ -116,6 +116,14 @@ namespace Tests
                 return !Subtitled();
             }
 
+            /// <summary>The form's fast timer has run and the DVB renderer holds a packet back.</summary>
+            public bool Held()
+            {
+                Call(form, "timerFast_Tick", form, EventArgs.Empty);
+                object renderer = typeof(PlayerBase).GetField("subtitleRenderer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Player(form, "player"));
+                return ((System.Collections.ICollection)renderer.GetType().GetField("pesDelayQueue", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(renderer)).Count > 0;
+            }
+
             private int pixels;
 
             /// <summary>The form's fast timer has run and this many subtitle pixels show.</summary>
@@ -500,11 +508,13 @@ namespace Tests
                 Call(form, "ProcessActivity");
                 Watch watch = new Watch(form);
 
-                // From two seconds in, the update comes first: its 8-bit lines of 11 pixels.
-                Assert.True(TelbeNorFormTests.Pump(watch.Showing(22), 60));
-                // Back to the display set, earlier than that first one: region 1's three lines of 40
-                // and 20 pixels and region 2's two of 53.
+                // From two seconds in, the update comes first; back to one second before it shows, it
+                // shows at once: its 8-bit lines of 11 pixels.
+                Assert.True(TelbeNorFormTests.Pump(watch.Held, 60));
                 player.Seek(1);
+                Assert.True(TelbeNorFormTests.Pump(watch.Showing(22), 60));
+                // Then the display set, its timestamp earlier than the update's: region 1's three
+                // lines of 40 and 20 pixels and region 2's two of 53.
                 Assert.True(TelbeNorFormTests.Pump(watch.Showing(206), 60));
                 Assert.InRange(player.Position, 2, 3);
                 Assert.Equal(new SKColor(128, 128, 128, 191), Shown(player).GetPixel(100, 150));
