@@ -139,7 +139,7 @@ namespace NShared
     {
         private string deviceName;
         private string standard;
-        private Native.DigitalRecorderBase magic;
+        private Native.DigitalRecorderBase recorder;
 
         public DigitalChannelScanner(int captureSourceOID, string deviceName, string standard, List<string> tunings)
             : base(captureSourceOID, tunings)
@@ -189,18 +189,18 @@ namespace NShared
 
         protected override bool Open(out string reason)
         {
-            magic = Native.DigitalRecorderBase.GetRecorder(standard);
-            return magic.BuildGraph(deviceName, out reason);
+            recorder = Native.DigitalRecorderBase.GetRecorder(standard);
+            return recorder.BuildGraph(deviceName, out reason);
         }
 
         protected override List<Native.TunerService> Tune(string tuning)
         {
-            return magic.Tune(tuning) ? magic.GetServices() : new List<Native.TunerService>();
+            return recorder.Tune(tuning) ? recorder.GetServices() : new List<Native.TunerService>();
         }
 
         protected override void Close()
         {
-            magic.Stop();
+            recorder.Stop();
         }
     }
 
