@@ -1,8 +1,5 @@
 namespace Native
 {
-    /// <summary>
-    /// No members are shown for this type.
-    /// </summary>
     public class DecoderSettingsHelper
     {
     }
