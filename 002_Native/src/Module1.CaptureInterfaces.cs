@@ -777,9 +777,9 @@ internal partial class Module1 {
 	}
 
 	/// <summary>
-	/// A_0 is not read; only the fields at offsets 16 and 20 are zeroed.
+	/// _Al is not read; only the fields at offsets 16 and 20 are zeroed.
 	/// </summary>
-	internal static unsafe std.nx* Initialize(std.nx* c, std.nw* A_0) {
+	internal static unsafe std.nx* Initialize(std.nx* c, std.nw* _Al) {
 		*(int*)((byte*)c + 16) = 0;
 		*(int*)((byte*)c + 20) = 0;
 		return c;
