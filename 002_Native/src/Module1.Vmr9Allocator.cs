@@ -738,14 +738,8 @@ internal partial class Module1 {
             frameRate = 30;
         } else if (fps.Equals("25")) {
             frameRate = 25;
-        } else {
-            int chosen;
-            if (!fps.Equals("15")) {
-                chosen = frameRate;
-            } else {
-                chosen = 15;
-            }
-            frameRate = chosen;
+        } else if (fps.Equals("15")) {
+            frameRate = 15;
         }
         if (res.Equals("source")) {
             res = defaultRes;
