@@ -1035,12 +1035,12 @@ internal partial class Module1 {
                             // The top 4 bits of an entry hold the relocation type. Only type 3,
                             // the 32-bit absolute fix-up in the PE format, is applied. Padding
                             // entries and every other type are skipped but still counted.
-                            if ((ushort)((info & 61440)) == 12288)
+                            if ((info & 61440) == 12288)
                             {
                                 // The low 12 bits are the offset within the 4 KB page at dest. For
                                 // example, entry 0x3010 patches the int at dest + 0x10.
                                 var patchAddress = (info & 4095) + (nint)dest;
-                                *(int*)patchAddress = (int)((int)delta + *(int*)patchAddress);
+                                *(int*)patchAddress = (int)delta + *(int*)patchAddress;
                             }
 
                             index++;
