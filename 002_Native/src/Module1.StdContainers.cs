@@ -985,18 +985,18 @@ internal partial class Module1 {
     /// Info messages are forwarded only when the verbosity level bxn is at least 2. Errors are
     /// always forwarded, and Debug messages need level 3.
     /// </summary>
-    internal static unsafe void eix(sbyte* msg)
+    internal static unsafe void LogInfo(sbyte* msg)
     {
         if (bxn >= 2)
             NUtility.Logger.Info(new string(msg));
     }
 
-    internal static unsafe void eiy(sbyte* msg)
+    internal static unsafe void LogError(sbyte* msg)
     {
         NUtility.Logger.Error(new string(msg));
     }
 
-    internal static unsafe void eiz(sbyte* msg)
+    internal static unsafe void LogDebug(sbyte* msg)
     {
         if (bxn >= 3)
             NUtility.Logger.Debug(new string(msg));
