@@ -1007,7 +1007,7 @@ internal partial class Module1 {
     /// 32-bit slot that a relocation entry names. Blocks are walked until one has a zero page
     /// address, so the table must end with such a block or the walk runs past it.
     /// </summary>
-    internal static unsafe void ejl(MEMORYMODULE* module, uint delta)
+    internal static unsafe void PerformBaseRelocation(MEMORYMODULE* module, uint delta)
     {
         byte* codeBase = (byte*)(*(int*)((nint)module + 4));
         var directory = *(int*)module + 160;
