@@ -985,18 +985,18 @@ internal partial class Module1 {
     /// Info messages are forwarded only when the verbosity level bxn is at least 2. Errors are
     /// always forwarded, and Debug messages need level 3.
     /// </summary>
-    internal static unsafe void eix(sbyte* msg)
+    internal static unsafe void LogInfo(sbyte* msg)
     {
         if (bxn >= 2)
             NUtility.Logger.Info(new string(msg));
     }
 
-    internal static unsafe void eiy(sbyte* msg)
+    internal static unsafe void LogError(sbyte* msg)
     {
         NUtility.Logger.Error(new string(msg));
     }
 
-    internal static unsafe void eiz(sbyte* msg)
+    internal static unsafe void LogDebug(sbyte* msg)
     {
         if (bxn >= 3)
             NUtility.Logger.Debug(new string(msg));
@@ -1007,7 +1007,7 @@ internal partial class Module1 {
     /// 32-bit slot that a relocation entry names. Blocks are walked until one has a zero page
     /// address, so the table must end with such a block or the walk runs past it.
     /// </summary>
-    internal static unsafe void ejl(MEMORYMODULE* module, uint delta)
+    internal static unsafe void PerformBaseRelocation(MEMORYMODULE* module, uint delta)
     {
         byte* codeBase = (byte*)(*(int*)((nint)module + 4));
         var directory = *(int*)module + 160;
@@ -1035,12 +1035,12 @@ internal partial class Module1 {
                             // The top 4 bits of an entry hold the relocation type. Only type 3,
                             // the 32-bit absolute fix-up in the PE format, is applied. Padding
                             // entries and every other type are skipped but still counted.
-                            if ((ushort)((info & 61440)) == 12288)
+                            if ((info & 61440) == 12288)
                             {
                                 // The low 12 bits are the offset within the 4 KB page at dest. For
                                 // example, entry 0x3010 patches the int at dest + 0x10.
                                 var patchAddress = (info & 4095) + (nint)dest;
-                                *(int*)patchAddress = (int)((int)delta + *(int*)patchAddress);
+                                *(int*)patchAddress = (int)delta + *(int*)patchAddress;
                             }
 
                             index++;
