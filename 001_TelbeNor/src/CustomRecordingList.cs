@@ -78,7 +78,7 @@ namespace TelbeNor
             this.darkMode = darkMode;
         }
 
-        private void CustomScrollList_Load(object sender, EventArgs e)
+        private void CustomRecordingList_Load(object sender, EventArgs e)
         {
             this.OnResize(null, null);            
         }

@@ -153,7 +153,7 @@ namespace TelbeNor
             this.Controls.Add(this.panelList);
             this.Name = "CustomRecordingList";
             this.Size = new System.Drawing.Size(258, 207);
-            this.Load += new System.EventHandler(this.CustomScrollList_Load);
+            this.Load += new System.EventHandler(this.CustomRecordingList_Load);
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.OnKeyDown);
             this.Resize += new System.EventHandler(this.OnResize);
             this.contextMenuStrip1.ResumeLayout(false);

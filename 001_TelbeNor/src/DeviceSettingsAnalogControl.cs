@@ -51,7 +51,7 @@ namespace TelbeNor
         /// Fills the country list, picks default tuning from the saved country, and loads the saved
         /// bitrates into the sliders. The order matters because each selection can raise ReTune.
         /// </summary>
-        private void DeviceSettingsHDPVRControl_Load(object sender, EventArgs e)
+        private void DeviceSettingsAnalogControl_Load(object sender, EventArgs e)
         {
             // Selecting items here raises the change handlers, but ReTune does nothing while no
             // preview is running.
@@ -789,7 +789,7 @@ namespace TelbeNor
             this.Controls.Add(this.labelPeakBitrateValue);
             this.Controls.Add(this.labelPeakBitrate);
             this.Name = "DeviceSettingsAnalogControl";
-            this.Load += new System.EventHandler(this.DeviceSettingsHDPVRControl_Load);
+            this.Load += new System.EventHandler(this.DeviceSettingsAnalogControl_Load);
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDownChannel)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();

@@ -88,7 +88,7 @@ namespace TelbeNor
       this.Controls.Add( this.label4 );
       this.Controls.Add( this.listViewChannels );
       this.Name = "DeviceSettingsDigitalControl";
-      this.Load += new System.EventHandler( this.DeviceSettingsDigitalControl_Load );
+      this.Load += new System.EventHandler( this.DeviceSettingsHDHomeRunControl_Load );
       this.ResumeLayout( false );
       this.PerformLayout();
 

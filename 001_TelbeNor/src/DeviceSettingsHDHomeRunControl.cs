@@ -31,7 +31,7 @@ namespace TelbeNor
       InitializeComponent();
     }
 
-    private void DeviceSettingsDigitalControl_Load( object sender, EventArgs e )
+    private void DeviceSettingsHDHomeRunControl_Load( object sender, EventArgs e )
     {
       LoadChannels();
     }
