@@ -118,7 +118,7 @@ namespace TelbeNor
             comboBoxTuning.SelectedIndex = 0;
             // When the selected country is in this list, the tuning is set to index 1 ("Cable").
             // For all other countries it stays at index 0 ("Antenna").
-            string[] antenna = new string[]
+            string[] cableCountries = new string[]
             {
                 "USA",
                 "United States",
@@ -134,7 +134,7 @@ namespace TelbeNor
                 "Switzerland",
                 "Taiwan"
             };
-            foreach (string a in antenna)
+            foreach (string a in cableCountries)
             {
                 if (a == comboBoxCountry.Text)
                 {
@@ -274,9 +274,9 @@ namespace TelbeNor
                 #region VMR Events
                 uint P1;
                 uint P2;
-                int hr = playbackNative.GetEventCode(out P1, out P2);
-                Logger.Debug("eventCode=" + hr + " (" + P1 + ", " + P2 + ")");
-                switch (hr)
+                int eventCode = playbackNative.GetEventCode(out P1, out P2);
+                Logger.Debug("eventCode=" + eventCode + " (" + P1 + ", " + P2 + ")");
+                switch (eventCode)
                 {
                     case 0x8201:
                         // P2 packs the frame size: bits 16 to 27 hold the width and the low 16
