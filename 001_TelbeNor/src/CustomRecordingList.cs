@@ -93,7 +93,7 @@ namespace TelbeNor
          
             // Integer division counts only whole rows, so a partial row at the bottom is left out.
             // With a 180 px panel and 32 px rows that gives 5 rows.
-            visibleListItems = (int)(panelList.Height / rowHeight);
+            visibleListItems = panelList.Height / rowHeight;
             if (recordings.Count < visibleListItems)
             {
                 grabHeight = panelScroll.Height - 20;
@@ -103,7 +103,7 @@ namespace TelbeNor
                 // The grab is sized in proportion to the visible share of the list. With a 180 px
                 // track, 50 recordings and 5 visible rows, 160 / 50 * 5 = 16 px. The 10 px floor
                 // keeps the grab big enough to click.
-                grabHeight = (int)((double)(panelScroll.Height - 20) / (double)recordings.Count * visibleListItems);
+                grabHeight = (int)((double)(panelScroll.Height - 20) / recordings.Count * visibleListItems);
                 if (grabHeight < 10)
                 {
                     grabHeight = 10;
