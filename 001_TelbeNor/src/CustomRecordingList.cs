@@ -330,13 +330,13 @@ namespace TelbeNor
                 fg = Brushes.White;
             }
 
-            StringFormat strLeftFormat = StringFormat.GenericDefault;
-            strLeftFormat.Alignment = StringAlignment.Far;
-            strLeftFormat.LineAlignment = StringAlignment.Center;
-
-            StringFormat strRightFormat = StringFormat.GenericTypographic;
-            strRightFormat.Alignment = StringAlignment.Near;
+            StringFormat strRightFormat = StringFormat.GenericDefault;
+            strRightFormat.Alignment = StringAlignment.Far;
             strRightFormat.LineAlignment = StringAlignment.Center;
+
+            StringFormat strLeftFormat = StringFormat.GenericTypographic;
+            strLeftFormat.Alignment = StringAlignment.Near;
+            strLeftFormat.LineAlignment = StringAlignment.Center;
 
             Font fontSmallStd = new Font("Microsoft Sans Serif", 10);
             Font fontTiny = new Font("Microsoft Sans Serif", 7);
@@ -368,11 +368,11 @@ namespace TelbeNor
                     {
                         // The selected row is painted light gray in both modes, so its name is
                         // always drawn in black.
-                        e.Graphics.DrawString(name, fontMediumStd, Brushes.Black, new RectangleF(10, rowHeight * i + 1, panelList.Width - 10, (rowHeight / 5) * 3), strRightFormat);
+                        e.Graphics.DrawString(name, fontMediumStd, Brushes.Black, new RectangleF(10, rowHeight * i + 1, panelList.Width - 10, (rowHeight / 5) * 3), strLeftFormat);
                     }
                     else
                     {
-                        e.Graphics.DrawString(name, fontMediumStd, fg, new RectangleF(10, rowHeight * i + 1, panelList.Width - 10, (rowHeight / 5) * 3), strRightFormat);
+                        e.Graphics.DrawString(name, fontMediumStd, fg, new RectangleF(10, rowHeight * i + 1, panelList.Width - 10, (rowHeight / 5) * 3), strLeftFormat);
                     }
 
                     // Start and end times are converted to local time before being displayed.
@@ -382,7 +382,7 @@ namespace TelbeNor
 
                     // The row is split vertically into 3/5 for the name and 2/5 for the times.
                     // With 32 px rows, 32 / 5 = 6, so these are 18 px and 12 px.
-                    e.Graphics.DrawString(details, fontTiny, fg, new RectangleF(10, (rowHeight * i) + ((rowHeight / 5) * 3), panelList.Width - 25, (rowHeight / 5) * 2), strRightFormat);
+                    e.Graphics.DrawString(details, fontTiny, fg, new RectangleF(10, (rowHeight * i) + ((rowHeight / 5) * 3), panelList.Width - 25, (rowHeight / 5) * 2), strLeftFormat);
                     Rectangle rect = new Rectangle(0, rowHeight * i, panelList.Width, rowHeight);
                     // The key is the row's on-screen rectangle. The value is the recording's index
                     // in the whole list, not its visible position.
