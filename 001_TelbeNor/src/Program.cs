@@ -71,9 +71,9 @@ namespace TelbeNor
             // Default data folder; a "data" folder containing AnalogDevices.xml next to the
             // executable takes priority and turns off registry lookup.
             String dataFolder = @"C:\Users\Public\TelbeNor";
-            String appFolder = System.Reflection.Assembly.GetExecutingAssembly().Location;
+            String exePath = System.Reflection.Assembly.GetExecutingAssembly().Location;
 
-            String appDir = Path.GetDirectoryName(appFolder);
+            String appDir = Path.GetDirectoryName(exePath);
             if (!appDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 appDir = appDir + Path.DirectorySeparatorChar;
             bool usingInstallDir = false;
@@ -92,7 +92,7 @@ namespace TelbeNor
             SettingsHelper.SetRegistryRoot("TelbeNor");
             SettingsHelper.SetDataDirectory(dataFolder);
             if (usingInstallDir)
-                SettingsHelper.SetInstallDirectory(Path.GetDirectoryName(appFolder));
+                SettingsHelper.SetInstallDirectory(Path.GetDirectoryName(exePath));
             
             SettingsHelper.SetDatabaseFilename("capture.db3");
             Logger.EnableConsoleOutput();
