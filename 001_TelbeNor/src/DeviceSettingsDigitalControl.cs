@@ -103,8 +103,8 @@ namespace TelbeNor
                                     thisRecorder.LNBs[2] = otherRecorder.LNBs[2];
                                     thisRecorder.LNBs[3] = otherRecorder.LNBs[3];
 
-                                    List<Channel> channel = Channel.LoadForCaptureSource(otherSource.OID);
-                                    foreach (Channel otherChannel in channel)
+                                    List<Channel> channels = Channel.LoadForCaptureSource(otherSource.OID);
+                                    foreach (Channel otherChannel in channels)
                                     {
                                         // The other source's mapping is reused with its capture
                                         // source changed and stored under this source's OID, so
