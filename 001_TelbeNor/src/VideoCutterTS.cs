@@ -201,7 +201,7 @@ namespace TelbeNor
                 newFile.Write(buffer, 0, bytesRead);
                 totalBytesRead += bytesRead;
                 // Progress uses the estimated byte count, so it can pass or fall short of 100.
-                callback.CutterProgress(100.0 / (bytesToCopy * 1.0) * (totalBytesRead * 1.0), false);
+                callback.CutterProgress(100.0 / bytesToCopy * totalBytesRead, false);
 
             } while (bytesRead >= buffer.Length);
             Logger.Debug("Finished copying data to new file");
@@ -348,7 +348,7 @@ namespace TelbeNor
                 newFile.Write(buffer, 0, bytesRead2);
 
                 bytesCopied += bytesRead2;
-                callback.CutterProgress(100.0 / (bytesToCopy * 1.0) * (bytesCopied * 1.0), false);
+                callback.CutterProgress(100.0 / bytesToCopy * bytesCopied, false);
                 bytesRead += amountLeft;
             } while (bytesRead < bytesToCut);
 
