@@ -240,8 +240,8 @@ namespace TelbeNor
             labelPeakBitrateValue.Text = colorSliderPeakBitrate.Value + " kbps";
             // Values are saved in bits per second; for example, 3500 on the slider is saved as
             // 3500000.
-            SettingsHelper.GetInstance().SetSetting("/Settings/Analog/Bitrate", Convert.ToInt32(colorSliderBitrate.Value) * 1000);
-            SettingsHelper.GetInstance().SetSetting("/Settings/Analog/BitratePeak", Convert.ToInt32(colorSliderPeakBitrate.Value) * 1000);
+            SettingsHelper.GetInstance().SetSetting("/Settings/Analog/Bitrate", colorSliderBitrate.Value * 1000);
+            SettingsHelper.GetInstance().SetSetting("/Settings/Analog/BitratePeak", colorSliderPeakBitrate.Value * 1000);
             // Bitrate and mode changes do not retune the running stream. They only show the
             // restart notice while a preview is active.
             if (playbackNative != null)
@@ -259,8 +259,8 @@ namespace TelbeNor
 
             labelBitrateValue.Text = colorSliderBitrate.Value + " kbps";
             labelPeakBitrateValue.Text = colorSliderPeakBitrate.Value + " kbps";
-            SettingsHelper.GetInstance().SetSetting("/Settings/Analog/Bitrate", Convert.ToInt32(colorSliderBitrate.Value) * 1000);
-            SettingsHelper.GetInstance().SetSetting("/Settings/Analog/BitratePeak", Convert.ToInt32(colorSliderPeakBitrate.Value) * 1000);
+            SettingsHelper.GetInstance().SetSetting("/Settings/Analog/Bitrate", colorSliderBitrate.Value * 1000);
+            SettingsHelper.GetInstance().SetSetting("/Settings/Analog/BitratePeak", colorSliderPeakBitrate.Value * 1000);
             if (playbackNative != null)
             {
                 labelPreviewRestartRequired.Visible = true;

@@ -418,13 +418,13 @@ namespace TelbeNor
 
 			// The same kbps value × 1000 is stored for 1080i, 720p and SD. For example, 6500 kbps
 			// is stored as 6500000.
-			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/Mode1080i/Bitrate", Convert.ToInt32(colorSliderBitrate.Value) * 1000);
-			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/Mode720p/Bitrate", Convert.ToInt32(colorSliderBitrate.Value) * 1000);
-			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/ModeSD/Bitrate", Convert.ToInt32(colorSliderBitrate.Value) * 1000);
+			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/Mode1080i/Bitrate", colorSliderBitrate.Value * 1000);
+			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/Mode720p/Bitrate", colorSliderBitrate.Value * 1000);
+			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/ModeSD/Bitrate", colorSliderBitrate.Value * 1000);
 
-			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/Mode1080i/BitratePeak", Convert.ToInt32(colorSliderPeakBitrate.Value) * 1000);
-			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/Mode720p/BitratePeak", Convert.ToInt32(colorSliderPeakBitrate.Value) * 1000);
-			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/ModeSD/BitratePeak", Convert.ToInt32(colorSliderPeakBitrate.Value) * 1000);
+			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/Mode1080i/BitratePeak", colorSliderPeakBitrate.Value * 1000);
+			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/Mode720p/BitratePeak", colorSliderPeakBitrate.Value * 1000);
+			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/ModeSD/BitratePeak", colorSliderPeakBitrate.Value * 1000);
 
 			// Bitrate changes do not reach a running preview, so the user is told to restart it.
 			if (playbackNative != null)
@@ -445,13 +445,13 @@ namespace TelbeNor
 			labelBitrateValue.Text = colorSliderBitrate.Value + " kbps";
 			labelPeakBitrateValue.Text = colorSliderPeakBitrate.Value + " kbps";
 
-			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/Mode1080i/Bitrate", Convert.ToInt32(colorSliderBitrate.Value) * 1000);
-			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/Mode720p/Bitrate", Convert.ToInt32(colorSliderBitrate.Value) * 1000);
-			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/ModeSD/Bitrate", Convert.ToInt32(colorSliderBitrate.Value) * 1000);
+			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/Mode1080i/Bitrate", colorSliderBitrate.Value * 1000);
+			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/Mode720p/Bitrate", colorSliderBitrate.Value * 1000);
+			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/ModeSD/Bitrate", colorSliderBitrate.Value * 1000);
 
-			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/Mode1080i/BitratePeak", Convert.ToInt32(colorSliderPeakBitrate.Value) * 1000);
-			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/Mode720p/BitratePeak", Convert.ToInt32(colorSliderPeakBitrate.Value) * 1000);
-			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/ModeSD/BitratePeak", Convert.ToInt32(colorSliderPeakBitrate.Value) * 1000);
+			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/Mode1080i/BitratePeak", colorSliderPeakBitrate.Value * 1000);
+			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/Mode720p/BitratePeak", colorSliderPeakBitrate.Value * 1000);
+			SettingsHelper.GetInstance().SetSetting("/Settings/HDPVR/ModeSD/BitratePeak", colorSliderPeakBitrate.Value * 1000);
 			if (playbackNative != null)
 			{
 				labelPreviewRestartRequired.Visible = true;
