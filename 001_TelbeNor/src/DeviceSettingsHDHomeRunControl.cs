@@ -13,12 +13,12 @@ namespace TelbeNor
 {
   public partial class DeviceSettingsHDHomeRunControl : DeviceSettingsControl
   {
+    private CaptureSource source;
+    private Channel currentChannel;
     /// <summary>
     /// Preview stream handle; zero means no preview is running, and StartRecording and StopPreview
     /// check it.
     /// </summary>
-    private CaptureSource source;
-    private Channel currentChannel;
     private int streamHandle = 0;
     private int recordingStreamHandle = 0;
     PlaybackNative playbackNative = null;
