@@ -78,7 +78,7 @@ namespace TelbeNor
             this.darkMode = darkMode;
         }
 
-        private void CustomScrollList_Load(object sender, EventArgs e)
+        private void CustomRecordingList_Load(object sender, EventArgs e)
         {
             this.OnResize(null, null);            
         }
@@ -93,7 +93,7 @@ namespace TelbeNor
          
             // Integer division counts only whole rows, so a partial row at the bottom is left out.
             // With a 180 px panel and 32 px rows that gives 5 rows.
-            visibleListItems = (int)(panelList.Height / rowHeight);
+            visibleListItems = panelList.Height / rowHeight;
             if (recordings.Count < visibleListItems)
             {
                 grabHeight = panelScroll.Height - 20;
@@ -103,7 +103,7 @@ namespace TelbeNor
                 // The grab is sized in proportion to the visible share of the list. With a 180 px
                 // track, 50 recordings and 5 visible rows, 160 / 50 * 5 = 16 px. The 10 px floor
                 // keeps the grab big enough to click.
-                grabHeight = (int)((double)(panelScroll.Height - 20) / (double)recordings.Count * visibleListItems);
+                grabHeight = (int)((double)(panelScroll.Height - 20) / recordings.Count * visibleListItems);
                 if (grabHeight < 10)
                 {
                     grabHeight = 10;
@@ -330,13 +330,13 @@ namespace TelbeNor
                 fg = Brushes.White;
             }
 
-            StringFormat strLeftFormat = StringFormat.GenericDefault;
-            strLeftFormat.Alignment = StringAlignment.Far;
-            strLeftFormat.LineAlignment = StringAlignment.Center;
-
-            StringFormat strRightFormat = StringFormat.GenericTypographic;
-            strRightFormat.Alignment = StringAlignment.Near;
+            StringFormat strRightFormat = StringFormat.GenericDefault;
+            strRightFormat.Alignment = StringAlignment.Far;
             strRightFormat.LineAlignment = StringAlignment.Center;
+
+            StringFormat strLeftFormat = StringFormat.GenericTypographic;
+            strLeftFormat.Alignment = StringAlignment.Near;
+            strLeftFormat.LineAlignment = StringAlignment.Center;
 
             Font fontSmallStd = new Font("Microsoft Sans Serif", 10);
             Font fontTiny = new Font("Microsoft Sans Serif", 7);
@@ -368,11 +368,11 @@ namespace TelbeNor
                     {
                         // The selected row is painted light gray in both modes, so its name is
                         // always drawn in black.
-                        e.Graphics.DrawString(name, fontMediumStd, Brushes.Black, new RectangleF(10, rowHeight * i + 1, panelList.Width - 10, (rowHeight / 5) * 3), strRightFormat);
+                        e.Graphics.DrawString(name, fontMediumStd, Brushes.Black, new RectangleF(10, rowHeight * i + 1, panelList.Width - 10, (rowHeight / 5) * 3), strLeftFormat);
                     }
                     else
                     {
-                        e.Graphics.DrawString(name, fontMediumStd, fg, new RectangleF(10, rowHeight * i + 1, panelList.Width - 10, (rowHeight / 5) * 3), strRightFormat);
+                        e.Graphics.DrawString(name, fontMediumStd, fg, new RectangleF(10, rowHeight * i + 1, panelList.Width - 10, (rowHeight / 5) * 3), strLeftFormat);
                     }
 
                     // Start and end times are converted to local time before being displayed.
@@ -382,7 +382,7 @@ namespace TelbeNor
 
                     // The row is split vertically into 3/5 for the name and 2/5 for the times.
                     // With 32 px rows, 32 / 5 = 6, so these are 18 px and 12 px.
-                    e.Graphics.DrawString(details, fontTiny, fg, new RectangleF(10, (rowHeight * i) + ((rowHeight / 5) * 3), panelList.Width - 25, (rowHeight / 5) * 2), strRightFormat);
+                    e.Graphics.DrawString(details, fontTiny, fg, new RectangleF(10, (rowHeight * i) + ((rowHeight / 5) * 3), panelList.Width - 25, (rowHeight / 5) * 2), strLeftFormat);
                     Rectangle rect = new Rectangle(0, rowHeight * i, panelList.Width, rowHeight);
                     // The key is the row's on-screen rectangle. The value is the recording's index
                     // in the whole list, not its visible position.

@@ -51,7 +51,7 @@ namespace TelbeNor
         /// Fills the country list, picks default tuning from the saved country, and loads the saved
         /// bitrates into the sliders. The order matters because each selection can raise ReTune.
         /// </summary>
-        private void DeviceSettingsHDPVRControl_Load(object sender, EventArgs e)
+        private void DeviceSettingsAnalogControl_Load(object sender, EventArgs e)
         {
             // Selecting items here raises the change handlers, but ReTune does nothing while no
             // preview is running.
@@ -118,7 +118,7 @@ namespace TelbeNor
             comboBoxTuning.SelectedIndex = 0;
             // When the selected country is in this list, the tuning is set to index 1 ("Cable").
             // For all other countries it stays at index 0 ("Antenna").
-            string[] antenna = new string[]
+            string[] cableCountries = new string[]
             {
                 "USA",
                 "United States",
@@ -134,7 +134,7 @@ namespace TelbeNor
                 "Switzerland",
                 "Taiwan"
             };
-            foreach (string a in antenna)
+            foreach (string a in cableCountries)
             {
                 if (a == comboBoxCountry.Text)
                 {
@@ -240,8 +240,8 @@ namespace TelbeNor
             labelPeakBitrateValue.Text = colorSliderPeakBitrate.Value + " kbps";
             // Values are saved in bits per second; for example, 3500 on the slider is saved as
             // 3500000.
-            SettingsHelper.GetInstance().SetSetting("/Settings/Analog/Bitrate", Convert.ToInt32(colorSliderBitrate.Value) * 1000);
-            SettingsHelper.GetInstance().SetSetting("/Settings/Analog/BitratePeak", Convert.ToInt32(colorSliderPeakBitrate.Value) * 1000);
+            SettingsHelper.GetInstance().SetSetting("/Settings/Analog/Bitrate", colorSliderBitrate.Value * 1000);
+            SettingsHelper.GetInstance().SetSetting("/Settings/Analog/BitratePeak", colorSliderPeakBitrate.Value * 1000);
             // Bitrate and mode changes do not retune the running stream. They only show the
             // restart notice while a preview is active.
             if (playbackNative != null)
@@ -259,8 +259,8 @@ namespace TelbeNor
 
             labelBitrateValue.Text = colorSliderBitrate.Value + " kbps";
             labelPeakBitrateValue.Text = colorSliderPeakBitrate.Value + " kbps";
-            SettingsHelper.GetInstance().SetSetting("/Settings/Analog/Bitrate", Convert.ToInt32(colorSliderBitrate.Value) * 1000);
-            SettingsHelper.GetInstance().SetSetting("/Settings/Analog/BitratePeak", Convert.ToInt32(colorSliderPeakBitrate.Value) * 1000);
+            SettingsHelper.GetInstance().SetSetting("/Settings/Analog/Bitrate", colorSliderBitrate.Value * 1000);
+            SettingsHelper.GetInstance().SetSetting("/Settings/Analog/BitratePeak", colorSliderPeakBitrate.Value * 1000);
             if (playbackNative != null)
             {
                 labelPreviewRestartRequired.Visible = true;
@@ -274,9 +274,9 @@ namespace TelbeNor
                 #region VMR Events
                 uint P1;
                 uint P2;
-                int hr = playbackNative.GetEventCode(out P1, out P2);
-                Logger.Debug("eventCode=" + hr + " (" + P1 + ", " + P2 + ")");
-                switch (hr)
+                int eventCode = playbackNative.GetEventCode(out P1, out P2);
+                Logger.Debug("eventCode=" + eventCode + " (" + P1 + ", " + P2 + ")");
+                switch (eventCode)
                 {
                     case 0x8201:
                         // P2 packs the frame size: bits 16 to 27 hold the width and the low 16
@@ -789,7 +789,7 @@ namespace TelbeNor
             this.Controls.Add(this.labelPeakBitrateValue);
             this.Controls.Add(this.labelPeakBitrate);
             this.Name = "DeviceSettingsAnalogControl";
-            this.Load += new System.EventHandler(this.DeviceSettingsHDPVRControl_Load);
+            this.Load += new System.EventHandler(this.DeviceSettingsAnalogControl_Load);
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDownChannel)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
