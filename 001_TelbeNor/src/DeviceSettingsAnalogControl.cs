@@ -413,7 +413,7 @@ namespace TelbeNor
             // recording is tied to an active preview.
             if (streamHandle != 0)
             {
-                Native.AnalogRecorder r = (Native.AnalogRecorder)this.recorder.GetMagic();
+                Native.AnalogRecorder r = (Native.AnalogRecorder)this.recorder.GetNativeRecorder();
                 r.Record2(filename);
                 return true;
             }
@@ -428,7 +428,7 @@ namespace TelbeNor
             // which a preview is running.
             if (playbackNative != null)
             {
-                Native.AnalogRecorder r = (Native.AnalogRecorder)this.recorder.GetMagic();
+                Native.AnalogRecorder r = (Native.AnalogRecorder)this.recorder.GetNativeRecorder();
                 r.StopRecord2();
             }
         }

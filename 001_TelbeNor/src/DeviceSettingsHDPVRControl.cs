@@ -330,10 +330,10 @@ namespace TelbeNor
 
 				String uri = "LIVE&" + toSave;
 
-				Native.AnalogHDRecorder magic = (Native.AnalogHDRecorder)hdpvrRecorder.GetMagic();
+				Native.AnalogHDRecorder nativeRecorder = (Native.AnalogHDRecorder)hdpvrRecorder.GetNativeRecorder();
 
-				magic.Tune(this.tuning);
-				magic.Record(uri);
+				nativeRecorder.Tune(this.tuning);
+				nativeRecorder.Record(uri);
 
 				// Failure to delete the old stream file is ignored, and the switch to the new
 				// stream carries on.
@@ -729,8 +729,8 @@ namespace TelbeNor
 			// start-up above.
 			if (streamHandle != 0)
 			{
-				Native.AnalogHDRecorder magic = (Native.AnalogHDRecorder)hdpvrRecorder.GetMagic();
-				if (!magic.Record2(filename))
+				Native.AnalogHDRecorder nativeRecorder = (Native.AnalogHDRecorder)hdpvrRecorder.GetNativeRecorder();
+				if (!nativeRecorder.Record2(filename))
 				{
 					// A device started only for this recording stops again.
 					if (playbackNative == null)
@@ -756,8 +756,8 @@ namespace TelbeNor
 		{
 			if (streamHandle != 0)
 			{
-				Native.AnalogHDRecorder magic = (Native.AnalogHDRecorder)hdpvrRecorder.GetMagic();
-				magic.StopRecord2();
+				Native.AnalogHDRecorder nativeRecorder = (Native.AnalogHDRecorder)hdpvrRecorder.GetNativeRecorder();
+				nativeRecorder.StopRecord2();
 			}
 			comboBoxVideoInput.Enabled = true;
 			comboBoxAudioInput.Enabled = true;

@@ -8,30 +8,30 @@ namespace NShared
     /// </summary>
     public class AnalogRecorder : SingleStreamRecorder
     {
-        private Native.AnalogRecorder magic = new Native.AnalogRecorder();
+        private Native.AnalogRecorder nativeRecorder = new Native.AnalogRecorder();
 
         public AnalogRecorder() : base("ANALOG_RECORDER")
         {
         }
 
-        public object GetMagic()
+        public object GetNativeRecorder()
         {
-            return magic;
+            return nativeRecorder;
         }
 
         protected override bool BuildGraph(ChannelMapping channelMapping, out string reason)
         {
-            return magic.BuildGraph(deviceName, deviceInstance, out reason);
+            return nativeRecorder.BuildGraph(deviceName, deviceInstance, out reason);
         }
 
         protected override bool Record(ChannelMapping channelMapping, string target)
         {
-            return magic.Tune(channelMapping.tuning) && magic.Record(target);
+            return nativeRecorder.Tune(channelMapping.tuning) && nativeRecorder.Record(target);
         }
 
         protected override void StopGraph()
         {
-            magic.Stop();
+            nativeRecorder.Stop();
         }
     }
 }

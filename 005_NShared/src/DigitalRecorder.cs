@@ -16,7 +16,7 @@ namespace NShared
     /// </summary>
     public class DigitalRecorder : RecorderBase, IChannelScannerSource
     {
-        private Native.DigitalRecorderBase magic;
+        private Native.DigitalRecorderBase nativeRecorder;
         private bool graphBuilt;
         private string[] lnbs = { "", "", "", "" };
         private string commonInterface = "";
@@ -138,37 +138,37 @@ namespace NShared
 
         protected override int Open(ChannelMapping channelMapping, string target, out string reason)
         {
-            if (magic == null)
+            if (nativeRecorder == null)
             {
                 // One Native recorder for the recorder's life, so its stream handles stay distinct.
-                magic = Native.DigitalRecorderBase.GetRecorder(DeviceStandard);
+                nativeRecorder = Native.DigitalRecorderBase.GetRecorder(DeviceStandard);
             }
             if (!graphBuilt)
             {
-                if (!magic.BuildGraph(deviceName, out reason))
+                if (!nativeRecorder.BuildGraph(deviceName, out reason))
                 {
                     return 0;
                 }
                 graphBuilt = true;
             }
-            if (!magic.Tune(channelMapping.tuning))
+            if (!nativeRecorder.Tune(channelMapping.tuning))
             {
                 reason = "Unable to tune " + deviceName;
                 return 0;
             }
-            return magic.StartStream(target, out reason);
+            return nativeRecorder.StartStream(target, out reason);
         }
 
         protected override void Close(int streamHandle)
         {
-            magic.StopStream(streamHandle);
+            nativeRecorder.StopStream(streamHandle);
         }
 
         protected override void Release()
         {
             if (graphBuilt)
             {
-                magic.Stop();
+                nativeRecorder.Stop();
                 graphBuilt = false;
             }
         }

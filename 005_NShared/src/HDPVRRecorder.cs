@@ -12,7 +12,7 @@ namespace NShared
     /// </summary>
     public class HDPVRRecorder : SingleStreamRecorder
     {
-        private Native.AnalogHDRecorder magic = new Native.AnalogHDRecorder();
+        private Native.AnalogHDRecorder nativeRecorder = new Native.AnalogHDRecorder();
 
         public HDPVRRecorder() : base("HDPVR_RECORDER")
         {
@@ -23,9 +23,9 @@ namespace NShared
             get { return deviceName; }
         }
 
-        public object GetMagic()
+        public object GetNativeRecorder()
         {
-            return magic;
+            return nativeRecorder;
         }
 
         /// <summary>
@@ -48,17 +48,17 @@ namespace NShared
             {
                 Logger.Error("Unreadable HD PVR tuning: " + ex.Message);
             }
-            return magic.BuildGraph(CrossbarFilter, deviceInstance, input, out reason);
+            return nativeRecorder.BuildGraph(CrossbarFilter, deviceInstance, input, out reason);
         }
 
         protected override bool Record(ChannelMapping channelMapping, string target)
         {
-            return magic.Tune(channelMapping.tuning) && magic.Record(target);
+            return nativeRecorder.Tune(channelMapping.tuning) && nativeRecorder.Record(target);
         }
 
         protected override void StopGraph()
         {
-            magic.Stop();
+            nativeRecorder.Stop();
         }
     }
 }
