@@ -88,14 +88,13 @@ namespace LandaRia.Subtitles
 
         void LoadSubtitles()
         {
-            string s = srtSubtitleFile;
-            if (File.Exists(s))
+            if (File.Exists(srtSubtitleFile))
             {
                 try
                 {
-                    Logger.Debug("Loading SRT subtitles from: " + s);
+                    Logger.Debug("Loading SRT subtitles from: " + srtSubtitleFile);
                     string content = null;
-                    FileStream srtFileStream = new FileStream(s, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                    FileStream srtFileStream = new FileStream(srtSubtitleFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                     StreamReader srtStreamReader = new StreamReader(srtFileStream, Encoding.Default);
                     // Collapsing "\r\r\n" to "\r\n" keeps ReadSRTLine from seeing an extra empty
                     // line, which would end a cue's text early.
@@ -103,7 +102,7 @@ namespace LandaRia.Subtitles
                     // A trailing line break makes the last cue's final text line end like every
                     // other, so it is read in full.
                     fileContents += "\r\n";
-                    string[] strArray = new string[4]
+                    string[] tags = new string[4]
                     {
                         "<i>",
                         "</i>",
@@ -111,12 +110,12 @@ namespace LandaRia.Subtitles
                         "</b>"
                     };
                     bool firstLineIsID;
-                    foreach (string str4 in strArray)
+                    foreach (string tag in tags)
                     {
                         // Only all-lowercase and all-uppercase tags are removed; mixed case such
                         // as "<I>" with "</i>" in the other case stays in the text.
-                        fileContents = fileContents.Replace(str4.ToLower(), "");
-                        fileContents = fileContents.Replace(str4.ToUpper(), "");
+                        fileContents = fileContents.Replace(tag.ToLower(), "");
+                        fileContents = fileContents.Replace(tag.ToUpper(), "");
                     }
                     srtStreamReader.Close();
                     srtFileStream.Close();
@@ -127,80 +126,80 @@ namespace LandaRia.Subtitles
                     long startTime = 0;
                     firstLineIsID = true;
                     int lastId = 0;
-                    string strLine1 = "";
+                    string idLine = "";
                     do
                     {
                         Subtitle subtitle = new Subtitle();
-                        string nLine;
+                        string timingLine;
                         // startTime is never changed from 0, so this resync branch, which skips
                         // ahead to the line equal to lastId + 1, is not entered.
                         if (firstLineIsID && startTime > 0)
                         {
                             firstLineIsID = false;
-                            bool flag = false;
-                            while (!flag)
+                            bool found = false;
+                            while (!found)
                             {
-                                strLine1 = ReadSRTLine();
-                                if (strLine1 == null)
+                                idLine = ReadSRTLine();
+                                if (idLine == null)
                                 {
                                     break;
                                 }
-                                if (strLine1.TrimEnd(new char[0]) == (lastId + 1).ToString())
+                                if (idLine.TrimEnd() == (lastId + 1).ToString())
                                 {
-                                    flag = true;
+                                    found = true;
                                 }
                             }
                         }
                         else
                         {
-                            strLine1 = ReadSRTLine();
-                            if (strLine1 == null)
+                            idLine = ReadSRTLine();
+                            if (idLine == null)
                             {
                                 break;
                             }
-                            else if (strLine1 == "")
+                            else if (idLine == "")
                             {
-                                strLine1 = ReadSRTLine();
-                                if (strLine1 == null)
+                                idLine = ReadSRTLine();
+                                if (idLine == null)
                                 {
                                     break;
                                 }
                             }
                         }
-                        lastId = int.Parse(strLine1);
+                        lastId = int.Parse(idLine);
                         // Trim is applied before the null test, so a missing line throws here and
                         // is caught below instead of reaching the break.
-                        nLine = ReadSRTLine().Trim();
-                        if (nLine == null)
+                        timingLine = ReadSRTLine().Trim();
+                        if (timingLine == null)
                         {
                             break;
                         }
-                        else if (nLine == "")
+                        else if (timingLine == "")
                         {
-                            nLine = ReadSRTLine().Trim();
-                            if (nLine == null)
+                            timingLine = ReadSRTLine().Trim();
+                            if (timingLine == null)
                             {
                                 break;
                             }
                         }
-                        if (nLine == "")
+                        if (timingLine == "")
                         {
-                            nLine = ReadSRTLine().Trim();
-                            if (nLine == null)
+                            timingLine = ReadSRTLine().Trim();
+                            if (timingLine == null)
                             {
                                 break;
                             }
                         }
                         // The first 12 characters are "hh:mm:ss,mmm"; for example "00:01:02,500"
                         // gives 0*3600 + 1*60 + 2 + 0.5 = 62.5 seconds.
-                        string[] strArray2 = nLine.Substring(0, 12).Split(',', ':');
-                        subtitle.startTime = (int.Parse(strArray2[0]) * 60 * 60) + (int.Parse(strArray2[1]) * 60) + int.Parse(strArray2[2]) + (0.001 * int.Parse(strArray2[3]));
+                        string[] timeParts = timingLine.Substring(0, 12).Split(',', ':');
+                        subtitle.startTime = (int.Parse(timeParts[0]) * 60 * 60) + (int.Parse(timeParts[1]) * 60) + int.Parse(timeParts[2]) + (0.001 * int.Parse(timeParts[3]));
                         // Skips "hh:mm:ss,mmm --> " (12 + 5 characters) up to the end time;
                         // anything after the last space is taken as the end stamp.
-                        nLine = nLine.Substring(15);
-                        nLine = nLine.Substring(nLine.LastIndexOf(" ") + 1);
-                        strArray2 = nLine.Substring(0, 12).Split(',', ':');
-                        subtitle.endTime = (int.Parse(strArray2[0]) * 60 * 60) + (int.Parse(strArray2[1]) * 60) + int.Parse(strArray2[2]) + (0.001 * int.Parse(strArray2[3]));
+                        timingLine = timingLine.Substring(15);
+                        timingLine = timingLine.Substring(timingLine.LastIndexOf(" ") + 1);
+                        timeParts = timingLine.Substring(0, 12).Split(',', ':');
+                        subtitle.endTime = (int.Parse(timeParts[0]) * 60 * 60) + (int.Parse(timeParts[1]) * 60) + int.Parse(timeParts[2]) + (0.001 * int.Parse(timeParts[3]));
                         content = ReadSRTLine();
                         if (content != null && content.Trim() != "")
                         {
