@@ -243,10 +243,10 @@ namespace NLite
             }
 
             // Generate Extras
-            String aspect = Session.GetInstance().GetSid();
+            String sid = Session.GetInstance().GetSid();
             // extras goes into every request, so the requested resolution and session id are fixed
             // for the whole run.
-            extras = "res=" + desiredResolution + "&sid=" + aspect;
+            extras = "res=" + desiredResolution + "&sid=" + sid;
 
             // Events etc
             skControl.PaintSurface += this.SkControl_PaintSurface;
