@@ -397,10 +397,8 @@ namespace NLite
         {
             // DirectShow Events
             const int WM_SYSCOMMAND = 0x112;
-            const int WM_APPCOMMAND = 0x0319;
             const int WM_MOUSEHWHEEL = 0x020E;
             const int WM_INPUT = 0x00FF;
-            const int WM_GRAPH_NOTIFYEVENT = 0x81FF;
 
             // The system menu sees WM_SYSCOMMAND first, and the message then carries on through
             // the rest of the chain to base.WndProc.
@@ -411,7 +409,7 @@ namespace NLite
 
             // Both players are polled through GetEventCode, but the video player takes priority,
             // so a music graph event is read only when no video player exists.
-            if (m.Msg == WM_GRAPH_NOTIFYEVENT)
+            if (m.Msg == DirectshowEvent.WM_GRAPH_NOTIFYEVENT)
             {
                 if (player != null)
                 {
@@ -419,9 +417,9 @@ namespace NLite
                     int v = player.GetEventCode(out p1, out p2);
                     NUtility.Logger.Debug("GraphEvent: " + v);
 
-                    // Event code 1 ends playback through StopPlayback, which also moves on to the
+                    // EC_COMPLETE ends playback through StopPlayback, which also moves on to the
                     // next queued music track.
-                    if (v == 1)
+                    if (v == DirectshowEvent.EC_COMPLETE)
                     {
                         StopPlayback();
                     }
@@ -432,14 +430,14 @@ namespace NLite
                     int v = musicPlayer.GetEventCode(out p1, out p2);
                     NUtility.Logger.Debug("GraphEvent: " + v);
 
-                    if (v == 1)
+                    if (v == DirectshowEvent.EC_COMPLETE)
                     {
                         StopPlayback();
                     }
 
                 }
             }
-            else if (m.Msg == WM_APPCOMMAND)
+            else if (m.Msg == DirectshowEvent.WM_APPCOMMAND)
             {
                 System.Windows.Forms.KeyEventArgs keyArgs = NLite.Utility.MCERemoteHelper.GetKeyEquivalent((uint)m.LParam.ToInt32(), (uint)m.WParam.ToInt32());
                 if (keyArgs != null) this.OnKeyDown(keyArgs);
