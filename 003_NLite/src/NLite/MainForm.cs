@@ -611,11 +611,11 @@ namespace NLite
         {
             if (delta > 0)
             {
-                ProcessKey(0x25, false);
+                ProcessKey((int)Keys.Left, false);
             }
             else if (delta < 0)
             {
-                ProcessKey(0x27, false);
+                ProcessKey((int)Keys.Right, false);
             }
         }
 
@@ -1185,15 +1185,15 @@ namespace NLite
                     int fancyKey = e.KeyValue;
                     if (e.Shift)
                     {
-                        fancyKey |= 0x10000;
+                        fancyKey |= (int)Keys.Shift;
                     }
                     if (e.Control)
                     {
-                        fancyKey |= 0x20000;
+                        fancyKey |= (int)Keys.Control;
                     }
                     if (e.Alt)
                     {
-                        fancyKey |= 0x40000;
+                        fancyKey |= (int)Keys.Alt;
                     }
 
                     // Key Data implies Key Code in cases where Shifts don't get handled correctly
