@@ -1281,8 +1281,8 @@ namespace NLite
                 {
                     PointF loc = e.Location;
                     // For example, x = 960 in a 1920 pixel wide client becomes 50.
-                    loc.X = (float)(100f / (float)ClientRectangle.Width * loc.X);
-                    loc.Y = (float)(100f / (float)ClientRectangle.Height * loc.Y);
+                    loc.X = 100f / ClientRectangle.Width * loc.X;
+                    loc.Y = 100f / ClientRectangle.Height * loc.Y;
 
                     this.mousePoint = loc;
 
@@ -1297,8 +1297,8 @@ namespace NLite
             Point loc = e.Location;
             // Click coordinates are sent as whole-number percentages of the client size. For
             // example, (480, 270) in a 1920x1080 client becomes 25x25.
-            loc.X = (int) (100f / (float) ClientRectangle.Width * loc.X);
-            loc.Y = (int) (100f / (float) ClientRectangle.Height * loc.Y);
+            loc.X = (int) (100f / ClientRectangle.Width * loc.X);
+            loc.Y = (int) (100f / ClientRectangle.Height * loc.Y);
 
             String size = ClientSize.Width.ToString() + "x" + ClientSize.Height.ToString();
             String url = String.Format("{0}/control?{1}&click={2}x{3}&activity=xml", this.server, extras, loc.X, loc.Y);
@@ -1337,8 +1337,8 @@ namespace NLite
         private void Form_MouseDoubleClick(object sender, MouseEventArgs e)
         {
             Point loc = e.Location;
-            loc.X = (int)(100f / (float)ClientRectangle.Width * loc.X);
-            loc.Y = (int)(100f / (float)ClientRectangle.Height * loc.Y);
+            loc.X = (int)(100f / ClientRectangle.Width * loc.X);
+            loc.Y = (int)(100f / ClientRectangle.Height * loc.Y);
 
             String size = ClientSize.Width.ToString() + "x" + ClientSize.Height.ToString();
             String url = String.Format("{0}/control?{1}&dblclick={2}x{3}&activity=xml", this.server, extras, loc.X, loc.Y);
