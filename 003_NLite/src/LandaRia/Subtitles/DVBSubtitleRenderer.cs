@@ -391,7 +391,7 @@ namespace LandaRia.Subtitles
                                     run_length = bits & 0x7F;
                                     for (int i = 0; i < run_length; i++)
                                     {
-                                        if (pixelCount++ < maxPixels) { pixelBuffer[bufferPos++] = (byte)0; }
+                                        if (pixelCount++ < maxPixels) { pixelBuffer[bufferPos++] = 0; }
                                     }
                                 }
                                 else
@@ -892,8 +892,8 @@ namespace LandaRia.Subtitles
 			if (pesDelayQueue.Count > 0)
 			{
 				int i = 0;
-				DateTime test = DateTime.Now;
-				while (pesDelayQueue.Count > 0 && pesDelayQueue.Peek().timestamp.AddMilliseconds(pesDelay) < test)
+				DateTime now = DateTime.Now;
+				while (pesDelayQueue.Count > 0 && pesDelayQueue.Peek().timestamp.AddMilliseconds(pesDelay) < now)
 				{
 					if (firstPosition != 0)
 					{
