@@ -243,10 +243,10 @@ namespace NLite
             }
 
             // Generate Extras
-            String aspect = Session.GetInstance().GetSid();
+            String sid = Session.GetInstance().GetSid();
             // extras goes into every request, so the requested resolution and session id are fixed
             // for the whole run.
-            extras = "res=" + desiredResolution + "&sid=" + aspect;
+            extras = "res=" + desiredResolution + "&sid=" + sid;
 
             // Events etc
             skControl.PaintSurface += this.SkControl_PaintSurface;
@@ -397,10 +397,8 @@ namespace NLite
         {
             // DirectShow Events
             const int WM_SYSCOMMAND = 0x112;
-            const int WM_APPCOMMAND = 0x0319;
             const int WM_MOUSEHWHEEL = 0x020E;
             const int WM_INPUT = 0x00FF;
-            const int WM_GRAPH_NOTIFYEVENT = 0x81FF;
 
             // The system menu sees WM_SYSCOMMAND first, and the message then carries on through
             // the rest of the chain to base.WndProc.
@@ -411,7 +409,7 @@ namespace NLite
 
             // Both players are polled through GetEventCode, but the video player takes priority,
             // so a music graph event is read only when no video player exists.
-            if (m.Msg == WM_GRAPH_NOTIFYEVENT)
+            if (m.Msg == DirectshowEvent.WM_GRAPH_NOTIFYEVENT)
             {
                 if (player != null)
                 {
@@ -419,9 +417,9 @@ namespace NLite
                     int v = player.GetEventCode(out p1, out p2);
                     NUtility.Logger.Debug("GraphEvent: " + v);
 
-                    // Event code 1 ends playback through StopPlayback, which also moves on to the
+                    // EC_COMPLETE ends playback through StopPlayback, which also moves on to the
                     // next queued music track.
-                    if (v == 1)
+                    if (v == DirectshowEvent.EC_COMPLETE)
                     {
                         StopPlayback();
                     }
@@ -432,14 +430,14 @@ namespace NLite
                     int v = musicPlayer.GetEventCode(out p1, out p2);
                     NUtility.Logger.Debug("GraphEvent: " + v);
 
-                    if (v == 1)
+                    if (v == DirectshowEvent.EC_COMPLETE)
                     {
                         StopPlayback();
                     }
 
                 }
             }
-            else if (m.Msg == WM_APPCOMMAND)
+            else if (m.Msg == DirectshowEvent.WM_APPCOMMAND)
             {
                 System.Windows.Forms.KeyEventArgs keyArgs = NLite.Utility.MCERemoteHelper.GetKeyEquivalent((uint)m.LParam.ToInt32(), (uint)m.WParam.ToInt32());
                 if (keyArgs != null) this.OnKeyDown(keyArgs);
@@ -613,11 +611,11 @@ namespace NLite
         {
             if (delta > 0)
             {
-                ProcessKey(0x25, false);
+                ProcessKey((int)Keys.Left, false);
             }
             else if (delta < 0)
             {
-                ProcessKey(0x27, false);
+                ProcessKey((int)Keys.Right, false);
             }
         }
 
@@ -1187,15 +1185,15 @@ namespace NLite
                     int fancyKey = e.KeyValue;
                     if (e.Shift)
                     {
-                        fancyKey |= 0x10000;
+                        fancyKey |= (int)Keys.Shift;
                     }
                     if (e.Control)
                     {
-                        fancyKey |= 0x20000;
+                        fancyKey |= (int)Keys.Control;
                     }
                     if (e.Alt)
                     {
-                        fancyKey |= 0x40000;
+                        fancyKey |= (int)Keys.Alt;
                     }
 
                     // Key Data implies Key Code in cases where Shifts don't get handled correctly
@@ -1283,8 +1281,8 @@ namespace NLite
                 {
                     PointF loc = e.Location;
                     // For example, x = 960 in a 1920 pixel wide client becomes 50.
-                    loc.X = (float)(100f / (float)ClientRectangle.Width * loc.X);
-                    loc.Y = (float)(100f / (float)ClientRectangle.Height * loc.Y);
+                    loc.X = 100f / ClientRectangle.Width * loc.X;
+                    loc.Y = 100f / ClientRectangle.Height * loc.Y;
 
                     this.mousePoint = loc;
 
@@ -1299,8 +1297,8 @@ namespace NLite
             Point loc = e.Location;
             // Click coordinates are sent as whole-number percentages of the client size. For
             // example, (480, 270) in a 1920x1080 client becomes 25x25.
-            loc.X = (int) (100f / (float) ClientRectangle.Width * loc.X);
-            loc.Y = (int) (100f / (float) ClientRectangle.Height * loc.Y);
+            loc.X = (int) (100f / ClientRectangle.Width * loc.X);
+            loc.Y = (int) (100f / ClientRectangle.Height * loc.Y);
 
             String size = ClientSize.Width.ToString() + "x" + ClientSize.Height.ToString();
             String url = String.Format("{0}/control?{1}&click={2}x{3}&activity=xml", this.server, extras, loc.X, loc.Y);
@@ -1339,8 +1337,8 @@ namespace NLite
         private void Form_MouseDoubleClick(object sender, MouseEventArgs e)
         {
             Point loc = e.Location;
-            loc.X = (int)(100f / (float)ClientRectangle.Width * loc.X);
-            loc.Y = (int)(100f / (float)ClientRectangle.Height * loc.Y);
+            loc.X = (int)(100f / ClientRectangle.Width * loc.X);
+            loc.Y = (int)(100f / ClientRectangle.Height * loc.Y);
 
             String size = ClientSize.Width.ToString() + "x" + ClientSize.Height.ToString();
             String url = String.Format("{0}/control?{1}&dblclick={2}x{3}&activity=xml", this.server, extras, loc.X, loc.Y);
