@@ -33,7 +33,7 @@ namespace NLite.Utility
             ProcessPerMonitorDPIAware = 2
         }
 
-        [DllImport("shcoredd.dll")]
+        [DllImport("shcore.dll")]
         private static extern int SetProcessDpiAwareness(ProcessDPIAwareness value);
     }
 
