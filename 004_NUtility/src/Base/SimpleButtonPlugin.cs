@@ -87,9 +87,7 @@ namespace NUtility.Base
 
         public virtual Boolean NeedsRendering()
         {
-            Boolean flag = false;
-            flag = uiButtonList.NeedsRendering();
-            return flag;
+            return uiButtonList.NeedsRendering();
         }
 
         public virtual List<UiElement> GetRenderList()
