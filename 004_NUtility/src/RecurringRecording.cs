@@ -392,7 +392,7 @@ namespace NUtility
         }
 
         /// <summary>
-        /// Gets a description of the recurring etuff
+        /// Gets a description of the recurring period
         /// </summary>
         public string PeriodDescription
         {
@@ -760,8 +760,7 @@ namespace NUtility
             get
             {
                 // assume the time we have is in UTC time and fix it up
-                DateTime utcTime = DateTime.SpecifyKind(DateTime.Parse(MatchRulesDoc.SelectSingleNode("/Rules/StartTime").InnerText, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind), DateTimeKind.Utc);
-                return utcTime;
+                return DateTime.SpecifyKind(DateTime.Parse(MatchRulesDoc.SelectSingleNode("/Rules/StartTime").InnerText, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind), DateTimeKind.Utc);
             }
         }
 
@@ -773,8 +772,7 @@ namespace NUtility
             get
             {
                 // assume the time we have is in UTC time and fix it up
-                DateTime utcTime = DateTime.SpecifyKind(DateTime.Parse(MatchRulesDoc.SelectSingleNode("/Rules/EndTime").InnerText, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind), DateTimeKind.Utc);
-                return utcTime;
+                return DateTime.SpecifyKind(DateTime.Parse(MatchRulesDoc.SelectSingleNode("/Rules/EndTime").InnerText, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind), DateTimeKind.Utc);
             }
         }
 
@@ -1238,20 +1236,20 @@ namespace NUtility
                             if (theMatchRules.Contains("</StartTime>") &&
                                 !theMatchRules.Contains("Z</StartTime>"))
                             {
-                                XmlDocument temp = new XmlDocument();
-                                temp.LoadXml(theMatchRules);
+                                XmlDocument oldRulesDoc = new XmlDocument();
+                                oldRulesDoc.LoadXml(theMatchRules);
                                 string[] nodeNames = new string[] { "StartTime", "EndTime", "TimeslotStart", "TimeslotEnd" };
                                 foreach (string nodeName in nodeNames)
                                 {
-                                    if (temp.SelectSingleNode("/Rules/" + nodeName) != null)
+                                    if (oldRulesDoc.SelectSingleNode("/Rules/" + nodeName) != null)
                                     {
-                                        string oldValue = temp.SelectSingleNode("/Rules/" + nodeName).InnerText;
-                                        temp.SelectSingleNode("/Rules/" + nodeName).InnerText = oldValue + "Z";
+                                        string oldValue = oldRulesDoc.SelectSingleNode("/Rules/" + nodeName).InnerText;
+                                        oldRulesDoc.SelectSingleNode("/Rules/" + nodeName).InnerText = oldValue + "Z";
                                     }
                                 }
                                 StringWriter stringWriter = new StringWriter();
                                 XmlTextWriter writer = new XmlTextWriter(stringWriter);
-                                temp.WriteTo(writer);
+                                oldRulesDoc.WriteTo(writer);
                                 theMatchRules = stringWriter.ToString();
                                 // The rewritten rules are only queued here. They are saved after the
                                 // reader's connection is freed, because Save opens and closes a
@@ -1282,9 +1280,9 @@ namespace NUtility
             // rewrite.
             if (toResave.Count > 0)
             {
-                foreach (RecurringRecording temp in toResave)
+                foreach (RecurringRecording recurring in toResave)
                 {
-                    temp.Save();
+                    recurring.Save();
                 }
             }
 
