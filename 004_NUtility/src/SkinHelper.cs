@@ -75,12 +75,12 @@ namespace NUtility
             }
 
             string path = SettingsHelper.GetInstance().GetSkinDirectory();
-            string fullPath2 = path + relativePath;
+            string skinPath = path + relativePath;
 
             try
             {
-                string sConfigType = SettingsHelper.GetInstance().GetSetting("/Settings/AspectRatio/TVShape", "16:9").Replace(':', 'x');
-                string suffix = "-" + sConfigType + ".xml";
+                string tvShape = SettingsHelper.GetInstance().GetSetting("/Settings/AspectRatio/TVShape", "16:9").Replace(':', 'x');
+                string suffix = "-" + tvShape + ".xml";
 
                 string clientId = SettingsHelper.GetInstance().GetSetting("/ClientIdentifier", "unknown");
                 // For these client types the first four characters are a prefix and the rest is
@@ -108,29 +108,29 @@ namespace NUtility
 
                 // Picks an aspect-specific variant when one exists. With "Menu.xml" and a 16:9 TV
                 // shape this tries "Menu-16x9.xml"; if that file is absent the plain file is used.
-                string fullPath2_2 = fullPath2.Replace(".xml", suffix);
-                if (File.Exists(fullPath2_2))
+                string aspectPath = skinPath.Replace(".xml", suffix);
+                if (File.Exists(aspectPath))
                 {
-                    fullPath2 = fullPath2_2;
+                    skinPath = aspectPath;
                 }
             }
             catch(Exception) {}
 
             // When the file is missing or fails to parse, skinDocument stays null, and every
             // lookup below that calls SelectSingleNode on it will throw.
-            if(File.Exists(fullPath2))
+            if(File.Exists(skinPath))
             {
                 try
                 {
                     // Keeps the trailing separator, so image names can be appended directly.
-                    resourceDirectory = fullPath2.Substring(0, fullPath2.LastIndexOf(Path.DirectorySeparatorChar) + 1);
+                    resourceDirectory = skinPath.Substring(0, skinPath.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
                     skinDocument = new XmlDocument();
-                    skinDocument.Load(fullPath2);
+                    skinDocument.Load(skinPath);
                 }
                 catch(Exception exception)
                 {
-                    Logger.Error("Unexpected error loading " + fullPath2 + ": " + exception);
+                    Logger.Error("Unexpected error loading " + skinPath + ": " + exception);
                     skinDocument = null;
                 }
             }
@@ -143,9 +143,9 @@ namespace NUtility
                 {
                     privateFontCollection = new PrivateFontCollection();
                     string[] ttfFiles = Directory.GetFiles(SettingsHelper.GetInstance().GetSkinDirectory(), "*.ttf");
-                    foreach (string ss in ttfFiles)
+                    foreach (string ttfFile in ttfFiles)
                     {
-                        privateFontCollection.AddFontFile(ss);
+                        privateFontCollection.AddFontFile(ttfFile);
                     }
                 }
             }
@@ -567,7 +567,6 @@ namespace NUtility
                 string borderColorName = node.Attributes.GetNamedItem("borderColor").InnerText;
                 borderColorName = CheckForCustomColor(borderColorName);
                 Brush borderBrush = new SolidBrush(GetColor(borderColorName));
-                borderBrush = new SolidBrush(GetColor(borderColorName));
                 // The outline is the same text drawn eight times, shifted by outlineWidth pixels
                 // in each direction. The real text is drawn last so it sits on top. outlineWidth
                 // is required whenever borderColor is set.
@@ -858,18 +857,16 @@ namespace NUtility
                                     renderWidth = (int)(renderHeight / trueAspect);
                                 }
 
-                                int valignOffset = 0;
+                                int horizontalOffset = 0;
                                 if (renderWidth < width)
                                 {
-                                    // valignOffset holds the horizontal centring offset and
-                                    // halignOffset the vertical one.
-                                    valignOffset = (int)((width - renderWidth) / 2);
+                                    horizontalOffset = (int)((width - renderWidth) / 2);
                                 }
 
-                                int halignOffset = 0;
+                                int verticalOffset = 0;
                                 if (renderHeight < height)
                                 {
-                                    halignOffset = (int)((height - renderHeight) / 2);
+                                    verticalOffset = (int)((height - renderHeight) / 2);
                                 }
 
                                 // Only the vertical position can be overridden. "top" pins the
@@ -879,16 +876,16 @@ namespace NUtility
                                 {
                                     if (node.Attributes.GetNamedItem("valign").InnerText.ToLower() == "top")
                                     {
-                                        halignOffset = 0;
+                                        verticalOffset = 0;
                                     }
                                     else if (node.Attributes.GetNamedItem("valign").InnerText.ToLower() == "bottom")
                                     {
-                                        halignOffset = (int)(height - renderHeight);
+                                        verticalOffset = (int)(height - renderHeight);
                                     }
                                 }
 
-                                x = x + valignOffset;
-                                y = y + halignOffset;
+                                x = x + horizontalOffset;
+                                y = y + verticalOffset;
                                 width = renderWidth;
                                 height = renderHeight;
                             }
@@ -958,20 +955,20 @@ namespace NUtility
                         renderWidth = (int)(renderHeight / trueAspect);
                     }
 
-                    int valignOffset = 0;
+                    int horizontalOffset = 0;
                     if (renderWidth < width)
                     {
-                        valignOffset = (int)((width - renderWidth) / 2);
+                        horizontalOffset = (int)((width - renderWidth) / 2);
                     }
 
-                    int halignOffset = 0;
+                    int verticalOffset = 0;
                     if (renderHeight < height)
                     {
-                        halignOffset = (int)((height - renderHeight) / 2);
+                        verticalOffset = (int)((height - renderHeight) / 2);
                     }
 
-                    x = x + valignOffset;
-                    y = y + halignOffset;
+                    x = x + horizontalOffset;
+                    y = y + verticalOffset;
                     width = renderWidth;
                     height = renderHeight;
                 }
@@ -1001,32 +998,32 @@ namespace NUtility
 
             if (node.Attributes.GetNamedItem("borderWidth") != null)
             {
-                string borderNode = node.Attributes.GetNamedItem("borderWidth").InnerText;
+                string borderWidthText = node.Attributes.GetNamedItem("borderWidth").InnerText;
                 // Values such as "1px" to "5px" are exact pixel widths. Anything else is a
                 // percentage of image width, possibly a named value.
-                if (borderNode == "1px")
+                if (borderWidthText == "1px")
                 {
                     borderWidth = 1;
                 }
-                else if (borderNode == "2px")
+                else if (borderWidthText == "2px")
                 {
                     borderWidth = 2;
                 }
-                else if (borderNode == "3px")
+                else if (borderWidthText == "3px")
                 {
                     borderWidth = 3;
                 }
-                else if (borderNode == "4px")
+                else if (borderWidthText == "4px")
                 {
                     borderWidth = 4;
                 }
-                else if (borderNode == "5px")
+                else if (borderWidthText == "5px")
                 {
                     borderWidth = 5;
                 }
                 else
                 {
-                    borderWidth = (int)(image.Width / 100.0f * GetNamedFloat(borderNode, parameters));
+                    borderWidth = (int)(image.Width / 100.0f * GetNamedFloat(borderWidthText, parameters));
                 }
             }
 
@@ -1163,9 +1160,9 @@ namespace NUtility
                         if (visibleFlag[0] == '@' || (visibleFlag[0] == '!' && visibleFlag[1] == '@'))
                         {
                             string[] flags = visibleFlag.Split('+');
-                            foreach(string ff in flags)
+                            foreach(string flag in flags)
                             {
-                                visibleFlag = ff;
+                                visibleFlag = flag;
                                 bool isInverted = false;
                                 // A leading '!' inverts that one flag. For example "!@recording"
                                 // hides the child when the parameter is true.
@@ -1615,13 +1612,13 @@ namespace NUtility
                 // collection next.
                 if (fontToUse.Name != typeFace)
                 {
-                    foreach (FontFamily ff in privateFontCollection.Families)
+                    foreach (FontFamily family in privateFontCollection.Families)
                     {
                         // Matches the family with spaces removed as well, so a skin may write the
                         // typeface with or without spaces.
-                        if (ff.Name == typeFace || ff.Name.Replace(" ", "") == typeFace.Replace(" ", ""))
+                        if (family.Name == typeFace || family.Name.Replace(" ", "") == typeFace.Replace(" ", ""))
                         {
-                            fontToUse = new Font(ff, newFontSize, fontStyle, GraphicsUnit.Pixel);
+                            fontToUse = new Font(family, newFontSize, fontStyle, GraphicsUnit.Pixel);
                             break;
                         }
                     }
