@@ -105,8 +105,7 @@ namespace NUtility.Base
         {
             // Subclasses append their own elements to this list, so the background is always drawn
             // first.
-            List<UiElement> renderList = backgroundUiStatic.GetRenderList();
-            return renderList;
+            return backgroundUiStatic.GetRenderList();
         }
 
         public virtual Boolean OnClick(PointF location)
