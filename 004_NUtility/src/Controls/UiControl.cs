@@ -12,7 +12,7 @@ namespace NUtility.Controls
   {
 		protected SkinHelper skinHelper;
 		protected string name;
-		protected System.Collections.Hashtable c;
+		protected System.Collections.Hashtable skinArgs;
 		protected RectangleF location;
 		protected bool selected;
     protected bool visible=true;
@@ -21,7 +21,7 @@ namespace NUtility.Controls
       protected UiControl(string name, Hashtable args, SkinHelper skinHelper)
       {
         this.name = name;
-        this.c = args;
+        this.skinArgs = args;
         this.skinHelper = skinHelper;
       }
 
@@ -51,8 +51,8 @@ namespace NUtility.Controls
 
 		public virtual Hashtable Args
 		{
-			get {return c;}
-			set {c=value;}
+			get {return skinArgs;}
+			set {skinArgs=value;}
 		}
 
 		public virtual string Name
@@ -68,8 +68,7 @@ namespace NUtility.Controls
 
 		public virtual System.Collections.Generic.List<UiElement> GetRenderList()
 		{
-      System.Collections.Generic.List<UiElement> renderList = new System.Collections.Generic.List<UiElement>();
-      return renderList;
+      return new System.Collections.Generic.List<UiElement>();
     }
 
 		/// <summary>

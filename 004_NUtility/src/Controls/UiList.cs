@@ -140,19 +140,19 @@ namespace NUtility.Controls
 
       if (viewMode == ViewMode.COVERS)
       {
-        renderHelper=new UiListCovers(callback,backgroundElement, itemElement, skinHelper, c);
+        renderHelper=new UiListCovers(callback,backgroundElement, itemElement, skinHelper, skinArgs);
       }
       else if (viewMode == ViewMode.LIST)
       {
-        renderHelper = new UiListList(prefixName, callback, backgroundElement, itemElement, skinHelper, c);
+        renderHelper = new UiListList(prefixName, callback, backgroundElement, itemElement, skinHelper, skinArgs);
       }
       else if (viewMode == ViewMode.HORIZONTAL_ICON)
       {
-        renderHelper=new UiListHorizontalIcons(callback,backgroundElement, itemElement, skinHelper, c);
+        renderHelper=new UiListHorizontalIcons(callback,backgroundElement, itemElement, skinHelper, skinArgs);
       }
       else if (viewMode == ViewMode.VERTICAL_ICON)
       {
-        renderHelper = new UiListVerticallIcons(callback, backgroundElement, itemElement, skinHelper, c);
+        renderHelper = new UiListVerticallIcons(callback, backgroundElement, itemElement, skinHelper, skinArgs);
       }
     }
 

@@ -34,7 +34,7 @@ namespace NUtility.Controls
 
     public override bool NeedsRendering()
     {
-      return changed || (visible && GetArgHash(c) != renderedHash);
+      return changed || (visible && GetArgHash(skinArgs) != renderedHash);
     }
 
     public override List<UiElement> GetRenderList()
@@ -46,15 +46,15 @@ namespace NUtility.Controls
         return renderList;
       }
 
-      if (image == null || GetArgHash(c) != renderedHash)
+      if (image == null || GetArgHash(skinArgs) != renderedHash)
       {
         if (image != null)
         {
           image.Dispose();
         }
-        image = skinHelper.RenderElement(null, name, c);
+        image = skinHelper.RenderElement(null, name, skinArgs);
         // Taken after rendering, as a render callback may change the arguments.
-        renderedHash = GetArgHash(c);
+        renderedHash = GetArgHash(skinArgs);
       }
       renderList.Add(new UiElement(elementName ?? name, location, image, alpha));
       return renderList;
