@@ -191,9 +191,9 @@ namespace NUtility.Controls
       renderHelper.SetListObjects(listObjects, selectedItemIndex);
     }
 
-    public bool ObjectIsVisisble(ListObject listObject)
+    public bool ObjectIsVisible(ListObject listObject)
     {
-      return renderHelper.ObjectIsVisisble(listObject);
+      return renderHelper.ObjectIsVisible(listObject);
     }
 
     public Dictionary<int, ListObject> GetVisibleObjects()

@@ -56,7 +56,7 @@ namespace NUtility.Controls.ListRenderers
       }
     }
 
-    public virtual bool ObjectIsVisisble(UiList.ListObject listObject)
+    public virtual bool ObjectIsVisible(UiList.ListObject listObject)
     {
       // If its a visisble object, return it
       int index = listObjects.IndexOf(listObject);
