@@ -58,7 +58,7 @@ namespace NUtility.Controls.ListRenderers
 
     public virtual bool ObjectIsVisible(UiList.ListObject listObject)
     {
-      // If its a visisble object, return it
+      // If its a visible object, return it
       int index = listObjects.IndexOf(listObject);
 
       if (index != -1 && visibleListItems.Contains(index))
@@ -141,9 +141,7 @@ namespace NUtility.Controls.ListRenderers
     public virtual List<UiElement> GetRenderList()
     {
       // Return if nothing to do
-      List<UiElement> renderList = new List<UiElement>();
-
-      return renderList;
+      return new List<UiElement>();
     }
     #endregion
 
