@@ -60,7 +60,7 @@ namespace NUtility.Controls.ListRenderers
 
       animationEnabled = (SettingsHelper.GetInstance().GetSetting("/Settings/General/EnableAnimation", true));
 
-      // Get the number of items to display (only allow speciifc ratios
+      // Get the number of items to display (only allow specific ratios
       XmlNode iconview = skinHelper.GetElementNode("IconView");
       if (iconview.Attributes.GetNamedItem("rows") != null)
       {
@@ -76,11 +76,11 @@ namespace NUtility.Controls.ListRenderers
       VISIBLE_CACHE_MAXITEMS = rows * columns * 2;
       visibleItems = rows * columns;
 
-      // Get the original butn item locations
+      // Get the original item locations
       this.originalY = this.skinHelper.GetElementLocation("IconItem").Y;
       this.originalX = this.skinHelper.GetElementLocation("IconItem").X;
 
-      // Get the number of items to display (only allow speciifc ratios
+      // Get the number of items to display (only allow specific ratios
       XmlNode background = skinHelper.GetElementNode(backgroundElementName);
 
       if (background != null && background.Attributes.GetNamedItem("visibleItems") != null)
@@ -315,7 +315,6 @@ namespace NUtility.Controls.ListRenderers
     /// </summary>
     public override bool OnClick(PointF point)
     {
-      bool result = false;
       foreach (RectangleF rect in clickableItems.Keys)
       {
         if (rect.Contains(point))
@@ -327,7 +326,7 @@ namespace NUtility.Controls.ListRenderers
           return true;
         }
       }
-      return result;
+      return false;
     }
 
     public override bool OnDblClick(PointF point)
@@ -409,10 +408,10 @@ namespace NUtility.Controls.ListRenderers
 
       if (positionInfoElement != null)
       {
-        Hashtable myArgs = new Hashtable();
+        Hashtable positionArgs = new Hashtable();
         // Position is one-based, e.g. "3/40".
-        myArgs["@positionInfo"] = (selectedItemIndex + 1) + "/" + this.listObjects.Count;
-        positionInfoElement.Args = myArgs;
+        positionArgs["@positionInfo"] = (selectedItemIndex + 1) + "/" + this.listObjects.Count;
+        positionInfoElement.Args = positionArgs;
         renderList.AddRange(positionInfoElement.GetRenderList());
       }
 
@@ -435,7 +434,7 @@ namespace NUtility.Controls.ListRenderers
           if (itemUiCache.ContainsKey(argHash))
           {
             element = itemUiCache[argHash];
-            // force it to get reorded
+            // force it to get reordered
             itemUiCacheAging.Remove(element);
             // Moving to the front marks the element as most recently used.
             itemUiCacheAging.Insert(0, element);
@@ -486,12 +485,12 @@ namespace NUtility.Controls.ListRenderers
               {
                 // Slides items by one cell width over animationDurationMS, so the offset grows
                 // linearly with elapsed time.
-                element.Location = new RectangleF(xPos + (i * originalWidth) - (float)(((float)((float)originalWidth / animationDurationMS)) * span.TotalMilliseconds), element.Location.Y, element.Location.Width, element.Location.Height);
+                element.Location = new RectangleF(xPos + (i * originalWidth) - (float)((originalWidth / animationDurationMS) * span.TotalMilliseconds), element.Location.Y, element.Location.Width, element.Location.Height);
               }
               else
                 if (animationDirection == AnimationDirection.LEFT)
                 {
-                  element.Location = new RectangleF(xPos + (i * originalWidth) + (float)(((float)((float)originalWidth / animationDurationMS)) * span.TotalMilliseconds), element.Location.Y, element.Location.Width, element.Location.Height);
+                  element.Location = new RectangleF(xPos + (i * originalWidth) + (float)((originalWidth / animationDurationMS) * span.TotalMilliseconds), element.Location.Y, element.Location.Width, element.Location.Height);
                 }
             }
             if (!animating || !animationEnabled)
