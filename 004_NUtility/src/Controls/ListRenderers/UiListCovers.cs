@@ -247,10 +247,10 @@ namespace NUtility.Controls.ListRenderers
 			clickableItems = new Dictionary<RectangleF, int>();
 			visibleListItems = new List<int>();
 			int numberOfItems = visibleItems;
-			TimeSpan timeBetweenMusicInfoDisplayUpdate = new TimeSpan(DateTime.Now.Ticks - animationStartTime.Ticks);
+			TimeSpan timeSinceAnimationStart = new TimeSpan(DateTime.Now.Ticks - animationStartTime.Ticks);
 			if (animationEnabled && animating)
 			{
-				if (timeBetweenMusicInfoDisplayUpdate.TotalMilliseconds > this.animationDurationMS)
+				if (timeSinceAnimationStart.TotalMilliseconds > this.animationDurationMS)
 				{
 					selectedItemIndex = nextSelectedItemIndex;
 					CheckForSelectionChanged();
@@ -336,11 +336,11 @@ namespace NUtility.Controls.ListRenderers
 								{
 									// The strip slides by one full slot over the animation's
 									// duration, leftwards when moving right and the reverse.
-									itemElement.Location = new RectangleF(newX + i * size - (float) ((size / animationDurationMS) * timeBetweenMusicInfoDisplayUpdate.TotalMilliseconds), itemElement.Location.Y, itemElement.Location.Width, itemElement.Location.Height);
+									itemElement.Location = new RectangleF(newX + i * size - (float) ((size / animationDurationMS) * timeSinceAnimationStart.TotalMilliseconds), itemElement.Location.Y, itemElement.Location.Width, itemElement.Location.Height);
 								}
 								else if (animationDirection == AnimationDirection.LEFT)
 								{
-									itemElement.Location = new RectangleF(newX + i * size + (float) ((size / animationDurationMS) * timeBetweenMusicInfoDisplayUpdate.TotalMilliseconds),  itemElement.Location.Y, itemElement.Location.Width, itemElement.Location.Height);
+									itemElement.Location = new RectangleF(newX + i * size + (float) ((size / animationDurationMS) * timeSinceAnimationStart.TotalMilliseconds),  itemElement.Location.Y, itemElement.Location.Width, itemElement.Location.Height);
 								}
 
 								float locationX = itemElement.Location.X +  (itemElement.Location.Width / 2);

@@ -373,10 +373,10 @@ namespace NUtility.Controls.ListRenderers
 			int numberOfItems = visibleItems;
 			// Elapsed time since the animation started drives both the end of the animation and
 			// the per-frame slide offset.
-			TimeSpan timeBetweenMusicInfoDisplayUpdate = new TimeSpan(DateTime.Now.Ticks - animationStartTime.Ticks);
+			TimeSpan timeSinceAnimationStart = new TimeSpan(DateTime.Now.Ticks - animationStartTime.Ticks);
 			if (animationEnabled && animating)
 			{
-				if (timeBetweenMusicInfoDisplayUpdate.TotalMilliseconds > this.animationDurationMS)
+				if (timeSinceAnimationStart.TotalMilliseconds > this.animationDurationMS)
 				{
 					selectedItemIndex = nextSelectedItemIndex;
 					CheckForSelectionChanged();
@@ -465,11 +465,11 @@ namespace NUtility.Controls.ListRenderers
 						{
 								if (animationDirection == AnimationDirection.RIGHT)
 								{
-									itemElement.Location = new RectangleF(newX + i * size - (float) ((size / animationDurationMS) * timeBetweenMusicInfoDisplayUpdate.TotalMilliseconds), itemElement.Location.Y, itemElement.Location.Width, itemElement.Location.Height);
+									itemElement.Location = new RectangleF(newX + i * size - (float) ((size / animationDurationMS) * timeSinceAnimationStart.TotalMilliseconds), itemElement.Location.Y, itemElement.Location.Width, itemElement.Location.Height);
 								}
 								else if (animationDirection == AnimationDirection.LEFT)
 								{
-									itemElement.Location = new RectangleF(newX + i * size + (float) ((size / animationDurationMS) * timeBetweenMusicInfoDisplayUpdate.TotalMilliseconds),  itemElement.Location.Y, itemElement.Location.Width, itemElement.Location.Height);
+									itemElement.Location = new RectangleF(newX + i * size + (float) ((size / animationDurationMS) * timeSinceAnimationStart.TotalMilliseconds),  itemElement.Location.Y, itemElement.Location.Width, itemElement.Location.Height);
 								}
 						}
 						// With no animation running the element is put back on its resting grid
