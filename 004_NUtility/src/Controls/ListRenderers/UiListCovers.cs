@@ -102,10 +102,10 @@ namespace NUtility.Controls.ListRenderers
 
 		public override bool OnKeyDown(KeyEventArgs e)
 		{
-			bool key = true;
+			bool handled = true;
 			if (e.Control == true)
 			{
-				key = false;
+				handled = false;
 			}
 			else
 			{
@@ -188,12 +188,12 @@ namespace NUtility.Controls.ListRenderers
 						break;
 
 					default:
-						key = false;
+						handled = false;
 						break;
 				}
 				CheckForSelectionChanged();
 			}
-			return key;
+			return handled;
 		}
 
 
@@ -279,18 +279,18 @@ namespace NUtility.Controls.ListRenderers
 			// Centres the window on the selection; negative indices are skipped in the loop,
 			// leaving blank slots on the left near the start.
 			int visibleStartIndex = selectedItemIndex - (numberOfItems / 2);
-			int visibleStartIndexCount = visibleStartIndex;
+			int itemIndex = visibleStartIndex;
 			for (int i = 0; i < numberOfItems; i++)
 			{
-				if (visibleStartIndexCount >= 0 && visibleStartIndexCount < listObjects.Count)
+				if (itemIndex >= 0 && itemIndex < listObjects.Count)
 				{
 					bool listItemSelected = false;
-					if (visibleStartIndexCount == selectedItemIndex)
+					if (itemIndex == selectedItemIndex)
 					{
 						listItemSelected = true;
 					}
 
-					string itemHash = GetArgHash(listObjects[visibleStartIndexCount].properties, listItemSelected);
+					string itemHash = GetArgHash(listObjects[itemIndex].properties, listItemSelected);
 
 					UiStatic itemElement = null;
 					if (itemUiCache.ContainsKey(itemHash))
@@ -308,11 +308,11 @@ namespace NUtility.Controls.ListRenderers
 							itemUiCache.Remove(oldHash);
 							itemUiElementHashMap.Remove(itemElement);
 							itemUiCacheAging.RemoveAt(itemUiCacheAging.Count - 1);
-							itemElement.Args = listObjects[visibleStartIndexCount].properties;
+							itemElement.Args = listObjects[itemIndex].properties;
 						}
 						else
 						{
-							itemElement = new UiStatic(itemElementName, listObjects[visibleStartIndexCount].properties, skinHelper);
+							itemElement = new UiStatic(itemElementName, listObjects[itemIndex].properties, skinHelper);
 						}
 						itemUiCache[itemHash] = itemElement;
 						itemUiCacheAging.Remove(itemElement);
@@ -367,12 +367,12 @@ namespace NUtility.Controls.ListRenderers
 
 						elements.AddRange(itemElement.GetRenderList());
 
-						clickableItems[itemElement.Location] = visibleStartIndexCount;
-						visibleListItems.Add(visibleStartIndexCount);
+						clickableItems[itemElement.Location] = itemIndex;
+						visibleListItems.Add(itemIndex);
 					}
 				}
-				visibleStartIndexCount++;
-				if (visibleStartIndexCount >= listObjects.Count)
+				itemIndex++;
+				if (itemIndex >= listObjects.Count)
 				{
 					break;
 				}

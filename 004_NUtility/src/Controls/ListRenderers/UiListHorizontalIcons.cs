@@ -164,10 +164,10 @@ namespace NUtility.Controls.ListRenderers
 
 		public override bool OnKeyDown(KeyEventArgs e)
 		{
-			bool key = true;
+			bool handled = true;
 			if (e.Control == true)
 			{
-				key = false;
+				handled = false;
 			}
 			else
 			{
@@ -308,14 +308,14 @@ namespace NUtility.Controls.ListRenderers
 						break;
 
 					default:
-						key = false;
+						handled = false;
 						break;
 				}
 				// Selection is applied later in GetRenderList from nextSelectedItemIndex; this
 				// call reports any change already pending.
 				CheckForSelectionChanged();
 			}
-			return key;
+			return handled;
 		}
 
 
@@ -404,21 +404,21 @@ namespace NUtility.Controls.ListRenderers
 				elements.AddRange(positionInfoElement.GetRenderList());
 			}
 
-			int visibleStartIndexCount = visibleStartIndex;
+			int itemIndex = visibleStartIndex;
 			for (int i = 0; i < numberOfItems; i++)
 			{
-				if (visibleStartIndexCount >= 0 && visibleStartIndexCount < listObjects.Count)
+				if (itemIndex >= 0 && itemIndex < listObjects.Count)
 				{
 					bool listItemSelected = false;
-					if (visibleStartIndexCount == selectedItemIndex)
+					if (itemIndex == selectedItemIndex)
 					{
 						listItemSelected = true;
 					}
 					// The selected flag is written into the item's properties before hashing, so
 					// selected and unselected states get distinct cached visuals.
-					listObjects[visibleStartIndexCount].properties["@selected"] = listItemSelected;
+					listObjects[itemIndex].properties["@selected"] = listItemSelected;
 
-					string itemHash = GetArgHash(listObjects[visibleStartIndexCount].properties, listItemSelected);
+					string itemHash = GetArgHash(listObjects[itemIndex].properties, listItemSelected);
 
 					UiStatic itemElement = null;
 					if (itemUiCache.ContainsKey(itemHash))
@@ -439,11 +439,11 @@ namespace NUtility.Controls.ListRenderers
 							itemUiCache.Remove(oldHash);
 							itemUiElementHashMap.Remove(itemElement);
 							itemUiCacheAging.RemoveAt(itemUiCacheAging.Count - 1);
-							itemElement.Args = listObjects[visibleStartIndexCount].properties;
+							itemElement.Args = listObjects[itemIndex].properties;
 						}
 						else
 						{
-							itemElement = new UiStatic(itemElementName, listObjects[visibleStartIndexCount].properties, skinHelper);
+							itemElement = new UiStatic(itemElementName, listObjects[itemIndex].properties, skinHelper);
 						}
 						itemUiCache[itemHash] = itemElement;
 						itemUiCacheAging.Remove(itemElement);
@@ -458,8 +458,8 @@ namespace NUtility.Controls.ListRenderers
 						// item's place comes from its own size.
 						float size = itemLocation.Width + 0.1f;
 						float newX = this.originalX;
-						int itemRow = ((visibleStartIndexCount - visibleStartIndex) % rows);
-						int itemColumn = ((visibleStartIndexCount - visibleStartIndex) / rows);
+						int itemRow = ((itemIndex - visibleStartIndex) % rows);
+						int itemColumn = ((itemIndex - visibleStartIndex) / rows);
 						itemElement.Location = new RectangleF(newX + itemColumn * size, this.originalY + (itemElement.Location.Height + 0.3f) * itemRow, itemElement.Location.Width, itemElement.Location.Height);
 						if (animationEnabled && animating)
 						{
@@ -487,12 +487,12 @@ namespace NUtility.Controls.ListRenderers
 
 						// Rectangles are rebuilt each frame, so hit testing always matches what
 						// was just drawn.
-						clickableItems[itemElement.Location] = visibleStartIndexCount;
-						visibleListItems.Add(visibleStartIndexCount);
+						clickableItems[itemElement.Location] = itemIndex;
+						visibleListItems.Add(itemIndex);
 					}
 				}
-				visibleStartIndexCount++;
-				if (visibleStartIndexCount >= listObjects.Count)
+				itemIndex++;
+				if (itemIndex >= listObjects.Count)
 				{
 					break;
 				}
