@@ -94,10 +94,10 @@ namespace NUtility
             // channel.
             get
             {
-                string str = number.ToString();
+                string formatted = number.ToString();
                 if (minor != 0)
-                    str += "." + minor;
-                return str;
+                    formatted += "." + minor;
+                return formatted;
             }
         }
         public string EPGSource
@@ -121,12 +121,12 @@ namespace NUtility
             {
                 // Builds a new list on each call. Adding to it or removing from it does not change
                 // the channel, but the mapping objects are shared.
-                List<ChannelMapping> list = new List<ChannelMapping>();
+                List<ChannelMapping> mappings = new List<ChannelMapping>();
                 foreach (ChannelMapping mapping in captureSourceChannelMappings.Values)
                 {
-                    list.Add(mapping);
+                    mappings.Add(mapping);
                 }
-                return list;
+                return mappings;
             }
         }
         /// <summary>
@@ -536,10 +536,10 @@ namespace NUtility
         {
             // Null when no channel with this oid has a mapping.
             Channel channel = null;
-            List<Channel> list = LoadForCaptureSource(0, channelOID);
-            if (list.Count > 0)
+            List<Channel> channels = LoadForCaptureSource(0, channelOID);
+            if (channels.Count > 0)
             {
-                channel = list[0];
+                channel = channels[0];
             }
             return channel;
         }
