@@ -84,7 +84,7 @@ namespace NUtility
         
         Hashtable thumbnailCache = new Hashtable();
         Queue thumbnailDisposeQueue = new Queue();
-        Queue thumbnailDisposeKeynamQueue = new Queue();
+        Queue thumbnailDisposeKeyQueue = new Queue();
 
         private string dataDirectory;
         /// <summary>
@@ -356,7 +356,7 @@ namespace NUtility
                             // its own key.
                             thumbnailCache[hashcode] = img;
                             thumbnailDisposeQueue.Enqueue(img);
-                            thumbnailDisposeKeynamQueue.Enqueue(hashcode);
+                            thumbnailDisposeKeyQueue.Enqueue(hashcode);
 
 							// At most 200 thumbnails stay in memory. The oldest are
 							// disposed on eviction, so callers must not keep using an image after many
@@ -365,7 +365,7 @@ namespace NUtility
 							{
 								((Image)thumbnailDisposeQueue.Dequeue()).Dispose();
 								string key = ((string)
-												thumbnailDisposeKeynamQueue.
+												thumbnailDisposeKeyQueue.
 												Dequeue());
 								thumbnailCache.Remove(key);
 							}
@@ -476,11 +476,11 @@ namespace NUtility
 				// Save to cache; rendered thumbnails are evicted with the disk-loaded ones.
 				thumbnailCache[hashcode] = thumbnail;
 				thumbnailDisposeQueue.Enqueue(thumbnail);
-				thumbnailDisposeKeynamQueue.Enqueue(hashcode);
+				thumbnailDisposeKeyQueue.Enqueue(hashcode);
 				while (thumbnailDisposeQueue.Count > 200)
 				{
 					((Image)thumbnailDisposeQueue.Dequeue()).Dispose();
-					thumbnailCache.Remove((string)thumbnailDisposeKeynamQueue.Dequeue());
+					thumbnailCache.Remove((string)thumbnailDisposeKeyQueue.Dequeue());
 				}
 				
 				Logger.Debug("Loading disk file: " + sizeContext + 
