@@ -346,8 +346,8 @@ namespace NUtility {
             try {
                 // int.Parse uses the current culture; a non-numeric value is logged and the
                 // default is returned.
-                String temp = GetSetting(xpath, defaultValue.ToString());
-                current = int.Parse(temp);
+                String settingText = GetSetting(xpath, defaultValue.ToString());
+                current = int.Parse(settingText);
             }
             catch (Exception ex) {
                 Logger.Error("Unexpected error parsing int setting: " + ex.ToString());
@@ -360,8 +360,8 @@ namespace NUtility {
             float current = defaultValue;
             try {
                 // Invariant culture on both sides, so "0.5" reads the same under every locale.
-                String temp = GetSetting(xpath, defaultValue.ToString(NumberFormatInfo.InvariantInfo));
-                current = float.Parse(temp, NumberFormatInfo.InvariantInfo);
+                String settingText = GetSetting(xpath, defaultValue.ToString(NumberFormatInfo.InvariantInfo));
+                current = float.Parse(settingText, NumberFormatInfo.InvariantInfo);
             }
             catch (Exception ex) {
                 Logger.Error("Unexpected error parsing int setting: " + ex.ToString());
@@ -373,13 +373,13 @@ namespace NUtility {
         public bool GetSetting(String xpath, bool defaultValue) {
             bool current = defaultValue;
             try {
-                String temp = GetSetting(xpath, defaultValue.ToString());
+                String settingText = GetSetting(xpath, defaultValue.ToString());
                 // Only lowercase "true" or "false" count. Anything else, including "True", returns
                 // the default without logging.
-                if (temp == "true") {
+                if (settingText == "true") {
                     current = true;
                 }
-                else if (temp == "false") {
+                else if (settingText == "false") {
                     current = false;
                 }
                 else {
@@ -461,13 +461,11 @@ namespace NUtility {
 
         public XmlNode GetSettingsNode(String xpath) {
             CheckForConfigUpdate();
-            XmlNode node = doc.SelectSingleNode(xpath);
-            return node;
+            return doc.SelectSingleNode(xpath);
         }
         public XmlNodeList GetSettingsNodes(String xpath) {
             CheckForConfigUpdate();
-            XmlNodeList nodes = doc.SelectNodes(xpath);
-            return nodes;
+            return doc.SelectNodes(xpath);
         }
 
         /// <summary>
@@ -550,9 +548,8 @@ namespace NUtility {
             if (!RuntimePlatform.IsWindows()) {
                 return RegionInfo.CurrentRegion.EnglishName;
             }
-            // GetUserGeoID with 16 (GEOCLASS_NATION) returns the user's nation GeoID; despite the
-            // variable name it is not a text length.
-            int copiedTextLength = GetUserGeoID(16);
+            // GetUserGeoID with 16 (GEOCLASS_NATION) returns the user's nation GeoID.
+            int geoId = GetUserGeoID(16);
             // The table is built on first use and kept for the life of the instance.
             if (countryCodes == null) {
                 countryCodes = new Hashtable();
@@ -818,8 +815,8 @@ namespace NUtility {
                 countryCodes[7299303] = "Timor-Leste";
             }
             // A GeoID not in the table returns "other".
-            if (countryCodes.ContainsKey(copiedTextLength)) {
-                return (string)countryCodes[copiedTextLength];
+            if (countryCodes.ContainsKey(geoId)) {
+                return (string)countryCodes[geoId];
             }
             else {
                 return "other";
