@@ -283,7 +283,7 @@ namespace NUtility
     /// </summary>
     private static List<ScheduledRecording> Load(string clause, bool descending)
     {
-      List<ScheduledRecording> slist = new List<ScheduledRecording>();
+      List<ScheduledRecording> recordings = new List<ScheduledRecording>();
 
       DatabaseHelper databaseHelper = DatabaseHelper.GetInstance();
       System.Data.Common.DbConnection connection = databaseHelper.GetConnection();
@@ -291,7 +291,6 @@ namespace NUtility
       System.Data.Common.DbDataReader reader = null;
       try
       {
-        Channel channel = new Channel();
         string sql = "select * from SCHEDULED_RECORDING" + clause;
         sql += "  order by start_time";
         if (descending)
@@ -309,7 +308,7 @@ namespace NUtility
           checkforRenamedRecordings = false;
         }
 
-        List<ScheduledRecording> markForWotchedRecordingsDeletion = new List<ScheduledRecording>();
+        List<ScheduledRecording> missingRecordingsToDelete = new List<ScheduledRecording>();
         List<ScheduledRecording> renameRecordings = new List<ScheduledRecording>();
 
         command = databaseHelper.CreateCommand(connection, sql);
@@ -450,9 +449,9 @@ namespace NUtility
           }
 
           if (deleteNonExistantRecordings)
-            markForWotchedRecordingsDeletion.Add(recording);
+            missingRecordingsToDelete.Add(recording);
           else
-            slist.Add(recording);
+            recordings.Add(recording);
         }
 
         // The reader must be closed before the Save and Delete calls below, since each of them
@@ -467,7 +466,7 @@ namespace NUtility
 
         // A delete that fails is logged and the rest still run. The recording is already left out
         // of the returned list either way.
-        foreach (ScheduledRecording recordingToDelete in markForWotchedRecordingsDeletion)
+        foreach (ScheduledRecording recordingToDelete in missingRecordingsToDelete)
         {
           try
           {
@@ -497,7 +496,7 @@ namespace NUtility
       }
       // The connection is freed after the try block, so this runs even when loading fails.
       DatabaseHelper.GetInstance().FreeConnection(connection);
-      return slist;
+      return recordings;
     }
 
     /// <summary>
@@ -549,7 +548,7 @@ namespace NUtility
     /// </summary>
     public static ScheduledRecording LoadFromFileName(string filename)
     {
-      ScheduledRecording deletedRecording = null;
+      ScheduledRecording foundRecording = null;
       bool deleteMissingRecordings = SettingsHelper.GetInstance().GetSetting("/Settings/Recording/AutoRemoveMissingRecordings", true);
       SettingsHelper.GetInstance().SetSetting("/Settings/Recording/AutoRemoveMissingRecordings", false);
       bool checkforRenamedRecordings = SettingsHelper.GetInstance().GetSetting("/Settings/Recording/CheckForRenamedRecordings", true);
@@ -560,13 +559,13 @@ namespace NUtility
       {
         if (recording.Filename == filename)
         {
-          deletedRecording = recording;
+          foundRecording = recording;
           break;
         }
       }
       SettingsHelper.GetInstance().SetSetting("/Settings/Recording/AutoRemoveMissingRecordings", deleteMissingRecordings);
       SettingsHelper.GetInstance().SetSetting("/Settings/Recording/CheckForRenamedRecordings", checkforRenamedRecordings);
-      return deletedRecording;
+      return foundRecording;
     }
     #endregion
 
