@@ -43,10 +43,10 @@ namespace NUtility
             // Listeners are copied first so one can add or remove listeners while being notified.
             // Such changes apply from the next Notify. An exception from a listener stops delivery
             // to those after it.
-            List<IEventNotification> tempList = new List<IEventNotification>();
-            tempList.AddRange(listeners);
+            List<IEventNotification> listenersToNotify = new List<IEventNotification>();
+            listenersToNotify.AddRange(listeners);
 
-            foreach (IEventNotification plugin in tempList)
+            foreach (IEventNotification plugin in listenersToNotify)
             {
                 plugin.Notify(eventName, eventArg);
             }
