@@ -184,10 +184,9 @@ namespace NUtility
                     XmlDocumentFragment fragment =
                         this.translationDocument.CreateDocumentFragment();
 
-                    string safeText = escText;
                     fragment.InnerXml =
-                        "<Translation original=\"" + safeText +
-                        "\" translated=\"" + safeText +
+                        "<Translation original=\"" + escText +
+                        "\" translated=\"" + escText +
                         "\"/>";
 
                     XmlElement documentRoot = this.translationDocument.DocumentElement;

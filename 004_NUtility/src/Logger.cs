@@ -180,9 +180,9 @@ namespace NUtility
                     if (writer != null)
                     {
                         DateTime dt = DateTime.Now;
-                        String x = dt.ToString("yyyy-MM-dd HH:mm:ss") + "." + dt.Millisecond.ToString("000") + "\t[" + level + "][" + Thread.CurrentThread.ManagedThreadId + "]\t" + message;
+                        String line = dt.ToString("yyyy-MM-dd HH:mm:ss") + "." + dt.Millisecond.ToString("000") + "\t[" + level + "][" + Thread.CurrentThread.ManagedThreadId + "]\t" + message;
                         // The +2 counts the CRLF that WriteLine appends.
-                        logLength += x.Length + 2;
+                        logLength += line.Length + 2;
 
                         //If we have reached the maximum size of the file then close and open a new file
                         if (logLength > maxLogLength)
@@ -205,7 +205,7 @@ namespace NUtility
                         }
 
                         //write the log message
-                        writer.WriteLine(x);
+                        writer.WriteLine(line);
                         // Flushing after every line keeps the log complete if the process dies, at the
                         // cost of throughput.
                         writer.Flush();
