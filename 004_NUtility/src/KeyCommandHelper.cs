@@ -46,11 +46,11 @@ namespace NUtility
             }
 
             // KeyData already carries the modifiers, so Ctrl+A and A are cached separately.
-            string returnKeyData = subsystem + ":" + e.KeyData;
+            string cacheKey = subsystem + ":" + e.KeyData;
             // Look in command cache
-            if (commandMappingCache.ContainsKey(returnKeyData))
+            if (commandMappingCache.ContainsKey(cacheKey))
             {
-                return commandMappingCache[returnKeyData];
+                return commandMappingCache[cacheKey];
             }
 
 
@@ -79,7 +79,7 @@ namespace NUtility
             }
             
 
-            string returnval = null;
+            string command = null;
 
             if (doc != null)
             {
@@ -97,17 +97,17 @@ namespace NUtility
 
                 if (key != null && key.Attributes.GetNamedItem("command") != null)
                 {
-                   returnval = key.Attributes["command"].InnerText;
+                   command = key.Attributes["command"].InnerText;
                 }
 
             }
 
             // Null results are cached too, so an unmapped key is searched in the document only
             // once.
-            commandMappingCache[returnKeyData] = returnval;
+            commandMappingCache[cacheKey] = command;
 
 
-            return returnval;
+            return command;
 
         }
     }
