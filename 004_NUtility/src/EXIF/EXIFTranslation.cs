@@ -11,7 +11,7 @@ namespace NUtility.EXIF
 		{
 			// Maps the EXIF orientation tag number to its debug name; keys are boxed ints, so
 			// lookups must use int keys.
-			Add((int)0x0112, "Orientation");
+			Add(0x0112, "Orientation");
 		}
 	}
 }
