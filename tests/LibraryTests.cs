@@ -89,7 +89,7 @@ namespace Tests
                 LanguageServices language = LanguageServices.GetInstance();
                 Assert.Equal("Opnemen", language.GetTranslation("Record"));
                 Assert.Equal("Stop", language.GetTranslation("Stop"));
-                using (var stream = new FileStream(Path.Combine(data, "languages", "translations.txt"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (FileStream stream = new FileStream(Path.Combine(data, "languages", "translations.txt"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     Assert.Contains("original=\"Record\" translated=\"Opnemen\"", new StreamReader(stream).ReadToEnd());
             }
             finally
