@@ -17,7 +17,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The plugin bases and skinned controls, drawn with the shipped skin (004_NUtility/skin/Default).
+    /// The plugin bases and skinned controls, drawn with the shipped skin (NUtility/skin/Default).
     /// ChannelMenu below is the smallest hosted plugin.
     /// </summary>
     public class SkinTests

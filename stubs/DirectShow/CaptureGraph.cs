@@ -1,4 +1,4 @@
-// Stand-in for the capture devices and the DirectShow capture graphs the recorders of 002_Native
+// Stand-in for the capture devices and the DirectShow capture graphs the recorders of Native
 // build over them (tuner, crossbar, encoder, multiplexer and file writer). The devices are listed
 // in CaptureDevices.txt beside Native.dll. While a graph runs it writes a transport stream
 // (TransportStreamWriter) in real time to each file it records to, and beside each file the

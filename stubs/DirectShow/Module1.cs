@@ -1,6 +1,6 @@
-// Stand-in for the native helper module (002_Native/src/Module1.cs, Module1.Vmr9Allocator.cs,
+// Stand-in for the native helper module (Native/src/Module1.cs, Module1.Vmr9Allocator.cs,
 // Module1.CaptureInterfaces.cs and Module1.StdContainers.cs, left out of the build): the
-// members the managed classes of 002_Native call, and the helpers that tie the opaque pointers of
+// members the managed classes of Native call, and the helpers that tie the opaque pointers of
 // NativeTypes.cs to the stand-in objects behind them.
 using System;
 using System.Collections.Generic;

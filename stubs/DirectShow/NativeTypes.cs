@@ -1,5 +1,5 @@
-// Stand-in for the native DirectShow and Win32 types that the managed classes of 002_Native hold
-// pointers to (declared by 002_Native/src/Module1.cs and its partial files, which stay out of the
+// Stand-in for the native DirectShow and Win32 types that the managed classes of Native hold
+// pointers to (declared by Native/src/Module1.cs and its partial files, which stay out of the
 // build). They are opaque: a pointer of one of these types holds a GCHandle of the stand-in object
 // behind it (Module1.Pin), or a GDI handle for HWND__ and HBITMAP__.
 

@@ -1,5 +1,5 @@
 // Part of the stand-in for NLite's media server (Program.cs): it stands in for the server's web
-// side, NLite's protocol over HTTP as 003_NLite's Session, MainForm and players use it.
+// side, NLite's protocol over HTTP as NLite's Session, MainForm and players use it.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -1,6 +1,6 @@
 // Stand-in for the media server NLite is a client of (the host program that renders the menus
 // and serves the media; it is not part of this code base and is not rebuilt). It speaks NLite's
-// protocol as 003_NLite reads it, over HTTP on 127.0.0.1 (or the address given), and answers the
+// protocol as NLite reads it, over HTTP on 127.0.0.1 (or the address given), and answers the
 // UDP discovery broadcast on port 16891. Its screen is a NUtility screen plugin (MediaMenu) drawn
 // with the shipped skin; it serves the media folder and the recordings of the TelbeNor database
 // in its data folder. It is also the short example of NUtility's plugin API.
